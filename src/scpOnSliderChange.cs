@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Slider))]
+public class scpOnSliderChange : MonoBehaviour, IPointerUpHandler, IPointerDownHandler, IEventSystemHandler
+{
+	[SerializeField]
+	private Slider guislSlider;
+
+	[SerializeField]
+	private Transform[] gatObjs;
+
+	public void Start()
+	{
+		if (guislSlider == null)
+		{
+			guislSlider = GetComponent<Slider>();
+		}
+	}
+
+	/// <summary>
+	/// The objects are hidden while the slider is held or its value changes, and shown again on
+	/// release.
+	/// </summary>
+	public void OnPointerUp(PointerEventData e_EvData)
+	{
+		vObjsVisible(b_On: true);
+	}
+
+	public void OnPointerDown(PointerEventData e_EvData)
+	{
+		vObjsVisible(b_On: false);
+	}
+
+	public void OnPointerSelect(PointerEventData e_EvData)
+	{
+		Debug.Log(base.name + " Select");
+	}
+
+	public void OnPointerEnter(PointerEventData e_EvData)
+	{
+		Debug.Log(base.name + " Enter");
+	}
+
+	public void vValueChangeCheck()
+	{
+		vObjsVisible(b_On: false);
+	}
+
+	private void vObjsVisible(bool b_On)
+	{
+		Transform[] array = gatObjs;
+		foreach (Transform x_Active in array)
+		{
+			kVars.vSetActive(x_Active, b_On);
+		}
+	}
+}
