@@ -42,7 +42,9 @@ public static class kVars
         eYellow,
         eRed,
         eNone,
-        eAll
+        eAll,
+        eAwareness,
+        eNormal
     }
     public enum E_Multas	// Values directly for points
     {
@@ -73,7 +75,8 @@ public static class kVars
         eTraffic,
         eFire,
         eTruck,
-        eWater
+        eWater,
+        ePerHuida
     }
     public enum E_StEvsStatus
     {
@@ -356,12 +359,12 @@ public static class kVars
         if(o_Obj != null)
             kVars.vSetActive(o_Obj.transform, b_mode);
     }
-    public static void vSetActive(Transform t_Obj, bool b_mode)
+    public static void vSetActive(Transform t_Obj, bool b_State)
     {
         try
         {
             if (t_Obj != null)
-                t_Obj.gameObject.SetActive(b_mode);
+                t_Obj.gameObject.SetActive(b_State);
 
         }
         catch (Exception exc)

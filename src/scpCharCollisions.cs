@@ -1,4 +1,5 @@
 using UnityEngine;
+using ElroTor;
 
 [RequireComponent( typeof( BoxCollider ) )]
 [RequireComponent( typeof( Rigidbody ) )]

@@ -130,7 +130,7 @@ public class scpCicleDN : MonoBehaviour {
 	/*****
    	/* Lights
    	/*/
-	void vSetCicleDN(float f_Val_s){
+	public void vSetCicleDN(float f_Val_s){
 		MovementEffects.Timing.RunCoroutine (ieSetCicleDN (f_Val_s), 
 			gameObject.GetInstanceID(), SZ_CrDayNigth);
 	}

@@ -93,7 +93,7 @@ public class scpGameManager : MonoBehaviour {
 		if (kGmParamsCtrlr.kCurr().bCamOnlyDriver) {
 			gscUIManager.vSetCameraPosition(kVars.E_CamPos.eDriver);
 		}
-		Singleton<scpCicleDayNigth>.Instance.vSetCicleDN(kGmParamsCtrlr.kCurr().fCicleDayNight_s);
+		Singleton<scpCicleDN>.Instance.vSetCicleDN(kGmParamsCtrlr.kCurr().fCicleDayNight_s);
 	}
 
 	void vSetup() {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using ElroTor;
 
 public class scpSpawner : MonoBehaviour
 {

@@ -362,7 +362,7 @@ public class scpUIManager : MonoBehaviour
 			if (bSpring)
 			{
 				// The spring-mode incident is only raised in a race, never cleared here.
-				kVars.vSetIncident(kVars.E_TrfIncident.eSprModeUsed, true);
+				kVars.vSetIncident(kVars.E_TrfIncident.eSprModeUsed, true, string.Empty);
 			}
 		}
 

@@ -356,6 +356,20 @@ namespace ElroTor{
             return new Quaternion( -q_Rot.x, -q_Rot.y, -q_Rot.z, q_Rot.w );
         }
 
+        /// <summary>
+        /// Angle in radians (0..PI, the shorter way round) and unit axis of a unit quaternion; a
+        /// rotation near zero gives angle 0 and the x axis.
+        /// </summary>
+        public static void vToAngleAndAxis( out float f_AngleRadians, out Vector3 v3_Axis, Quaternion q_Rot )
+        {
+            // q and -q are the same rotation; flipping to w >= 0 keeps the angle within PI.
+            if( q_Rot.w < 0f ) q_Rot = new Quaternion( -q_Rot.x, -q_Rot.y, -q_Rot.z, -q_Rot.w );
+            float f_W = Mathf.Clamp( q_Rot.w, -1f, 1f );
+            f_AngleRadians = 2f * Mathf.Acos( f_W );
+            float f_S = Mathf.Sqrt( 1f - f_W * f_W );
+            v3_Axis = f_S < 1e-6f ? Vector3.right : new Vector3( q_Rot.x, q_Rot.y, q_Rot.z ) / f_S;
+        }
+
         public static Vector3 v3ToAngularVelocity( Quaternion q_D, float f_T )
         {			
             float f_Angle; Vector3 v3_Axis;
