@@ -67,7 +67,7 @@ namespace UnityEngine
 			object result;
 			try { result = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg }); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
-			if (result is IEnumerator routine && m.ReturnType == typeof(IEnumerator) && name != nameof(MonoBehaviour.StartCoroutine) && IsEngineMessage(name)) StartRoutine(mb, routine);
+			if (result is IEnumerator routine && IsEngineMessage(name)) StartRoutine(mb, routine);
 			return result;
 		}
 		static bool IsEngineMessage(string name) { return name == "Start" || name == "OnEnable" || name == "Awake"; }
