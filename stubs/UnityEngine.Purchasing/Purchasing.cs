@@ -117,6 +117,7 @@ namespace UnityEngine.Purchasing
             Host.storeLog.Add("initialize " + string.Join(",", builder.products.Select(p => p.id)));
             if (builder.products.Count == 0) { listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable); return; }
             var store = new Store(listener, builder.products.Select(d => new Product(d, true)).ToArray());
+            Host.stores[listener] = store;
             listener.OnInitialized(store, store);
         }
     }

@@ -39,6 +39,9 @@ namespace UnityEngine
 			return go;
 		}
 
+		// A prefab asset: outside the scene (no frames, not found, components not woken); Instantiate makes live copies of it.
+		public static GameObject Prefab(string name) { var go = new GameObject(name) { asset = true }; World.objects.Remove(go); return go; }
+
 		// Scenes in build order; LoadScene builds the named one with its builder.
 		public static void RegisterScene(string name, Action build) { sceneBuilders[name] = build; if (!sceneNames.Contains(name)) sceneNames.Add(name); }
 		// Unity loads a scene at the end of the current frame: roots not kept by DontDestroyOnLoad go, the builder makes the new scene.

@@ -113,7 +113,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool active = true, keepOnLoad;
+		internal bool active = true, keepOnLoad, asset;
 		public Transform transform { get; internal set; }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
@@ -130,7 +130,7 @@ namespace UnityEngine
 		}
 
 		public bool activeSelf { get { return active; } }
-		public bool activeInHierarchy { get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return active && !destroyed && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value)
 		{
 			if (active == value) return;
