@@ -39,11 +39,11 @@ namespace Example
 		[Job("ads")]
 		static void Ads(Args a)
 		{
-			foreach (string type in new[] { a.Str("type", "ePub"), "ePro" })
+			foreach (string type in new[] { a.Str("type", "ePub"), a.Str("type", "ePub") == "ePro" ? "ePub" : "ePro" })
 			{
 				Host.Reset();
 				var google = BuildAds(a, type).GetComponent<EasyGoogleMobileAds>();
-				Console.WriteLine("app type " + type + ":");
+				Console.WriteLine("app type " + type + " (scpActivateAds' ads field left empty in the inspector):");
 				int seen = 0;
 				bool? on = null;
 				while (Time.time < a.Float("seconds", 12f))
