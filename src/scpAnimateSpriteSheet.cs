@@ -44,7 +44,7 @@ public class scpAnimateSpriteSheet : MonoBehaviour
 
     void OnDestroy()
     {
-        Timing.KillCoroutines(SZ_CrtGifs);
+        Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrtGifs);
     }
 
     void vRun() {
@@ -55,7 +55,7 @@ public class scpAnimateSpriteSheet : MonoBehaviour
     void vSetup()
     {
         // Stops any earlier loop first, so two loops don't fight over the offset.
-        Timing.KillCoroutines(SZ_CrtGifs);
+        Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrtGifs);
 
         if (gscRndr == null)
             gscRndr = GetComponent<Renderer>();

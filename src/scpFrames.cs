@@ -50,7 +50,7 @@ public class scpFrames : MonoBehaviour
 
     void OnDestroy()
     {
-        Timing.KillCoroutines(SZ_CrtGifs);
+        Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrtGifs);
     }
 
     private void OnBecameVisible()
@@ -76,7 +76,7 @@ public class scpFrames : MonoBehaviour
 
     void vSetup()
     {
-        Timing.KillCoroutines(SZ_CrtGifs);
+        Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrtGifs);
     }
 
     System.Collections.Generic.IEnumerator<float> ieUpdateTiling(float f_Frq_s)

@@ -28,11 +28,11 @@ public class scpGifAnimator : MonoBehaviour {
     void Update()
     {
         // The frame follows total elapsed time, not time since this component started.
-        float fIndex = Time.time * gfFramesPerSecond;
+        float fIndex = (int)(Time.time * gfFramesPerSecond);
         fIndex %= giNCells;		
 
         float fUvx = fIndex % giUvAnimationTileX;
-        float fUvy = fIndex / giUvAnimationTileY;
+        float fUvy = (int)(fIndex / giUvAnimationTileX);
 
 
         Vector2 offset = new Vector2(fUvx* gv2Size.x, 1.0f - gv2Size.y - fUvy * gv2Size.y);

@@ -67,7 +67,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in World.Behaviours().Where(b => b.enabled && !b.started))
 				if (!mb.destroyed && mb.isActiveAndEnabled) { mb.started = true; World.Message(mb, "Start"); }
 			Time.fixedAccumulator += Time.deltaTime;
-			float frameTime = Time.time;
 			while (Time.fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
 			{
 				Time.fixedAccumulator -= Time.fixedDeltaTime;
@@ -78,7 +77,7 @@ namespace UnityEngine
 				Run("FixedUpdate");
 				Time.deltaTime = dt;
 			}
-			Time.time = frameTime + Time.deltaTime;
+			Time.time = (float)(Time.clock += Time.deltaTime); // summed in double, so 0.1 s frames reach 2.5 s exactly
 			Run("Update");
 			foreach (Coroutine c in World.routines.ToList())
 				if (!c.done && !c.endOfFrame && c.owner.gameObject.activeInHierarchy && Time.time >= c.resumeAt && (c.waitFor == null || c.waitFor.done)) World.Advance(c);
@@ -127,7 +126,8 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		internal static float fixedAccumulator;
-		internal static void Reset() { deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = fixedAccumulator = 0f; frameCount = 0; fixedDeltaTime = 0.02f; timeScale = 1f; }
+		internal static double clock;
+		internal static void Reset() { clock = 0; deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = fixedAccumulator = 0f; frameCount = 0; fixedDeltaTime = 0.02f; timeScale = 1f; }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, F = 102, S = 115, W = 119, KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, LeftShift = 304, LeftControl = 306 }

@@ -142,7 +142,7 @@ namespace UnityEngine
 		internal static void ActivationChanged(GameObject go, bool nowActive)
 		{
 			var list = new List<GameObject>();
-			Walk(go, o => { if (o.active) list.Add(o); });
+			Walk(go, o => { if (o.active || o == go) list.Add(o); }); // the object itself too, whose flag just changed
 			foreach (GameObject o in list)
 				foreach (MonoBehaviour mb in o.components.OfType<MonoBehaviour>().ToList())
 				{

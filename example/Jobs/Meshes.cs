@@ -1,0 +1,54 @@
+// Job `meshes`: scpMeshGenerator (terrain), scpMeshGeneratorXZ with scpPerlinWaves and with scpPerlinWavesCr, scpTileMap's plane.
+using System;
+using System.Linq;
+using UnityEngine;
+using static Example.EffectsKit;
+
+namespace Example
+{
+	public static class MeshesJob
+	{
+		// The scene: a terrain grid, two seas (waves each frame / by coroutine) and a tile map.
+		public static GameObject[] Build(Args a)
+		{
+			GameObject grid = Host.Inactive("Grid"), sea = Host.Inactive("Sea"), seaCr = Host.Inactive("SeaCr"), map = Host.Inactive("Map");
+			Set(grid.AddComponent<scpMeshGenerator>(), "giDimension", a.Int("n", 2), "gbIsTerrain", a.Bool("terrain", true), "gfTerrainPower", a.Float("power", 3f), "gfScale", a.Float("scale", 1f));
+			foreach (GameObject s in new[] { sea, seaCr }) Set(s.AddComponent<scpMeshGeneratorXZ>(), "giDimensionX", a.Int("x", 2), "giDimensionZ", a.Int("z", 4));
+			Set(sea.AddComponent<scpPerlinWaves>(), "gfPerlinPower", a.Float("perlin", 0.2f), "gfSinePower", a.Float("sine", 0.05f));
+			Set(seaCr.AddComponent<scpPerlinWavesCr>(), "gfPerlinPower", a.Float("perlin", 0.2f), "gfSinePower", a.Float("sine", 0.05f), "gfDelay_s", a.Float("delay", 0.1f));
+			map.transform.position = new Vector3(a.Float("map-x", 0f), 0f, 0f);
+			Set(map.AddComponent<scpTileMap>(), "gtxImage", Filled("tiles", 2, 2, (x, y) => Color.gray), "pfTileWidth", a.Float("tile", 1f));
+			var all = new[] { grid, sea, seaCr, map };
+			foreach (GameObject go in all) go.SetActive(true);
+			return all;
+		}
+
+		static Mesh M(GameObject go) { return go.GetComponent<MeshFilter>().sharedMesh; }
+
+		[Job("meshes")]
+		static void Run(Args a)
+		{
+			GameObject[] o = Build(a);
+			Host.Step(0.1f);
+			foreach (GameObject go in o.Take(2))
+			{
+				Mesh m = M(go);
+				Vector3[] v = m.vertices;
+				Console.WriteLine(go.name + ": " + m.vertexCount + " vertices, " + m.triangles.Length / 3 + " triangles, first " + string.Join(" ", v.Take(3)) + ", uv[2] " + m.uv[2] + ", normal[0] " + m.normals[0] + ", bounds " + m.bounds.min + ".." + m.bounds.max);
+			}
+			Console.WriteLine("Grid terrain heights (inner vertices): " + string.Join(" ", M(o[0]).vertices.Select(p => p.y).Where(y => y != 0f).Distinct().Select(y => y.ToString("0.###"))));
+			new Watch()
+				.Add("scpPerlinWaves   vertex[1].y", () => M(o[1]).vertices[1].y.ToString("0.####"))
+				.Add("scpPerlinWavesCr vertex[1].y", () => M(o[2]).vertices[1].y.ToString("0.####"))
+				.Run(a.Float("seconds", 0.5f), 0.1f)
+				.Print();
+
+			o[3].SendMessage("OnDrawGizmosSelected"); // the editor draws the selected map's gizmos
+			GameObject plane = (GameObject)Get(o[3].GetComponent<scpTileMap>(), "goPlane");
+			Renderer r = plane.GetComponent<Renderer>();
+			Console.WriteLine("scpTileMap plane at " + plane.transform.position + ", rotation " + plane.transform.eulerAngles + ", scale " + plane.transform.localScale + ", material " + r.sharedMaterial.name + " (" + r.sharedMaterial.shader.name + ", " + r.sharedMaterial.mainTexture.name + ")");
+			o[3].SendMessage("OnDrawGizmosSelected");
+			Console.WriteLine("drawn again: planes in the scene " + Host.Objects().Count(g => g.name == "Plane") + ", same plane: " + (Get(o[3].GetComponent<scpTileMap>(), "goPlane") == (object)plane));
+		}
+	}
+}
