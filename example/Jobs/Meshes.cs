@@ -36,7 +36,7 @@ namespace Example
 				Vector3[] v = m.vertices;
 				Console.WriteLine(go.name + ": " + m.vertexCount + " vertices, " + m.triangles.Length / 3 + " triangles, first " + string.Join(" ", v.Take(3)) + ", uv[2] " + m.uv[2] + ", normal[0] " + m.normals[0] + ", bounds " + m.bounds.min + ".." + m.bounds.max);
 			}
-			Console.WriteLine("Grid terrain heights (inner vertices): " + string.Join(" ", M(o[0]).vertices.Select(p => p.y).Where(y => y != 0f).Distinct().Select(y => y.ToString("0.###"))));
+			Console.WriteLine("Grid terrain heights (inner vertices): " + string.Join(" ", M(o[0]).vertices.Select(p => p.y).Where(y => y != 0f).Distinct().Select(y => y.ToString("0.###")).DefaultIfEmpty("none, flat")));
 			new Watch()
 				.Add("scpPerlinWaves   vertex[1].y", () => M(o[1]).vertices[1].y.ToString("0.####"))
 				.Add("scpPerlinWavesCr vertex[1].y", () => M(o[2]).vertices[1].y.ToString("0.####"))

@@ -90,6 +90,7 @@ namespace Example
 				.Do(4f, () => Camera.main.orthographicSize = a.Float("ortho2", 10f))
 				.Run(a.Float("seconds", 8f), 0.1f)
 				.Print();
+			Console.WriteLine("(the 'ERROR no scpUIManager' lines come from scpChangeBlinkSld's vRun resetting the race: this scene has no HUD)");
 			Transform box = GameObject.Find("Box").transform;
 			Func<string> show = () => string.Concat(box.GetComponentsInChildren<Transform>(true).Where(t => t.parent == box).Select(t => t.gameObject.activeSelf ? "1" : "0"));
 			Console.WriteLine("scpRemoveSides \"" + a.Str("sides", "101101") + "\" -> sides on: " + show());
