@@ -60,9 +60,18 @@ namespace DORTAVIA.FullSerializer
 
     public static class fsJsonPrinter
     {
-        public static string CompressedJson(fsData data) => ToToken(data).ToString(Formatting.None);
+        public static string CompressedJson(fsData data) => Print(data, Formatting.None);
 
-        public static string PrettyJson(fsData data) => ToToken(data).ToString(Formatting.Indented);
+        public static string PrettyJson(fsData data) => Print(data, Formatting.Indented);
+
+        // Infinity and NaN (a stepped curve's tangents) are written as bare symbols, which the parser reads back as numbers.
+        static string Print(fsData data, Formatting formatting)
+        {
+            var text = new StringWriter(System.Globalization.CultureInfo.InvariantCulture);
+            using (var writer = new JsonTextWriter(text) { Formatting = formatting, FloatFormatHandling = FloatFormatHandling.Symbol })
+                ToToken(data).WriteTo(writer);
+            return text.ToString();
+        }
 
         static JToken ToToken(fsData d)
         {
