@@ -75,7 +75,7 @@ namespace Example
 			Console.WriteLine("curve stored: " + SavesHost.Stored("curve"));
 			AnimationCurve back = SaveZ.Load<AnimationCurve>("curve", null);
 			Console.WriteLine("curve read back: " + Curve(back));
-			foreach (float t in new[] { -0.5f, 0.5f, a.Float("t", 2.5f) })
+			foreach (float t in new[] { -0.25f, 1.5f, a.Float("t", 2.75f) })
 				Console.WriteLine("Evaluate(" + t + "): saved " + curve.Evaluate(t) + ", read back " + back.Evaluate(t));
 
 			Console.WriteLine("mistake: nothing saved ->");
