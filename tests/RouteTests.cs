@@ -1,0 +1,114 @@
+// Jobs `route`, `path` and `walker`: routes, paths and the walker through the scenes the example builds; then the waypoint selection rules.
+using System.Collections.Generic;
+using System.Linq;
+using Example;
+using UnityEngine;
+using WP_Editor;
+using Xunit;
+
+public class RouteTests
+{
+	static List<kWayPoint> Waypoints() { return Object.FindObjectsOfType<kWayPoint>().OrderBy(w => w.piSerial).ToList(); }
+
+	[Fact]
+	public void RouteFollowsLinksToTheAskedLength()
+	{
+		Host.Reset();
+		scpWPRoute route = RouteJob.Build(new Args(new[] { "length=400", "offset=0,1,0" }));
+		List<kWayPoint> wps = Waypoints();
+		List<int> r = route.pliMyRoute;
+		for (int i = 1; i < r.Count; i++) Assert.Contains(wps[r[i]], wps[r[i - 1]].lkGetConnections());
+		Assert.Equal(420f, route.pfPathLength_m);
+		Assert.Equal(Enumerable.Range(0, r.Count).Select(i => new Vector2(i == 0 ? 0f : 60f, 60f * i)), route.plv2WPDsts);
+		Assert.Equal(wps[r[2]].transform.position + Vector3.up, route.v3GetWPPos(2));
+		Vector3 p = route.v3GetPathPosPar(1, 72f, out int wp, out float par);
+		Assert.Equal((2, 12f), (wp, par));
+		Assert.Equal(12f, Vector3.Distance(route.v3GetWPPos(1), p), 3);
+	}
+
+	[Fact]
+	public void NextWaypointNeverTurnsBackNorTakesTheForbiddenTurn()
+	{
+		int throughForbiddenNode = 0;
+		for (int seed = 0; seed < 20; seed++)
+		{
+			Host.Reset();
+			List<int> r = RouteJob.Build(new Args(new[] { "seed=" + seed, "forbid=4-5-6", "length=1000" })).pliMyRoute;
+			for (int i = 2; i < r.Count; i++)
+			{
+				Assert.NotEqual(r[i - 2], r[i]);
+				Assert.False(r[i - 1] == 5 && new[] { r[i - 2], r[i] }.OrderBy(s => s).SequenceEqual(new[] { 4, 6 }));
+				if (r[i - 1] == 5 && (r[i - 2] == 4 || r[i - 2] == 6)) throughForbiddenNode++;
+			}
+		}
+		Assert.True(throughForbiddenNode > 0);
+	}
+
+	[Fact]
+	public void RouteLengthIsClampedAndADeadEndStopsIt()
+	{
+		Host.Reset();
+		Assert.Equal(300f, RouteJob.Build(new Args(new[] { "length=10" })).pfPathLength_m);
+		Host.Reset();
+		Assert.InRange(RouteJob.Build(new Args(new[] { "length=5000" })).pfPathLength_m, 1000f, 1059f);
+		Host.Reset();
+		scpWPRoute stuck = RouteJob.Build(new Args(new[] { "start=12" }));
+		Assert.Equal(new[] { 12 }, stuck.pliMyRoute);
+		Assert.Equal(0f, stuck.pfPathLength_m);
+	}
+
+	[Fact]
+	public void PointsPastTheEndAreZeroAndRemovalRecomputesDistances()
+	{
+		Host.Reset();
+		scpWPRoute route = RouteJob.Build(new Args(new string[0]));
+		int last = route.pliMyRoute.Count - 1;
+		Assert.Equal(Vector3.zero, route.v3GetPathPosTot(route.pfPathLength_m, out int wp, out float par));
+		Assert.Equal(0, wp);
+		Assert.Equal(Vector3.zero, route.v3GetPathPosPar(last, 61f, out wp, out par));
+		Assert.Equal((last, 61f), (wp, par));
+		Assert.Equal(route.v3GetWPPos(0), route.v3GetNextPoint(last));
+		route.vRemoveWPs(3);
+		Assert.Equal(4, route.pliMyRoute.Count);
+		Assert.Equal(180f, route.pfPathLength_m);
+		Assert.Equal(new[] { Vector2.zero, new Vector2(60f, 60f), new Vector2(60f, 120f), new Vector2(60f, 180f) }, route.plv2WPDsts);
+		Assert.Equal(4, GameObject.Find("RouteLine").GetComponent<LineRenderer>().positionCount);
+	}
+
+	[Fact]
+	public void PathTurnsDistancesIntoPoints()
+	{
+		Host.Reset();
+		scpPath path = RouteJob.BuildPath(new Args(new[] { "offset=0,2,0" }));
+		Assert.Same(path, Singleton<scpPath>.Instance);
+		Assert.Equal(new[] { Vector2.zero, new Vector2(100f, 100f), new Vector2(150f, 250f), new Vector2(150f, 400f) }, path.plv2WPDsts);
+		Assert.Equal(new Vector3(100f, 2f, 80f), path.v3GetPathPosTot(180f, out int wp, out float par));
+		Assert.Equal((2, 80f), (wp, par));
+		Assert.Equal(new Vector3(100f, 2f, 5f), path.v3GetPathPosPar(1, 105f, out wp, out par));
+		Assert.Equal((2, 5f), (wp, par));
+		Assert.Equal(new Vector3(0f, 2f, 0f), path.v3GetNextPoint(3));
+	}
+
+	[Fact]
+	public void WalkerTurnsAtEachWaypointUntilTheDeadEnd()
+	{
+		Host.Reset();
+		scpMPathWalking lost = WalkerJob.NewWalker("Lost", null, 5f);
+		Host.Frames(5, 0.1f);
+		Assert.Equal(Vector3.zero, lost.transform.position);
+		scpMPathWalking walker = WalkerJob.Build(new Args(new string[0]));
+		var seen = new List<kWayPoint>();
+		var inside = new HashSet<Collider>();
+		for (int i = 0; i < 2400 && RouteJob.Get<bool>(walker, "gbMove"); i++)
+		{
+			WalkerJob.Step(walker, 0.05f, inside);
+			kWayPoint now = RouteJob.Get<kWayPoint>(walker, "gxWPCurr");
+			if (seen.Count == 0 || seen[seen.Count - 1] != now) seen.Add(now);
+		}
+		for (int i = 1; i < seen.Count; i++) Assert.Contains(seen[i], seen[i - 1].lkGetConnections());
+		for (int i = 2; i < seen.Count; i++) Assert.NotEqual(seen[i - 2], seen[i]);
+		kWayPoint exit = Waypoints().Last();
+		Assert.Same(exit, seen.Last());
+		Assert.True(Vector3.Distance(walker.transform.position, exit.transform.position) < 1f);
+	}
+}
