@@ -76,6 +76,17 @@ public class RouteTests
 	}
 
 	[Fact]
+	public void DestroyedWaypointIsUnlinkedFromItsNeighbours()
+	{
+		Host.Reset();
+		List<kWayPoint> wps = RouteJob.Waypoints(new GameObject("Net").transform, 3, 3, 10f);
+		Object.Destroy(wps[4].gameObject);
+		Host.Step(0.02f);
+		Assert.Equal(new[] { wps[0], wps[2] }, wps[1].lkGetConnections());
+		Assert.DoesNotContain(wps[4], wps[3].lkGetConnections());
+	}
+
+	[Fact]
 	public void PathTurnsDistancesIntoPoints()
 	{
 		Host.Reset();

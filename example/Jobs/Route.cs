@@ -109,6 +109,12 @@ namespace Example
 			stuck.vCreateRouteLength(500f);
 			Console.WriteLine("  serials: " + string.Join(",", stuck.pliMyRoute) + ", length " + stuck.pfPathLength_m + " m");
 			Console.WriteLine("  point 99: " + route.v3GetWPPos(99) + ", at 99999 m: " + route.v3GetPathPosTot(99999f, out int w0, out float p0) + " segment " + w0);
+
+			kWayPoint gone = UnityEngine.Object.FindObjectsOfType<kWayPoint>().First(w => w.piSerial == a.Int("remove", 5)), near = gone.lkGetConnections()[0];
+			int links = near.lkGetConnections().Count;
+			UnityEngine.Object.Destroy(gone.gameObject);
+			Host.Step(0.02f);
+			Console.WriteLine(gone.name + " destroyed: " + near.name + " links " + links + " -> " + near.lkGetConnections().Count + " (" + string.Join(",", near.lkGetConnections().Select(w => w.name)) + ")");
 		}
 
 		// The default path: points added one by one on the scene's scpPath.
