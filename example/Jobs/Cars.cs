@@ -64,7 +64,7 @@ namespace Example
 			scnDmpFctFllwr f = car.pscSFFr;
 			Host.Step(a.Float("dt", 0.05f));
 			Console.WriteLine("player car on route " + string.Join(",", f.pscRoute.pliMyRoute) + " (" + f.pscRoute.pfPathLength_m + " m), looking at " + f.pv3LookingTo + ", recommended " + f.pfSpRecomended_ms.ToString("0.00") + " m/s");
-			Console.WriteLine("slider km/h: wanted m/s, speed m/s, km run, route point (id), m into segment, position");
+			Console.WriteLine("slider km/h: wanted m/s, speed m/s, metres run, route point (id), m into segment, position");
 			Drive(a, "60:14,150:4,0:8", v => slider.value = v, () => f.pfSpWanted_ms.ToString("0.00") + ", " + f.pfDeltaSpeed_ms.ToString("0.00") + ", " + f.pfPkmTot.ToString("0.0")
 				+ ", " + f.piWPCurr + " (" + f.piWPCurrId + "), " + f.pfPkmPar.ToString("0.0") + ", " + car.transform.position);
 			Console.WriteLine("mistake: the car switched off (pbActive false) while the slider says " + a.Float("kmh", 90f) + " km/h ->");
