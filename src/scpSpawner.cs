@@ -124,7 +124,7 @@ public class scpSpawner : MonoBehaviour
         tSpr.name = "oSpr_" + i.ToString( "000" );
         tSpr.transform.SetParent( gtHolderSpr );
 
-        scpSpringWD scObj1To2 = tSpr.GetComponent< scpSpringWD >();
+        scpMultiLine scObj1To2 = tSpr.GetComponent< scpMultiLine >();
         if( scObj1To2 != null ) 
         {
           // The spring joins the front point of the car ahead to this car's back point.

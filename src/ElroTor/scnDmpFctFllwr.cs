@@ -164,6 +164,7 @@ namespace ElroTor{
             // Rigid mode snaps to the target point every frame and skips the spring, the traffic
             // light and the last-source update.
             if (peMotionCopyingType == E_MotionType.eRigid) {    // solo para posicionar cuerpo por delante (old car body 370)
+				pfPkmTot = v3NewSourcePosition.x;
 				gtMe.position = pscRoute.v3GetPathPosTot(v3NewSourcePosition.x, out piWPCurr, out pfPkmPar);
             } else {
 
