@@ -120,19 +120,16 @@ namespace Example
 			Console.WriteLine("  " + when + " (t=" + Time.time.ToString("0.0") + " s)");
 			foreach (Lane lane in s.Lanes)
 			{
-				scpCarJoystickCtrl j = lane.Leader;
-				Console.WriteLine("    lane " + Rig.Get<int>(lane.Spawner, "giLane") + ": stick vertical " + lane.Stick.vertical.ToString("0.00") + ", leader pk " + j.pfPkmTot.ToString("0.00") + " wp " + j.piWPCurr
-					+ " speed " + (j.pfDeltaSpeed_ms * kVars.F_ms2Kmh).ToString("0.0") + " km/h at " + Rig.V(j.transform.position));
-				float ahead = j.pfPkmTot;
-				foreach (scnDmpFctFllwr c in lane.Cars.GetComponentsInChildren<scnDmpFctFllwr>())
+				kCarValues ahead = lane.Leader;
+				Console.WriteLine("    lane " + Rig.Get<int>(lane.Spawner, "giLane") + ", stick vertical " + lane.Stick.vertical.ToString("0.00") + ":");
+				foreach (kCarValues c in new[] { ahead }.Concat(lane.Cars.GetComponentsInChildren<scnDmpFctFllwr>()))
 				{
-					var rb = c.GetComponent<Rigidbody>();
-					Console.WriteLine("      " + c.name + " pk " + c.pfPkmTot.ToString("0.00") + " wp " + c.piWPCurr + " speed " + (c.pfDeltaSpeed_ms * kVars.F_ms2Kmh).ToString("0.0") + " km/h gap " + (ahead - c.pfPkmTot).ToString("0.00")
-						+ " m, rigidbody mass " + rb.mass + " kinematic " + rb.isKinematic + " detects " + rb.detectCollisions + " trigger " + c.GetComponent<BoxCollider>().isTrigger);
-					ahead = c.pfPkmTot;
+					Console.WriteLine("      " + c.name + " pk " + c.pfPkmTot.ToString("0.00") + " wp " + c.piWPCurr + " speed " + (c.pfDeltaSpeed_ms * kVars.F_ms2Kmh).ToString("0.0") + " km/h at " + Rig.V(c.transform.position)
+						+ (c == ahead ? "" : " gap " + (ahead.pfPkmTot - c.pfPkmTot).ToString("0.00") + " m"));
+					ahead = c;
 				}
-				foreach (LineRenderer line in lane.Springs.GetComponentsInChildren<LineRenderer>())
-					Console.WriteLine("      spring " + line.name + " from " + Rig.V(line.transform.position) + " z-scale " + line.transform.localScale.z.ToString("0.00") + ", line " + Rig.V(line.GetPosition(0)) + " .. " + Rig.V(line.GetPosition(line.positionCount - 1)));
+				LineRenderer line = lane.Springs.GetComponentInChildren<LineRenderer>();
+				Console.WriteLine("      spring " + line.name + " from " + Rig.V(line.transform.position) + " z-scale " + line.transform.localScale.z.ToString("0.00") + ", line " + Rig.V(line.GetPosition(0)) + " .. " + Rig.V(line.GetPosition(line.positionCount - 1)));
 			}
 		}
 
@@ -141,6 +138,9 @@ namespace Example
 		{
 			Scene s = Build(a);
 			Console.WriteLine("kVars.peMode " + kVars.peMode + ", stop flags " + kVars.pabCarsStopN.Length + ", minimap icons " + s.Map.transform.childCount + " (map on: " + Rig.Get<bool>(s.Map, "gbActive") + "), 2nd cam on " + Rig.Get<Transform>(s.Cam2, "gtTarget").name);
+			var rb = s.Lanes[0].Cars.GetComponentsInChildren<Rigidbody>();
+			Console.WriteLine("cars' rigidbodies: mass " + string.Join(",", rb.Select(r => r.mass)) + ", kinematic " + rb.All(r => r.isKinematic) + ", detect collisions " + rb.All(r => r.detectCollisions)
+				+ ", triggers " + rb.All(r => r.GetComponent<BoxCollider>().isTrigger));
 			Print(s, "spawned");
 			Drive(s, a.Float("drive", 6f), a.Float("push", 0.6f), a.Float("push1", 0.3f));
 			Print(s, "after pushing the sticks");
