@@ -384,7 +384,8 @@ public class scpCharacterScroller : MonoBehaviour {
 	#endregion
 
 	public void vSelectButton() {
-		
+		// A locked character is selected only once its price is paid with the level's coins.
+		if (!goCurrentCharacter.GetComponent<scpCharacter>().bUnlock()) return;
 		//Save current selected Character
 		Singleton<scpCharacterManager>.Instance.piCurrentCharacterIndex = goCurrentCharacter.GetComponent<scpCharacter>().piCharacterSequenceNumber;
 		vExit();

@@ -70,8 +70,8 @@ public class scpLevelSelect : MonoBehaviour
 	public void vGameParamRead()
 	{
 		Debug.Log(base.name + " : " + guiifGPId.text);
-		// Throws on non-numeric text. Levels are limited to 0..4.
-		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(int.Parse(guiifGPId.text), 0, 4);
+		// Throws on non-numeric text. Levels are limited to the loaded ones.
+		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(int.Parse(guiifGPId.text), 0, kGmParamsCtrlr.plkLevel.Count - 1);
 		vGameParamShow(kGmParamsCtrlr.piLevelCurr);
 	}
 
@@ -79,9 +79,7 @@ public class scpLevelSelect : MonoBehaviour
 	{
 		try
 		{
-			// The clamp upper bound is Count, not Count-1; with 4 levels, index 4 would throw, and
-			// the catch below logs it.
-			int index = Mathf.Clamp(i_Id, 0, kGmParamsCtrlr.plkLevel.Count);
+			int index = Mathf.Clamp(i_Id, 0, kGmParamsCtrlr.plkLevel.Count - 1);
 			// Shows nothing unless exactly four levels are loaded.
 			if (kGmParamsCtrlr.plkLevel.Count != 4)
 			{
@@ -109,21 +107,21 @@ public class scpLevelSelect : MonoBehaviour
 
 	public void vGPNext()
 	{
-		// Bounded to 0..Count, with no wrap-around.
-		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(kGmParamsCtrlr.piLevelCurr + 1, 0, kGmParamsCtrlr.plkLevel.Count);
+		// Bounded to 0..Count-1, with no wrap-around.
+		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(kGmParamsCtrlr.piLevelCurr + 1, 0, kGmParamsCtrlr.plkLevel.Count - 1);
 		vGetLevel(kGmParamsCtrlr.piLevelCurr);
 	}
 
 	public void vGPPrev()
 	{
-		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(kGmParamsCtrlr.piLevelCurr - 1, 0, kGmParamsCtrlr.plkLevel.Count);
+		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(kGmParamsCtrlr.piLevelCurr - 1, 0, kGmParamsCtrlr.plkLevel.Count - 1);
 		vGetLevel(kGmParamsCtrlr.piLevelCurr);
 	}
 
 	public void vGetLevel(int i_Level)
 	{
 		// The level number is written back into the id field before the values are shown.
-		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(i_Level, 0, kGmParamsCtrlr.plkLevel.Count);
+		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(i_Level, 0, kGmParamsCtrlr.plkLevel.Count - 1);
 		guiifGPId.text = kGmParamsCtrlr.piLevelCurr.ToString();
 		vGameParamShow(kGmParamsCtrlr.piLevelCurr);
 		if (kGmParamsCtrlr.kCurr() != null)
