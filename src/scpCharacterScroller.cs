@@ -384,7 +384,7 @@ public class scpCharacterScroller : MonoBehaviour {
 	#endregion
 
 	public void vSelectButton() {
-		// A locked character is selected only once its price is paid with the level's coins.
+		// A locked character is selected only when the level's coins reach its price.
 		if (!goCurrentCharacter.GetComponent<scpCharacter>().bUnlock()) return;
 		//Save current selected Character
 		Singleton<scpCharacterManager>.Instance.piCurrentCharacterIndex = goCurrentCharacter.GetComponent<scpCharacter>().piCharacterSequenceNumber;

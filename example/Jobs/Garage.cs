@@ -58,12 +58,14 @@ namespace Example
 
 		public static GameObject Current(scpCharacterScroller sc) { return (GameObject)Get(sc, "goCurrentCharacter"); }
 
+		static string F(float v) { return (Math.Round(v, 2) + 0.0).ToString(); }	// no "-0"
+
 		static void Show(scpCharacterScroller sc, string when)
 		{
 			Console.WriteLine(when + ": centered " + Current(sc).name + " (rotation y " + Current(sc).transform.eulerAngles.y.ToString("0.#") + "), level " + kGmParamsCtrlr.piLevelCurr
 				+ ", coins " + sc.puitxTotalCoins.text + ", select shown " + sc.puibtSelectButon.gameObject.activeSelf + ", lock shown " + sc.puibtLockButon.gameObject.activeSelf);
-			Console.WriteLine("  cars: " + string.Join("  ", sc.GetComponentsInChildren<scpCharacter>().Select(c => c.name + " x " + c.transform.position.x.ToString("0.##")
-				+ " z " + c.transform.position.z.ToString("0.##") + " scale " + c.transform.localScale.x.ToString("0.##") + (c.pbIsUnlocked ? " unlocked" : " locked")
+			Console.WriteLine("  cars: " + string.Join("  ", sc.GetComponentsInChildren<scpCharacter>().Select(c => c.name + " x " + F(c.transform.position.x)
+				+ " z " + F(c.transform.position.z) + " scale " + F(c.transform.localScale.x) + (c.pbIsUnlocked ? " unlocked" : " locked")
 				+ " colour a " + c.GetComponentInChildren<Renderer>().material.GetColor("_Color").a)));
 		}
 
