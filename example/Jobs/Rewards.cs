@@ -25,7 +25,10 @@ namespace Example
 
 			GameObject canvas = Host.Inactive("Canvas");
 			GameObject rewardUI = Host.Inactive("RewardUI", canvas.transform);
-			Wire(rewardUI.AddComponent<scpRewardUIController>()).poReward.AddComponent<Animator>();
+			scpRewardUIController rw = Wire(rewardUI.AddComponent<scpRewardUIController>());
+			rw.poReward.AddComponent<Animator>();
+			rw.poSunburst.SetActive(false);	// hidden until a reward is counted
+			rw.ptAnimatedGiftBox.gameObject.SetActive(false);
 			Wire(Host.Inactive("ValuesPanel", canvas.transform).AddComponent<scpOnEnableValues>());
 			scpUIManager ui = canvas.AddComponent<scpUIManager>();
 			ui.gscDailyRewardController = daily;
