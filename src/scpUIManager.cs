@@ -508,7 +508,7 @@ public class scpUIManager : MonoBehaviour
 	private IEnumerator<float> ieShowConsole(string sz_Msg, float f_Delay_s)
 	{
 		Debug.Log(name + " : " + sz_Msg);
-		string szNewLine = "\n" + sz_Msg;
+		string szNewLine = sz_Msg + "\n";
 		if(glszConsoleLines[glszConsoleLines.Count - 1] == szNewLine)
 		{
 			yield return 0.0f;
