@@ -90,6 +90,8 @@ namespace Example
 			Host.Frames(70, 0.05f);
 			Console.WriteLine($"race ended (result): state {kVars.peGameState}, header shown {s.hud["Header"].gameObject.activeSelf}, game buttons shown {s.hud["HolderGameBts"].gameObject.activeSelf}"
 				+ $", reward panel shown {s.ui.poRewardUI.activeSelf}: \"{s.ui.poRewardUI.GetComponentInChildren<UnityEngine.UI.Text>().text}\"");
+			s.buttons["CloseReward"].onClick.Invoke();
+			Console.WriteLine($"button CloseReward: reward panel shown {s.ui.poRewardUI.activeSelf}");
 		}
 	}
 }

@@ -157,9 +157,9 @@ namespace Example
 			ui.puitxScore = score; ui.puitxChrono = chrono; ui.poCharacterSelectBtn = s.hud["CharacterSelectBtn"].gameObject; ui.poRewardUI = reward.gameObject;
 			foreach (var b in new (string, UnityEngine.Events.UnityAction)[] { ("Settings", ui.vBtShowSettings), ("Sound", ui.vToggleSound), ("Music", ui.vToggleMusic),
 				("Rate", ui.vRateApp), ("Facebook", ui.vOpenFacebookPage), ("Twitter", ui.vOpenTwitterPage), ("Click", ui.vButtonClickSound), ("CameraMode", ui.vSwapCameraMode),
-				("CameraPos", ui.vSwapCameraPosition), ("Slide", ui.vSwapSlideBts), ("EndGame", ui.vEndGame), ("Restart", ui.vRestartGame), ("Garage", ui.vSelectCharacter), ("Exit", ui.vMenuExit) })
+				("CameraPos", ui.vSwapCameraPosition), ("Slide", ui.vSwapSlideBts), ("EndGame", ui.vEndGame), ("Restart", ui.vRestartGame), ("Garage", ui.vSelectCharacter), ("Exit", ui.vMenuExit), ("CloseReward", ui.vHideRewardUI) })
 			{
-				Button bt = Node("Bt" + b.Item1, s.hud["HolderGameBts"]).gameObject.AddComponent<Button>();
+				Button bt = Node("Bt" + b.Item1, b.Item1 == "CloseReward" ? reward : s.hud["HolderGameBts"]).gameObject.AddComponent<Button>();
 				bt.onClick.AddListener(b.Item2);
 				s.buttons[b.Item1] = bt;
 			}
