@@ -65,9 +65,9 @@ namespace Example
 			while (!s.curve.pbEnded) Host.Step(0.25f);
 			Host.Frames(2, 0.25f);
 			Console.WriteLine($"t={Time.time:0.00} s collected: slider {s.slider.value}, pfCurve {s.curve.pfCurve}, _Curvature {Curves(s)}, sky {s.plain.material.GetFloat("_Curvature")}");
-			s.slider.value = a.Float("curve", -2.5f);
+			s.factor.vSetCrvFactor(a.Float("curve", -2.5f));
 			Host.Frames(2, 0.25f);
-			Console.WriteLine($"slider moved to {s.slider.value}: _Curvature {Curves(s)}");
+			Console.WriteLine($"vSetCrvFactor({a.Float("curve", -2.5f)}): slider {s.slider.value}, _Curvature {Curves(s)}");
 
 			Console.WriteLine("buildings (front " + s.rows[0].GetComponentInChildren<Renderer>().material.mainTexture.name + "), y of each row:");
 			Button swap = new GameObject("BtBuildings").AddComponent<Button>();

@@ -37,6 +37,9 @@ namespace Example
 			Console.WriteLine("button Restart (same level, scene reloaded):\n" + Report(RaceScene.Current));
 			RaceScene.Current.buttons["EndGame"].onClick.Invoke();
 			Console.WriteLine($"button EndGame: state {kVars.peGameState}, music playing {RaceScene.Current.sound.GetComponent<AudioSource>().isPlaying}");
+			RaceScene.Current.buttons["Exit"].onClick.Invoke();
+			Host.Frames(110, 0.02f);
+			Console.WriteLine($"button Exit: 2.2 s later application quitting {Application.isQuitting}");
 			RaceScene.Current.buttons["Garage"].onClick.Invoke();
 			Host.Frames(110, 0.02f);
 			Console.WriteLine($"button Garage: 2.2 s later scene {SceneManager.GetActiveScene().name} (index {SceneManager.GetActiveScene().buildIndex}), garage built {GameObject.Find("GarageRoot") != null}");
