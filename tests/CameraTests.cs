@@ -36,8 +36,8 @@ public class CameraTests
 		CamerasJob.Scene s = CamerasJob.Build(new Args(new[] { "ahead=5", "driver-fov=70" }));
 		Transform lead = s.Platoon.Leader.transform;
 		PlatoonJob.Drive(s.Platoon, 40f, 3f);
-		Assert.Equal(s.Platoon.Leader.pscSFFr.pfPkmTot + 5f, Rig.Get<float>(s.Pointer, "pfPkTot"), 3);
-		Assert.Equal(s.Platoon.Route.v3GetPathPosTot(Rig.Get<float>(s.Pointer, "pfPkTot")), s.Pointer.transform.position);
+		Assert.Equal(s.Platoon.Leader.pscSFFr.pfPkmTot + 5f, Inspector.Get<float>(s.Pointer, "pfPkTot"), 3);
+		Assert.Equal(s.Platoon.Route.v3GetPathPosTot(Inspector.Get<float>(s.Pointer, "pfPkTot")), s.Pointer.transform.position);
 		Vector3 top = s.Main.WorldToScreenPoint(lead.position);
 		Assert.Equal(640f, top.x, 0);
 		Assert.Equal(360f, top.y, 0);

@@ -9,7 +9,7 @@ using Xunit;
 
 public class MenusTests
 {
-	static InputField Field(scpLevelSelect sel, string name) { return (InputField)MenusKit.Get(sel, "guiifGP" + name); }
+	static InputField Field(scpLevelSelect sel, string name) { return (InputField)Inspector.Get(sel, "guiifGP" + name); }
 
 	[Fact]
 	public void LevelSelectShowsLevelsMovesTheCircleAndResetsThePlayer()

@@ -110,10 +110,10 @@ public class RouteTests
 		scpMPathWalking walker = WalkerJob.Build(new Args(new string[0]));
 		var seen = new List<kWayPoint>();
 		var inside = new HashSet<Collider>();
-		for (int i = 0; i < 2400 && RouteJob.Get<bool>(walker, "gbMove"); i++)
+		for (int i = 0; i < 2400 && Inspector.Get<bool>(walker, "gbMove"); i++)
 		{
 			WalkerJob.Step(walker, 0.05f, inside);
-			kWayPoint now = RouteJob.Get<kWayPoint>(walker, "gxWPCurr");
+			kWayPoint now = Inspector.Get<kWayPoint>(walker, "gxWPCurr");
 			if (seen.Count == 0 || seen[seen.Count - 1] != now) seen.Add(now);
 		}
 		for (int i = 1; i < seen.Count; i++) Assert.Contains(seen[i], seen[i - 1].lkGetConnections());

@@ -41,7 +41,7 @@ public class RunnerAnimatorsTests
 		Assert.Equal("Idle,Wave,Dance", AnimatorsJob.Triggers(ca, s.clips));
 		var logs = new System.Collections.Generic.List<string>();
 		Application.logMessageReceived += (text, stack, type) => logs.Add(text);
-		EffectsKit.Set(s.driver, "giMyAnimation", 3).vRunAnimation();
+		Inspector.Set(s.driver, "giMyAnimation", 3).vRunAnimation();
 		Assert.Contains("IndexOutOfRangeException", Assert.Single(logs));
 	}
 }

@@ -86,7 +86,7 @@ public class SoundScoreConsoleTests
 		scpConsoleGame c = ConsoleJob.Build(new Args(new[] { "min-fps=60" }));
 		Host.Frames(330);	// 5 s of 50 physics steps a second: 50 is below 60
 		Assert.Equal(4, QualitySettings.GetQualityLevel());
-		MenusKit.Set(c, "giMinFPS", 30);	// 50 is above 1.2 x 30
+		Inspector.Set(c, "giMinFPS", 30);	// 50 is above 1.2 x 30
 		Host.Frames(300);
 		Assert.Equal(5, QualitySettings.GetQualityLevel());
 		c.pbShow = true;

@@ -22,7 +22,7 @@ public class SpritesMeshesTests
 		Near(new Vector2(2f / 3f, 0.5f), M(0).GetTextureOffset("_MainTex"));
 		Near(new Vector2(0.5f, 0f), M(1).GetTextureOffset("_MainTex")); // the sign ran once over its 4 cells
 		Assert.Equal(2, SpritesJob.FrameIndex(frames));
-		var textures = (Texture2D[])EffectsKit.Get(frames, "gatxImages");
+		var textures = (Texture2D[])Inspector.Get(frames, "gatxImages");
 		Assert.Equal(new[] { 8, 8, 8, 24 }, textures.Select(t => t.width));
 		Assert.Equal(Color.green, textures[1].GetPixel(0, 0));
 		Near(new Vector2(0.25f, 0f), M(3).GetTextureOffset("_MainTex")); // GIF cell 5 of 4x2: column 1, second row

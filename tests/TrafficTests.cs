@@ -63,9 +63,9 @@ public class TrafficTests
 		PlatoonJob.Scene s = PlatoonJob.Build(new Args(new string[0]), E_MotionType.eDamped, null, false);
 		Assert.Equal(0, s.Cars.childCount);
 		s.Spawner.vStartSpawner(-3, -5f, 0f, 99f, E_MotionType.eCar);
-		Assert.Equal(5f, Rig.Get<float>(s.Spawner, "gfSprElasticity"));
-		Assert.Equal(0, Rig.Get<int>(s.Spawner, "giNObjs"));
-		Assert.Equal(0f, Rig.Get<float>(s.Spawner, "gfCarOffset"));
+		Assert.Equal(5f, Inspector.Get<float>(s.Spawner, "gfSprElasticity"));
+		Assert.Equal(0, Inspector.Get<int>(s.Spawner, "giNObjs"));
+		Assert.Equal(0f, Inspector.Get<float>(s.Spawner, "gfCarOffset"));
 	}
 
 	[Fact]
@@ -74,8 +74,8 @@ public class TrafficTests
 		Host.Reset();
 		SpawnerJob.Scene s = SpawnerJob.Build(new Args(new[] { "mode=eCar", "cars=2", "mass=700" }));
 		Assert.Equal(4, s.Map.transform.childCount);
-		Assert.False(Rig.Get<bool>(s.Map, "gbActive"));
-		Assert.Equal("oObj_002", Rig.Get<Transform>(s.Cam2, "gtTarget").name);
+		Assert.False(Inspector.Get<bool>(s.Map, "gbActive"));
+		Assert.Equal("oObj_002", Inspector.Get<Transform>(s.Cam2, "gtTarget").name);
 		SpawnerJob.Drive(s, 4f, 0.6f, 0.2f);
 		foreach (SpawnerJob.Lane lane in s.Lanes)
 		{
@@ -101,7 +101,7 @@ public class TrafficTests
 		TrafficJamJob.Scene s = TrafficJamJob.Build(new Args(new[] { "coins=12", "cars=3" }));
 		PlatoonJob.Drive(s.Platoon, 40f, 10f);
 		Assert.False(s.Led.gameObject.activeSelf);
-		Assert.Equal("oCar_002", Rig.Get<Transform>(s.Cam2, "gtTarget").name);
+		Assert.Equal("oCar_002", Inspector.Get<Transform>(s.Cam2, "gtTarget").name);
 		Assert.False(kVars.pxTrfInc.bTrfJam);
 		PlatoonJob.Drive(s.Platoon, 0f, 12f);
 		Assert.True(kVars.pxTrfInc.bTrfJam);

@@ -22,10 +22,10 @@ namespace Example
 		{
 			AnimationClip[] clips = a.Str("clips", "Idle,Wave,Dance").Split(',').Select(n => new AnimationClip { name = n }).ToArray();
 			GameObject d = Animated("Driver", clips);
-			var driver = Set(d.AddComponent<scpCharAnimator>(), "giMyAnimation", a.Int("clip", 1));
+			var driver = Inspector.Set(d.AddComponent<scpCharAnimator>(), "giMyAnimation", a.Int("clip", 1));
 			d.SetActive(true);
 			GameObject c = Animated("Dancer", clips);
-			var dancer = Set(c.AddComponent<scpClipAnimator>(), "gascAnimations", clips, "gfDelay_s", a.Float("delay", 1f));
+			var dancer = Inspector.Set(c.AddComponent<scpClipAnimator>(), "gascAnimations", clips, "gfDelay_s", a.Float("delay", 1f));
 			c.SetActive(true);
 			var play = new GameObject("PlayButton").AddComponent<Button>();
 			play.onClick.AddListener(driver.vRunAnimation);
@@ -43,9 +43,9 @@ namespace Example
 				.Do(a.Float("click", 0.5f), () => s.play.onClick.Invoke())
 				.Run(a.Float("seconds", 3.5f), 0.1f)
 				.Print();
-			Console.WriteLine("scpCharAnimator counted " + Get(s.driver, "giAnimations") + " clips in its controller");
+			Console.WriteLine("scpCharAnimator counted " + Inspector.Get(s.driver, "giAnimations") + " clips in its controller");
 			Console.WriteLine("mistake: giMyAnimation " + s.clips.Length + " (out of range) ->");
-			Set(s.driver, "giMyAnimation", s.clips.Length).vRunAnimation();
+			Inspector.Set(s.driver, "giMyAnimation", s.clips.Length).vRunAnimation();
 			Console.WriteLine("mistake: an Animator without a controller ->");
 			Add<scpCharAnimator>("NoController", null);
 		}

@@ -59,21 +59,21 @@ namespace Example
 
 			GameObject ptr = Host.Inactive("Pointer");
 			s.Pointer = ptr.AddComponent<scpPointer>();
-			Rig.Set(s.Pointer, "gscCarJ", s.Platoon.Leader);
-			Rig.Set(s.Pointer, "gfPkOffset", a.Float("ahead", 4f));
+			Inspector.Set(s.Pointer, "gscCarJ", s.Platoon.Leader);
+			Inspector.Set(s.Pointer, "gfPkOffset", a.Float("ahead", 4f));
 			ptr.SetActive(true);
 
 			s.Main = NewCamera("MainCamera", "MainCamera");
 			s.Chase = s.Main.gameObject.AddComponent<scpCameraController>();
-			Rig.Set(s.Chase, "gtTarget", lead);
-			Rig.Set(s.Chase, "gtPointer", ptr.transform);
-			Rig.Set(s.Chase, "gtDriverPos", lead.Find("Driver"));
-			Rig.Set(s.Chase, "gav3Offset", new[] { Vector3.zero, new Vector3(0f, 6f, -12f), new Vector3(0f, 2f, -6f) });
-			Rig.Set(s.Chase, "gv3PosFOV", new Vector3(a.Float("driver-fov", 75f), 0f, 0f));
+			Inspector.Set(s.Chase, "gtTarget", lead);
+			Inspector.Set(s.Chase, "gtPointer", ptr.transform);
+			Inspector.Set(s.Chase, "gtDriverPos", lead.Find("Driver"));
+			Inspector.Set(s.Chase, "gav3Offset", new[] { Vector3.zero, new Vector3(0f, 6f, -12f), new Vector3(0f, 2f, -6f) });
+			Inspector.Set(s.Chase, "gv3PosFOV", new Vector3(a.Float("driver-fov", 75f), 0f, 0f));
 			s.Main.gameObject.AddComponent<scpCamLookPointer>();
 			var orbit = s.Main.gameObject.AddComponent<scpCamRotateAround>();
-			Rig.Set(orbit, "gbDisableAllCams", true);
-			Rig.Set(orbit, "gbDisableAllScripts", true);
+			Inspector.Set(orbit, "gbDisableAllCams", true);
+			Inspector.Set(orbit, "gbDisableAllScripts", true);
 			s.Main.gameObject.SetActive(true);
 			Host.Step(PlatoonJob.Dt);
 			return s;
@@ -115,7 +115,7 @@ namespace Example
 			PlatoonJob.Drive(s.Platoon, kmh, 1f);
 			for (int i = 0; i < 4; i++)
 			{
-				Console.WriteLine("  camera " + kVars.peCamPos + ": at " + Rig.V(s.Main.transform.position) + " fov " + s.Main.fieldOfView + ", pointer pk " + Rig.Get<float>(s.Pointer, "pfPkTot").ToString("0.00")
+				Console.WriteLine("  camera " + kVars.peCamPos + ": at " + Rig.V(s.Main.transform.position) + " fov " + s.Main.fieldOfView + ", pointer pk " + Inspector.Get<float>(s.Pointer, "pfPkTot").ToString("0.00")
 					+ " (leader " + s.Platoon.Leader.pscSFFr.pfPkmTot.ToString("0.00") + ") at " + Rig.V(s.Pointer.transform.position) + ", " + Screen(s.Main, s.Platoon.Leader.transform) + ", " + Screen(s.Main, s.Pointer.transform));
 				s.Chase.vNextMode();
 				PlatoonJob.Drive(s.Platoon, kmh, 1f);
@@ -133,11 +133,11 @@ namespace Example
 			SpawnerJob.Drive(sp, 3f, 0.5f);
 			sp.Map.vSwapActive();
 			Host.Frames(3, PlatoonJob.Dt);
-			Transform player = Rig.Get<Transform>(sp.Map, "gtPlayer");
-			Console.WriteLine("  map on " + Rig.Get<bool>(sp.Map, "gbActive") + " at " + Rig.V(sp.Map.transform.position) + " turned " + Rig.V(sp.Map.transform.eulerAngles) + " over " + player.name + " at " + Rig.V(player.position));
+			Transform player = Inspector.Get<Transform>(sp.Map, "gtPlayer");
+			Console.WriteLine("  map on " + Inspector.Get<bool>(sp.Map, "gbActive") + " at " + Rig.V(sp.Map.transform.position) + " turned " + Rig.V(sp.Map.transform.eulerAngles) + " over " + player.name + " at " + Rig.V(player.position));
 			foreach (SpriteRenderer icon in sp.Map.GetComponentsInChildren<SpriteRenderer>())
 				Console.WriteLine("    icon at " + Rig.V(icon.transform.position) + " size " + icon.transform.localScale.x + " colour " + icon.color);
-			Transform followed = Rig.Get<Transform>(sp.Cam2, "gtTarget");
+			Transform followed = Inspector.Get<Transform>(sp.Cam2, "gtTarget");
 			Console.WriteLine("  2nd camera on " + sp.Cam2.GetComponent<Camera>().enabled + " at " + Rig.V(sp.Cam2.transform.position) + " following " + followed.name + " at " + Rig.V(followed.position) + ", " + Screen(sp.Cam2.GetComponent<Camera>(), followed));
 
 			Host.Reset();

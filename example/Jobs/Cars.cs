@@ -18,14 +18,14 @@ namespace Example
 			go.transform.position = at;
 			var anim = go.AddComponent<scpCarAnimatorCtr>();
 			Animator[] parts = new[] { "Body", "WheelL", "WheelR" }.Select(n => Host.Inactive(name + n, go.transform).AddComponent<Animator>()).ToArray();
-			RouteJob.Set(anim, "gbAnimBody", true);
-			RouteJob.Set(anim, "gscAnimBody", parts[0]);
-			RouteJob.Set(anim, "gascAnimWheels", parts.Skip(1).ToArray());
+			Inspector.Set(anim, "gbAnimBody", true);
+			Inspector.Set(anim, "gscAnimBody", parts[0]);
+			Inspector.Set(anim, "gascAnimWheels", parts.Skip(1).ToArray());
 			T ctrl = go.AddComponent<T>();
-			RouteJob.Set(go.GetComponent<scnDmpFctFllwr>(), "gscAnimator", anim);
-			RouteJob.Set(ctrl, "gscAnimator", anim);
-			RouteJob.Set(ctrl, "gfAcel_ms", acel);
-			RouteJob.Set(ctrl, "gfBrake_ms", brake);
+			Inspector.Set(go.GetComponent<scnDmpFctFllwr>(), "gscAnimator", anim);
+			Inspector.Set(ctrl, "gscAnimator", anim);
+			Inspector.Set(ctrl, "gfAcel_ms", acel);
+			Inspector.Set(ctrl, "gfBrake_ms", brake);
 			return ctrl;
 		}
 
@@ -37,7 +37,7 @@ namespace Example
 			slider.maxValue = a.Float("slider-max", 160f);
 			var car = NewCar<scpWPCarJoystickCtrl>("PlayerCar", route.v3GetWPPos(0), a.Float("acel", 1f), a.Float("brake", 2f));
 			car.GetComponent<scnDmpFctFllwr>().pscRoute = route;
-			RouteJob.Set(car, "gscSpSlider_Kmh", slider);
+			Inspector.Set(car, "gscSpSlider_Kmh", slider);
 			car.gameObject.SetActive(true);
 			return car;
 		}
@@ -88,8 +88,8 @@ namespace Example
 			joystick.stick = new GameObject("Stick").transform;
 			joystick.stick.SetParent(pad.transform, false);
 			var car = NewCar<scpCarJoystickCtrl>("FreeCar", path.v3GetWPPos(0), a.Float("acel", 0.1f), a.Float("brake", 0.1f));
-			RouteJob.Set(car, "gfSpeedCft", a.Float("cft", 0.5f));
-			RouteJob.Set(car, "gscJoystick", joystick);
+			Inspector.Set(car, "gfSpeedCft", a.Float("cft", 0.5f));
+			Inspector.Set(car, "gscJoystick", joystick);
 			car.pscPath = path;
 			car.gameObject.SetActive(true);
 			return car;

@@ -13,9 +13,9 @@ namespace Example
 		{
 			GameObject go = Host.Inactive("DebugConsole");
 			scpConsoleGame c = go.AddComponent<scpConsoleGame>();
-			Set(c, "pacColorQlt", new[] { Color.red, Color.yellow, Color.yellow, Color.green, Color.green, Color.cyan });
-			Set(c, "gbFPS", a.Bool("fps", true));
-			Set(c, "giMinFPS", a.Int("min-fps", 60));
+			Inspector.Set(c, "pacColorQlt", new[] { Color.red, Color.yellow, Color.yellow, Color.green, Color.green, Color.cyan });
+			Inspector.Set(c, "gbFPS", a.Bool("fps", true));
+			Inspector.Set(c, "giMinFPS", a.Int("min-fps", 60));
 			c.poMapMemoryCanvas = Host.Inactive("MemoryMapCanvas");
 			go.SetActive(true);
 			Host.Step(1f / 60f);

@@ -11,25 +11,11 @@ namespace Example
 	{
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-		// Sets serialized fields by name, as the inspector would: Set(c, "field", value, "field2", value2, ...).
-		public static T Set<T>(T target, params object[] pairs)
-		{
-			for (int i = 0; i + 1 < pairs.Length; i += 2) Field(target.GetType(), (string)pairs[i]).SetValue(target, pairs[i + 1]);
-			return target;
-		}
-		// Reads a field the script keeps for itself (a frame list, a counter).
-		public static object Get(object target, string name) { return Field(target.GetType(), name).GetValue(target); }
-		static FieldInfo Field(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType) { FieldInfo f = t.GetField(name, Fields | BindingFlags.DeclaredOnly); if (f != null) return f; }
-			throw new ArgumentException("no field " + name);
-		}
-
 		// A component on a new inactive object, its fields set, then activated (Awake, OnEnable) as a scene load does.
 		public static T Add<T>(string name, Transform parent, params object[] pairs) where T : Component
 		{
 			GameObject go = Host.Inactive(name, parent);
-			T c = Set(go.AddComponent<T>(), pairs);
+			T c = Inspector.Set(go.AddComponent<T>(), pairs);
 			go.SetActive(true);
 			return c;
 		}

@@ -32,7 +32,7 @@ namespace Example
 			manager.SetActive(true);
 			GameObject go = Host.Inactive("CharacterScroller");
 			scpCharacterScroller sc = Wire(go.AddComponent<scpCharacterScroller>());
-			Set(sc, "gscLevel", sel);
+			Inspector.Set(sc, "gscLevel", sel);
 			sc.pv3CenterPoint = new Vector3(0f, 0f, a.Float("center-z", 5f));
 			sc.puibtSelectButon.onClick.AddListener(sc.vSelectButton);
 			go.SetActive(true);
@@ -56,7 +56,7 @@ namespace Example
 			Host.Frames(30);
 		}
 
-		public static GameObject Current(scpCharacterScroller sc) { return (GameObject)Get(sc, "goCurrentCharacter"); }
+		public static GameObject Current(scpCharacterScroller sc) { return (GameObject)Inspector.Get(sc, "goCurrentCharacter"); }
 
 		static string F(float v) { return (Math.Round(v, 2) + 0.0).ToString(); }	// no "-0"
 

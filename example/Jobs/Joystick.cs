@@ -46,8 +46,8 @@ namespace Example
 			s.turretStick.stick = turret.transform.GetChild(0);
 			turret.SetActive(true);
 			GameObject aim = Stick("AimJoystick", s.canvas, overlay ? new Vector2(1130f, 500f) : new Vector2(400f, 200f), size);
-			s.aim = ServicesJobs.Set(aim.AddComponent<scpUIJoystick>(), "gtStick", aim.transform.GetChild(0));
-			ServicesJobs.Set(s.aim, "gbStickRet", a.Bool("aim-return", false));
+			s.aim = Inspector.Set(aim.AddComponent<scpUIJoystick>(), "gtStick", aim.transform.GetChild(0));
+			Inspector.Set(s.aim, "gbStickRet", a.Bool("aim-return", false));
 			var aimSetup = aim.AddComponent<scpUIJoystickAxisSetup>();
 			aimSetup.gszlAxisNameHzt = "AimX";
 			aimSetup.gszlAxisNameVrt = "AimY";

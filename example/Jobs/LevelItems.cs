@@ -14,7 +14,7 @@ namespace Example
 			kLevelControler.plkLevel = null;
 			GameObject go = Host.Inactive("Demo");
 			scpDemo demo = go.AddComponent<scpDemo>();
-			SavesHost.Inspector(demo, "guitxValue", new GameObject("Value").AddComponent<Text>());
+			Inspector.Set(demo, "guitxValue", new GameObject("Value").AddComponent<Text>());
 			go.SetActive(true);
 			SavesHost.Button("Start", demo.vStart);
 			SavesHost.Button("Save", demo.vSave);

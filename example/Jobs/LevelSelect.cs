@@ -42,12 +42,12 @@ namespace Example
 		{
 			GameObject panel = Host.Inactive("LevelPanel");
 			scpShowLevel circle = Wire(Host.Inactive("LevelCircle", panel.transform).AddComponent<scpShowLevel>());
-			Set(circle, "geEffDriver", (E_EfficiencyLvl)a.Int("driver", 1));
-			Set(circle, "gfSpNeedle", a.Float("needle-speed", 1f));
+			Inspector.Set(circle, "geEffDriver", (E_EfficiencyLvl)a.Int("driver", 1));
+			Inspector.Set(circle, "gfSpNeedle", a.Float("needle-speed", 1f));
 			circle.gameObject.SetActive(true);
 			scpLevelSelect sel = Wire(panel.AddComponent<scpLevelSelect>());
-			Set(sel, "gscLevelCircle", circle);
-			Set(sel, "gszYoutube", a.Str("video", "https://video.example.test/watch?v=traffic"));
+			Inspector.Set(sel, "gscLevelCircle", circle);
+			Inspector.Set(sel, "gszYoutube", a.Str("video", "https://video.example.test/watch?v=traffic"));
 			Btn("BtRead", panel.transform, sel.vGameParamRead);
 			Btn("BtNext", panel.transform, sel.vGPNext);
 			Btn("BtPrev", panel.transform, sel.vGPPrev);
@@ -72,16 +72,16 @@ namespace Example
 		static string Shown(scpLevelSelect sel)
 		{
 			return string.Join(" ", new[] { "Id", "EffLevel", "CarType", "NCars", "NStEvents", "RoadCurveLimits", "DstStEvs", "DstTrigger", "CicleDN" }
-				.Select(f => f + "=" + ((InputField)Get(sel, "guiifGP" + f)).text));
+				.Select(f => f + "=" + ((InputField)Inspector.Get(sel, "guiifGP" + f)).text));
 		}
-		public static float Needle(scpLevelSelect sel, string needle) { return (float)Math.Round(((RectTransform)Get(Get(sel, "gscLevelCircle"), needle)).eulerAngles.z, 1); }
+		public static float Needle(scpLevelSelect sel, string needle) { return (float)Math.Round(((RectTransform)Inspector.Get(Inspector.Get(sel, "gscLevelCircle"), needle)).eulerAngles.z, 1); }
 
 		[Job("level-select")]
 		static void Run(Args a)
 		{
 			scpLevelSelect sel = Build(a);
 			Console.WriteLine("levels loaded from the save by Awake: " + kGmParamsCtrlr.piLevels);
-			var id = (InputField)Get(sel, "guiifGPId");
+			var id = (InputField)Inspector.Get(sel, "guiifGPId");
 			id.text = a.Str("id", "2");
 			Click("BtRead");
 			Console.WriteLine("read id " + a.Str("id", "2") + ": level " + kGmParamsCtrlr.piLevelCurr + " shown: " + Shown(sel));
@@ -91,7 +91,7 @@ namespace Example
 				Host.Frames(a.Int("frames", 180));
 				Console.WriteLine(bt + ": level " + kGmParamsCtrlr.piLevelCurr + ", id field " + id.text + ", needles after " + a.Int("frames", 180) + " frames: level " + Needle(sel, "guirtNeedleLevel") + " driver " + Needle(sel, "guirtNeedle") + " (z angles)");
 			}
-			Image credits = (Image)Get(sel, "guiimCredits");
+			Image credits = (Image)Inspector.Get(sel, "guiimCredits");
 			Click("BtCredits");
 			Console.WriteLine("credits shown: " + credits.gameObject.activeSelf);
 			Click("BtCredits");
@@ -108,7 +108,7 @@ namespace Example
 			sel = UnityEngine.Object.FindObjectOfType<scpLevelSelect>();
 			string past = a.Str("bad-id", (kGmParamsCtrlr.piLevels + 5).ToString());
 			Console.WriteLine("mistake: id " + past + " is past the last level ->");
-			((InputField)Get(sel, "guiifGPId")).text = past;
+			((InputField)Inspector.Get(sel, "guiifGPId")).text = past;
 			Click("BtRead");
 			Console.WriteLine("  level " + kGmParamsCtrlr.piLevelCurr + " shown: " + Shown(sel));
 		}

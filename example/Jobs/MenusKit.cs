@@ -13,14 +13,6 @@ namespace Example
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		static readonly Type[] uiTypes = { typeof(Text), typeof(Image), typeof(Button), typeof(InputField), typeof(RectTransform), typeof(GameObject), typeof(Transform) };
 
-		static FieldInfo Field(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType) { FieldInfo f = t.GetField(name, Fields | BindingFlags.DeclaredOnly); if (f != null) return f; }
-			throw new ArgumentException("no field " + name);
-		}
-		// Sets a field as the inspector would.
-		public static T Set<T>(T target, string field, object value) { Field(target.GetType(), field).SetValue(target, value); return target; }
-		public static object Get(object target, string field) { return Field(target.GetType(), field).GetValue(target); }
 		// A private constant of a src class (a PlayerPrefs key).
 		public static string Key(Type t, string name) { return (string)t.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
 

@@ -12,12 +12,12 @@ namespace Example
 		public static GameObject[] Build(Args a)
 		{
 			GameObject grid = Host.Inactive("Grid"), sea = Host.Inactive("Sea"), seaCr = Host.Inactive("SeaCr"), map = Host.Inactive("Map");
-			Set(grid.AddComponent<scpMeshGenerator>(), "giDimension", a.Int("n", 2), "gbIsTerrain", a.Bool("terrain", true), "gfTerrainPower", a.Float("power", 3f), "gfScale", a.Float("scale", 1f));
-			foreach (GameObject s in new[] { sea, seaCr }) Set(s.AddComponent<scpMeshGeneratorXZ>(), "giDimensionX", a.Int("x", 2), "giDimensionZ", a.Int("z", 4));
-			Set(sea.AddComponent<scpPerlinWaves>(), "gfPerlinPower", a.Float("perlin", 0.2f), "gfSinePower", a.Float("sine", 0.05f));
-			Set(seaCr.AddComponent<scpPerlinWavesCr>(), "gfPerlinPower", a.Float("perlin", 0.2f), "gfSinePower", a.Float("sine", 0.05f), "gfDelay_s", a.Float("delay", 0.1f));
+			Inspector.Set(grid.AddComponent<scpMeshGenerator>(), "giDimension", a.Int("n", 2), "gbIsTerrain", a.Bool("terrain", true), "gfTerrainPower", a.Float("power", 3f), "gfScale", a.Float("scale", 1f));
+			foreach (GameObject s in new[] { sea, seaCr }) Inspector.Set(s.AddComponent<scpMeshGeneratorXZ>(), "giDimensionX", a.Int("x", 2), "giDimensionZ", a.Int("z", 4));
+			Inspector.Set(sea.AddComponent<scpPerlinWaves>(), "gfPerlinPower", a.Float("perlin", 0.2f), "gfSinePower", a.Float("sine", 0.05f));
+			Inspector.Set(seaCr.AddComponent<scpPerlinWavesCr>(), "gfPerlinPower", a.Float("perlin", 0.2f), "gfSinePower", a.Float("sine", 0.05f), "gfDelay_s", a.Float("delay", 0.1f));
 			map.transform.position = new Vector3(a.Float("map-x", 0f), 0f, 0f);
-			Set(map.AddComponent<scpTileMap>(), "gtxImage", Filled("tiles", 2, 2, (x, y) => Color.gray), "pfTileWidth", a.Float("tile", 1f));
+			Inspector.Set(map.AddComponent<scpTileMap>(), "gtxImage", Filled("tiles", 2, 2, (x, y) => Color.gray), "pfTileWidth", a.Float("tile", 1f));
 			var all = new[] { grid, sea, seaCr, map };
 			foreach (GameObject go in all) go.SetActive(true);
 			return all;
@@ -44,11 +44,11 @@ namespace Example
 				.Print();
 
 			o[3].SendMessage("OnDrawGizmosSelected"); // the editor draws the selected map's gizmos
-			GameObject plane = (GameObject)Get(o[3].GetComponent<scpTileMap>(), "goPlane");
+			GameObject plane = (GameObject)Inspector.Get(o[3].GetComponent<scpTileMap>(), "goPlane");
 			Renderer r = plane.GetComponent<Renderer>();
 			Console.WriteLine("scpTileMap plane at " + plane.transform.position + ", rotation " + plane.transform.eulerAngles + ", scale " + plane.transform.localScale + ", material " + r.sharedMaterial.name + " (" + r.sharedMaterial.shader.name + ", " + r.sharedMaterial.mainTexture.name + ")");
 			o[3].SendMessage("OnDrawGizmosSelected");
-			Console.WriteLine("drawn again: planes in the scene " + Host.Objects().Count(g => g.name == "Plane") + ", same plane: " + (Get(o[3].GetComponent<scpTileMap>(), "goPlane") == (object)plane));
+			Console.WriteLine("drawn again: planes in the scene " + Host.Objects().Count(g => g.name == "Plane") + ", same plane: " + (Inspector.Get(o[3].GetComponent<scpTileMap>(), "goPlane") == (object)plane));
 		}
 	}
 }

@@ -14,17 +14,6 @@ namespace Example
 	// What an inspector does: private [SerializeField]s set by name; plus the traffic scenes' parts.
 	public static class Rig
 	{
-		public static T Set<T>(T o, string field, object v)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(o, v); return o; }
-			}
-			throw new ArgumentException(o.GetType().Name + " has no field " + field);
-		}
-		public static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o); }
-
 		public static GameObject Child(Transform parent, string name, Vector3 local, string tag = "Untagged")
 		{
 			var go = new GameObject(name) { tag = tag };
@@ -53,8 +42,8 @@ namespace Example
 		{
 			GameObject go = Host.Inactive("Route" + ring[0].piSerial);
 			var route = go.AddComponent<scpWPRoute>();
-			Set(route, "gtHolderWP", Child(go.transform, "Line", Vector3.zero).transform);
-			Set(route, "glkWpNoRoute", new List<kVarsWP.X_NoRoute> { new kVarsWP.X_NoRoute { iSerialPrev = -1, iSerialNode = ring[0].piSerial, iSerialNext = ring.Last().piSerial } });
+			Inspector.Set(route, "gtHolderWP", Child(go.transform, "Line", Vector3.zero).transform);
+			Inspector.Set(route, "glkWpNoRoute", new List<kVarsWP.X_NoRoute> { new kVarsWP.X_NoRoute { iSerialPrev = -1, iSerialNode = ring[0].piSerial, iSerialNext = ring.Last().piSerial } });
 			route.pkWPStart = ring[0];
 			go.SetActive(true);
 			route.vCreateRouteLength(length);
@@ -68,8 +57,8 @@ namespace Example
 			body.AddComponent<BoxCollider>();
 			body.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
 			var anim = car.AddComponent<scpCarAnimatorCtr>();
-			Set(anim, "gscAnimBody", body.AddComponent<Animator>());
-			Set(anim, "gascAnimWheels", new[] { Child(car.transform, "Wheels", Vector3.zero).AddComponent<Animator>() });
+			Inspector.Set(anim, "gscAnimBody", body.AddComponent<Animator>());
+			Inspector.Set(anim, "gascAnimWheels", new[] { Child(car.transform, "Wheels", Vector3.zero).AddComponent<Animator>() });
 			Child(car.transform, "PtIni", new Vector3(0f, 0f, -2f), kVars.SZ_tgPtIni);
 			Child(car.transform, "PtEnd", new Vector3(0f, 0f, 2f), kVars.SZ_tgPtEnd);
 			Child(car.transform, "Driver", new Vector3(0f, 1.2f, 0.3f));
@@ -88,13 +77,13 @@ namespace Example
 		{
 			GameObject car = Prefab("Car");
 			scpCarAnimatorCtr anim = Car(car);
-			Set(car.AddComponent<scnDmpFctFllwr>(), "gscAnimator", anim);
+			Inspector.Set(car.AddComponent<scnDmpFctFllwr>(), "gscAnimator", anim);
 			var skins = car.AddComponent<scpCarSetSkin>();
 			Func<string, Texture2D> tex = n => new Texture2D(4, 4) { name = n };
-			Set(skins, "gscRndr", car.GetComponentInChildren<MeshRenderer>(true));
-			Set(skins, "gatxSkins", new[] { tex("blue"), tex("white"), tex("black") });
-			Set(skins, "gatxSkinsTL", new[] { tex("TL-green"), tex("TL-yellow"), tex("TL-red") });
-			Set(skins, "giSkinId", skin);
+			Inspector.Set(skins, "gscRndr", car.GetComponentInChildren<MeshRenderer>(true));
+			Inspector.Set(skins, "gatxSkins", new[] { tex("blue"), tex("white"), tex("black") });
+			Inspector.Set(skins, "gatxSkinsTL", new[] { tex("TL-green"), tex("TL-yellow"), tex("TL-red") });
+			Inspector.Set(skins, "giSkinId", skin);
 			if (bodyCollisions) car.transform.Find("Body").gameObject.AddComponent<scpCarCollisions>();
 			else { car.AddComponent<BoxCollider>(); car.AddComponent<scpCarColls>(); }
 			return car;
@@ -139,25 +128,25 @@ namespace Example
 			s.Leader = lead.AddComponent<scpWPCarJoystickCtrl>();
 			s.Leader.pscSFFr = lead.GetComponent<scnDmpFctFllwr>();
 			s.Leader.pscSFFr.pscRoute = s.Route;
-			Rig.Set(s.Leader.pscSFFr, "gscAnimator", anim);
-			Rig.Set(s.Leader, "gscAnimator", anim);
-			Rig.Set(s.Leader, "gscSpSlider_Kmh", s.Speed = Rig.Slider("SpeedSlider", kVars.I_SpeedMax_Kmh));
+			Inspector.Set(s.Leader.pscSFFr, "gscAnimator", anim);
+			Inspector.Set(s.Leader, "gscAnimator", anim);
+			Inspector.Set(s.Leader, "gscSpSlider_Kmh", s.Speed = Rig.Slider("SpeedSlider", kVars.I_SpeedMax_Kmh));
 			lead.SetActive(true);
 
 			GameObject trigger = Host.Inactive("StEvTrigger"); // the street events' trigger, off until a race runs
 			GameObject sp = Host.Inactive("Spawner");
 			s.Spawner = sp.AddComponent<scpWPSpawner>();
-			Rig.Set(s.Spawner, "gtTarget", target ? lead.transform : null);
-			Rig.Set(s.Spawner, "gtHolderObjs", s.Cars = new GameObject("Cars").transform);
-			Rig.Set(s.Spawner, "goPrefabObj", Rig.FollowerPrefab(a.Int("skin", -1), true));
-			Rig.Set(s.Spawner, "gtHolderSpr", s.Springs = new GameObject("Springs").transform);
+			Inspector.Set(s.Spawner, "gtTarget", target ? lead.transform : null);
+			Inspector.Set(s.Spawner, "gtHolderObjs", s.Cars = new GameObject("Cars").transform);
+			Inspector.Set(s.Spawner, "goPrefabObj", Rig.FollowerPrefab(a.Int("skin", -1), true));
+			Inspector.Set(s.Spawner, "gtHolderSpr", s.Springs = new GameObject("Springs").transform);
 			GameObject spring = Rig.Prefab("Spring");
 			spring.AddComponent<scpSpringWD>();
-			Rig.Set(s.Spawner, "goPrefabSpr", spring);
-			Rig.Set(s.Spawner, "gscPath", s.Route);
-			Rig.Set(s.Spawner, "gscSpScreen", split);
-			Rig.Set(s.Spawner, "gscTrEnter", Rig.Set(trigger.AddComponent<scpStEvTrigger>(), "gscPath", s.Route));
-			Rig.Set(s.Spawner, "gv3Translate", new Vector3(0f, 0f, a.Float("gap", 8f)));
+			Inspector.Set(s.Spawner, "goPrefabSpr", spring);
+			Inspector.Set(s.Spawner, "gscPath", s.Route);
+			Inspector.Set(s.Spawner, "gscSpScreen", split);
+			Inspector.Set(s.Spawner, "gscTrEnter", Inspector.Set(trigger.AddComponent<scpStEvTrigger>(), "gscPath", s.Route));
+			Inspector.Set(s.Spawner, "gv3Translate", new Vector3(0f, 0f, a.Float("gap", 8f)));
 			sp.SetActive(true);
 			Host.Step(Dt);
 			kGameParams lvl = kGmParamsCtrlr.kCurr();

@@ -33,8 +33,8 @@ namespace Example
 			scpUIManager ui = canvas.AddComponent<scpUIManager>();
 			ui.gscDailyRewardController = daily;
 			ui.poRewardUI = rewardUI;
-			Set(ui, "gscJoystick", Host.Inactive("Joystick", canvas.transform).AddComponent<UIJoystick>());
-			Set(ui, "gscCam", new GameObject("Camera").AddComponent<Camera>());
+			Inspector.Set(ui, "gscJoystick", Host.Inactive("Joystick", canvas.transform).AddComponent<UIJoystick>());
+			Inspector.Set(ui, "gscCam", new GameObject("Camera").AddComponent<Camera>());
 			Wire(ui).puitxScore.gameObject.AddComponent<Animator>();
 			Btn("BtDailyReward", canvas.transform, ui.vGrabDailyReward);
 			canvas.SetActive(true);

@@ -10,19 +10,6 @@ namespace Example
 {
 	public static class RouteJob
 	{
-		// Sets a serialized field, private ones too, as the inspector does; Get reads one back as the inspector shows it.
-		public static void Set(object o, string field, object value) { Field(o, field).SetValue(o, value); }
-		public static T Get<T>(object o, string field) { return (T)Field(o, field).GetValue(o); }
-		static FieldInfo Field(object o, string field)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f;
-			}
-			throw new MissingFieldException(o.GetType().Name, field);
-		}
-
 		// Waypoints tagged "Waypoint" with trigger boxes, made in serial order (src finds them by tag and indexes them by serial):
 		// a cols x rows grid of two-way links, then one dead-end waypoint whose only link leads back to serial 0.
 		public static List<kWayPoint> Waypoints(Transform parent, int cols, int rows, float spacing)
@@ -51,9 +38,9 @@ namespace Example
 			GameObject go = Host.Inactive(name);
 			go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard")) { name = name + "Mat" };
 			var route = go.AddComponent<scpWPRoute>();
-			Set(route, "gtHolderWP", new GameObject(name + "Line").transform);
-			Set(route, "gv3Offset", offset);
-			Set(route, "glkWpNoRoute", noRoutes.ToList());
+			Inspector.Set(route, "gtHolderWP", new GameObject(name + "Line").transform);
+			Inspector.Set(route, "gv3Offset", offset);
+			Inspector.Set(route, "glkWpNoRoute", noRoutes.ToList());
 			go.SetActive(true);
 			return route;
 		}
@@ -122,7 +109,7 @@ namespace Example
 		{
 			GameObject go = Host.Inactive("Path");
 			var path = go.AddComponent<scpPath>();
-			Set(path, "gv3Offset", V3(a.Str("offset", "0,0,0")));
+			Inspector.Set(path, "gv3Offset", V3(a.Str("offset", "0,0,0")));
 			go.SetActive(true);
 			foreach (string p in a.Str("points", "0,0,0;100,0,0;100,0,150;-50,0,150").Split(';')) path.vAddWP(V3(p));
 			return path;

@@ -26,7 +26,7 @@ namespace Example
 			go.transform.position = at;
 			go.AddComponent<MeshRenderer>();
 			go.AddComponent<BoxCollider>().isTrigger = true;
-			T c = Set(go.AddComponent<T>(), pairs);
+			T c = Inspector.Set(go.AddComponent<T>(), pairs);
 			go.SetActive(true);
 			return c;
 		}
@@ -53,7 +53,7 @@ namespace Example
 			GameObject body = Host.Inactive("Body", player.transform);
 			body.AddComponent<MeshFilter>(); body.AddComponent<MeshRenderer>(); body.AddComponent<Rigidbody>().isKinematic = true;
 			body.SetActive(true);
-			var pc = Set(player.AddComponent<scpPlayerController>(), "poPlayerChild", body, "pfMovingSpeed", a.Float("speed", 4f), "pv3Dir", Vector3.right);
+			var pc = Inspector.Set(player.AddComponent<scpPlayerController>(), "poPlayerChild", body, "pfMovingSpeed", a.Float("speed", 4f), "pv3Dir", Vector3.right);
 			player.SetActive(true);
 
 			foreach (float x in a.Str("gold", "0,3,6,12").Split(',').Select(float.Parse)) At<scpGoldController>("Gold" + x, new Vector3(x, 0f, 0f));
@@ -97,7 +97,7 @@ namespace Example
 				.Each(Contacts(pc.GetComponent<Collider>()))
 				.Run(a.Float("seconds", 4f), 0.05f)
 				.Print();
-			Console.WriteLine("player body: mesh " + body.GetComponent<MeshFilter>().sharedMesh.name + ", material " + body.GetComponent<Renderer>().sharedMaterial.name + ", length " + Get(pc, "gfPlayerScaleZ") + "; stopped at x " + pc.transform.position.x.ToString("0.00") + " after the crash at " + crash + " s");
+			Console.WriteLine("player body: mesh " + body.GetComponent<MeshFilter>().sharedMesh.name + ", material " + body.GetComponent<Renderer>().sharedMaterial.name + ", length " + Inspector.Get(pc, "gfPlayerScaleZ") + "; stopped at x " + pc.transform.position.x.ToString("0.00") + " after the crash at " + crash + " s");
 			Transform g12 = GameObject.Find("Gold12").transform;
 			Console.WriteLine("Gold12 (not reached): height " + g12.position.y.ToString("0.00") + ", turned " + g12.eulerAngles.y.ToString("0") + " deg");
 			Console.WriteLine("(Gold0 lay at the start: touched before the race, it reset the level's coins to 0 and stayed)");

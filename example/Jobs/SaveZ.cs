@@ -22,12 +22,6 @@ namespace Example
 
 		public static void Click(string name) { GameObject.Find(name).GetComponent<Button>().onClick.Invoke(); }
 
-		// A private [SerializeField] set as the inspector sets it.
-		public static void Inspector(object component, string field, object value)
-		{
-			component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(component, value);
-		}
-
 		public static string Stored(string key) { return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key) : "(no key)"; }
 
 		// The lines src logs while `act` runs.

@@ -10,28 +10,17 @@ namespace Example
 {
 	public static class ServicesJobs
 	{
-		// What the inspector does: sets a serialized field, private ones too.
-		public static T Set<T>(T target, string field, object value)
-		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return target; }
-			}
-			throw new ArgumentException("no field " + field + " in " + target.GetType().Name);
-		}
-
 		// The ads object: scpActivateAds (its EasyGoogleMobileAds field left empty) and the interstitial.
 		public static GameObject BuildAds(Args a, string type = null)
 		{
 			GameObject ads = Host.Inactive("Ads");
 			var activate = ads.AddComponent<scpActivateAds>();
-			Set(activate, "geAdsType", Enum.TryParse(type ?? a.Str("type", "ePub"), out scpActivateAds.E_AdsType t) ? t : scpActivateAds.E_AdsType.ePub);
-			Set(activate, "gfDelay_s", a.Float("ads-delay", 10f));
+			Inspector.Set(activate, "geAdsType", Enum.TryParse(type ?? a.Str("type", "ePub"), out scpActivateAds.E_AdsType t) ? t : scpActivateAds.E_AdsType.ePub);
+			Inspector.Set(activate, "gfDelay_s", a.Float("ads-delay", 10f));
 			var inter = ads.AddComponent<scpAdsIntersticial>();
-			Set(inter, "gaszTestDevicesId", a.Str("devices", "TEST-DEVICE-1,TEST-DEVICE-2").Split(','));
-			Set(inter, "gfDelay_s", a.Float("show-delay", 5f));
-			Set(inter, "gszAdUnitId", a.Str("unit", "ca-app-pub-0000000000/1111111111"));
+			Inspector.Set(inter, "gaszTestDevicesId", a.Str("devices", "TEST-DEVICE-1,TEST-DEVICE-2").Split(','));
+			Inspector.Set(inter, "gfDelay_s", a.Float("show-delay", 5f));
+			Inspector.Set(inter, "gszAdUnitId", a.Str("unit", "ca-app-pub-0000000000/1111111111"));
 			ads.SetActive(true);
 			return ads;
 		}
@@ -61,8 +50,8 @@ namespace Example
 		{
 			GameObject go = Host.Inactive("Store");
 			var store = go.AddComponent<scpMyStoreClass>();
-			Set(store, "gszAppName", a.Str("app", "i_hate_traffic_jams"));
-			Set(store, "gszPublicKey", a.Str("key", "TEST-PUBLIC-KEY"));
+			Inspector.Set(store, "gszAppName", a.Str("app", "i_hate_traffic_jams"));
+			Inspector.Set(store, "gszPublicKey", a.Str("key", "TEST-PUBLIC-KEY"));
 			return store;
 		}
 
@@ -106,7 +95,7 @@ namespace Example
 			services.AddComponent<scpScoreReporter>().pszLeaderboardName = a.Str("leaderboard", "Score");
 			services.AddComponent<scpScreenshotSharer>().shareMessage = a.Str("message", "I scored [score] in Traffic Race!");
 			services.SetActive(true);
-			Set(new GameObject("Banner").AddComponent<scpAutoFade>(), "gfDelay_s", a.Float("fade", 2f));
+			Inspector.Set(new GameObject("Banner").AddComponent<scpAutoFade>(), "gfDelay_s", a.Float("fade", 2f));
 			new GameObject("Enemy").AddComponent<scpEnemyActions>();
 			new GameObject("Skins").AddComponent<scpSkins>();
 			GameObject next = new GameObject("NextCarTrigger");

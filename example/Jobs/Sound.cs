@@ -17,7 +17,7 @@ namespace Example
 			scpSoundManager m = go.AddComponent<scpSoundManager>();
 			float len = a.Float("clip", 0.5f);
 			foreach (string k in new[] { "pkButton", "pkCoin", "pkPlace", "pkPlaceUp", "pkGameOver", "pkTick", "pkRewarded" })
-				((scpSoundManager.K_Sound)Get(m, k)).pxClip = Host.MakeAudioClip(k.Substring(2).ToLowerInvariant(), len);
+				((scpSoundManager.K_Sound)Inspector.Get(m, k)).pxClip = Host.MakeAudioClip(k.Substring(2).ToLowerInvariant(), len);
 			m.pkBackground.pxClip = Host.MakeAudioClip("music", 30f);
 			m.piMaxSimultaneousSounds = a.Int("max", 7);
 			Btn("BtMute", go.transform, m.vToggleMute);

@@ -44,31 +44,31 @@ namespace Example
 			GameObject lead = Host.Inactive("Lead" + l);
 			scpCarAnimatorCtr anim = Rig.Car(lead);
 			lane.Leader = lead.AddComponent<scpCarJoystickCtrl>();
-			Rig.Set(lane.Leader, "gscJoystick", lane.Stick);
-			Rig.Set(lane.Leader, "gscAnimator", anim);
+			Inspector.Set(lane.Leader, "gscJoystick", lane.Stick);
+			Inspector.Set(lane.Leader, "gscAnimator", anim);
 			lane.Leader.pscPath = path;
 			scnDmpFctFllwr dmp = lead.GetComponent<scnDmpFctFllwr>();
 			dmp.pscRoute = route;
-			Rig.Set(dmp, "gscAnimator", anim);
+			Inspector.Set(dmp, "gscAnimator", anim);
 			lead.SetActive(true);
-			if (l == 0) Rig.Set(s.Map, "gtPlayer", lead.transform);
+			if (l == 0) Inspector.Set(s.Map, "gtPlayer", lead.transform);
 
 			GameObject sp = Host.Inactive("Spawner" + l);
 			lane.Spawner = sp.AddComponent<scpSpawner>();
-			Rig.Set(lane.Spawner, "giLane", l);
-			Rig.Set(lane.Spawner, "gtTarget", lead.transform);
-			Rig.Set(lane.Spawner, "gtHolderObjs", lane.Cars = new GameObject("Cars" + l).transform);
-			Rig.Set(lane.Spawner, "goPrefabObj", Rig.FollowerPrefab(l, false));
-			Rig.Set(lane.Spawner, "gtHolderSpr", lane.Springs = new GameObject("Springs" + l).transform);
+			Inspector.Set(lane.Spawner, "giLane", l);
+			Inspector.Set(lane.Spawner, "gtTarget", lead.transform);
+			Inspector.Set(lane.Spawner, "gtHolderObjs", lane.Cars = new GameObject("Cars" + l).transform);
+			Inspector.Set(lane.Spawner, "goPrefabObj", Rig.FollowerPrefab(l, false));
+			Inspector.Set(lane.Spawner, "gtHolderSpr", lane.Springs = new GameObject("Springs" + l).transform);
 			GameObject spring = Rig.Prefab("Spring" + l);
 			spring.AddComponent<scpMultiLine>();
-			Rig.Set(lane.Spawner, "goPrefabSpr", spring);
-			Rig.Set(lane.Spawner, "gv3Translate", new Vector3(0f, 0f, a.Float("gap", 8f)));
-			Rig.Set(lane.Spawner, "gscPath", route);
-			Rig.Set(lane.Spawner, "gscMiniMap", s.Map);
-			Rig.Set(lane.Spawner, "gsc2ndCam", s.Cam2);
-			Rig.Set(lane.Spawner, "gscSpScreen", split);
-			Rig.Set(lane.Spawner, "gfRBMass", a.Float("mass", 900f));
+			Inspector.Set(lane.Spawner, "goPrefabSpr", spring);
+			Inspector.Set(lane.Spawner, "gv3Translate", new Vector3(0f, 0f, a.Float("gap", 8f)));
+			Inspector.Set(lane.Spawner, "gscPath", route);
+			Inspector.Set(lane.Spawner, "gscMiniMap", s.Map);
+			Inspector.Set(lane.Spawner, "gsc2ndCam", s.Cam2);
+			Inspector.Set(lane.Spawner, "gscSpScreen", split);
+			Inspector.Set(lane.Spawner, "gfRBMass", a.Float("mass", 900f));
 			sp.SetActive(true);
 			return lane;
 		}
@@ -83,16 +83,16 @@ namespace Example
 			GameObject canvas = new GameObject("Canvas", typeof(Canvas));
 			GameObject map = Host.Inactive("MiniMap");
 			s.Map = map.AddComponent<scpMiniMap>();
-			Rig.Set(s.Map, "gtCanvas", Rig.Child(canvas.transform, "MiniMapView", Vector3.zero).transform);
+			Inspector.Set(s.Map, "gtCanvas", Rig.Child(canvas.transform, "MiniMapView", Vector3.zero).transform);
 			GameObject icon = Rig.Prefab("Icon");
 			icon.AddComponent<SpriteRenderer>();
-			Rig.Set(s.Map, "goIcon2dObject", icon);
-			Rig.Set(s.Map, "gxEnemyIcon", Sprite.Create(new Texture2D(8, 8), new Rect(0f, 0f, 8f, 8f), new Vector2(4f, 4f)));
-			Rig.Set(s.Map, "gfIconRadius", a.Float("map-radius", 30f));
+			Inspector.Set(s.Map, "goIcon2dObject", icon);
+			Inspector.Set(s.Map, "gxEnemyIcon", Sprite.Create(new Texture2D(8, 8), new Rect(0f, 0f, 8f, 8f), new Vector2(4f, 4f)));
+			Inspector.Set(s.Map, "gfIconRadius", a.Float("map-radius", 30f));
 			map.SetActive(true);
 			GameObject cam = Host.Inactive("Cam2");
 			cam.AddComponent<Camera>();
-			s.Cam2 = Rig.Set(cam.AddComponent<scpSmoothLookAt>(), "gv3Offset", new Vector3(0f, 6f, -10f));
+			s.Cam2 = Inspector.Set(cam.AddComponent<scpSmoothLookAt>(), "gv3Offset", new Vector3(0f, 6f, -10f));
 			cam.SetActive(true);
 			for (int l = 0; l < a.Int("lanes", 2); l++) s.Lanes.Add(BuildLane(s, a, l, canvas.transform, split));
 			Host.Step(PlatoonJob.Dt);
@@ -121,7 +121,7 @@ namespace Example
 			foreach (Lane lane in s.Lanes)
 			{
 				kCarValues ahead = lane.Leader;
-				Console.WriteLine("    lane " + Rig.Get<int>(lane.Spawner, "giLane") + ", stick vertical " + lane.Stick.vertical.ToString("0.00") + ":");
+				Console.WriteLine("    lane " + Inspector.Get<int>(lane.Spawner, "giLane") + ", stick vertical " + lane.Stick.vertical.ToString("0.00") + ":");
 				foreach (kCarValues c in new[] { ahead }.Concat(lane.Cars.GetComponentsInChildren<scnDmpFctFllwr>()))
 				{
 					Console.WriteLine("      " + c.name + " pk " + c.pfPkmTot.ToString("0.00") + " wp " + c.piWPCurr + " speed " + (c.pfDeltaSpeed_ms * kVars.F_ms2Kmh).ToString("0.0") + " km/h at " + Rig.V(c.transform.position)
@@ -137,7 +137,7 @@ namespace Example
 		static void Run(Args a)
 		{
 			Scene s = Build(a);
-			Console.WriteLine("kVars.peMode " + kVars.peMode + ", stop flags " + kVars.pabCarsStopN.Length + ", minimap icons " + s.Map.transform.childCount + " (map on: " + Rig.Get<bool>(s.Map, "gbActive") + "), 2nd cam on " + Rig.Get<Transform>(s.Cam2, "gtTarget").name);
+			Console.WriteLine("kVars.peMode " + kVars.peMode + ", stop flags " + kVars.pabCarsStopN.Length + ", minimap icons " + s.Map.transform.childCount + " (map on: " + Inspector.Get<bool>(s.Map, "gbActive") + "), 2nd cam on " + Inspector.Get<Transform>(s.Cam2, "gtTarget").name);
 			var rb = s.Lanes[0].Cars.GetComponentsInChildren<Rigidbody>();
 			Console.WriteLine("cars' rigidbodies: mass " + string.Join(",", rb.Select(r => r.mass)) + ", kinematic " + rb.All(r => r.isKinematic) + ", detect collisions " + rb.All(r => r.detectCollisions)
 				+ ", triggers " + rb.All(r => r.GetComponent<BoxCollider>().isTrigger));
@@ -159,7 +159,7 @@ namespace Example
 			Host.Reset();
 			Console.WriteLine("mistake: no cars (cars=-2) ->");
 			s = Build(new Args(new[] { "cars=-2", "lanes=1" }));
-			Console.WriteLine("  cars " + s.Lanes[0].Cars.childCount + ", stop flags " + kVars.pabCarsStopN.Length + ", 2nd cam target " + (Rig.Get<Transform>(s.Cam2, "gtTarget") == null ? "none" : "set"));
+			Console.WriteLine("  cars " + s.Lanes[0].Cars.childCount + ", stop flags " + kVars.pabCarsStopN.Length + ", 2nd cam target " + (Inspector.Get<Transform>(s.Cam2, "gtTarget") == null ? "none" : "set"));
 		}
 	}
 }

@@ -23,9 +23,9 @@ namespace Example
 		{
 			new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.position = new Vector3(0f, 0f, -10f);
 			var sheet = Quad("Sheet", Filled("sheet", 12, 8, (x, y) => Color.white));
-			Set(sheet.gameObject.AddComponent<scpAnimateSpriteSheet>(), "giColumns", a.Int("cols", 3), "giRows", a.Int("rows", 2), "gfFramesPerSecond", a.Float("fps", 5f), "gbRunOnce", a.Bool("once", true));
+			Inspector.Set(sheet.gameObject.AddComponent<scpAnimateSpriteSheet>(), "giColumns", a.Int("cols", 3), "giRows", a.Int("rows", 2), "gfFramesPerSecond", a.Float("fps", 5f), "gbRunOnce", a.Bool("once", true));
 			var sign = Quad("Sign", null);
-			Set(sign.gameObject.AddComponent<scpAnimateSpriteSheet>(), "gscRndr", sign, "gbAutoStart", false);
+			Inspector.Set(sign.gameObject.AddComponent<scpAnimateSpriteSheet>(), "gscRndr", sign, "gbAutoStart", false);
 
 			int n = a.Int("sprites", 3), size = 8;
 			Texture2D atlas = Filled("atlas", n * size, size, (x, y) => Tints[x / size % 3]);
@@ -33,16 +33,16 @@ namespace Example
 			sprites.Add(Sprite.Create(atlas, new Rect(n * size - 7.5f, 0f, 7.5f, size), Vector2.zero)); // cut at half a pixel: its pixel block overruns the atlas
 			for (int i = 0; i < sprites.Count; i++) sprites[i].name = i < n ? "cell" + i : "half-pixel";
 			var frames = Quad("Frames", atlas);
-			Set(frames.gameObject.AddComponent<scpFrames>(), "gaspImages", sprites.ToArray(), "gascRndrs", new Renderer[] { frames }, "gfFramesPerSecond", a.Float("frames-fps", 5f), "gbRunOnce", false);
+			Inspector.Set(frames.gameObject.AddComponent<scpFrames>(), "gaspImages", sprites.ToArray(), "gascRndrs", new Renderer[] { frames }, "gfFramesPerSecond", a.Float("frames-fps", 5f), "gbRunOnce", false);
 
 			var gif = Quad("Gif", null);
-			Set(gif.gameObject.AddComponent<scpGifAnimator>(), "gscRndr", gif, "giUvAnimationTileX", a.Int("tiles-x", 4), "giUvAnimationTileY", a.Int("tiles-y", 2), "gfFramesPerSecond", a.Float("gif-fps", 1f));
+			Inspector.Set(gif.gameObject.AddComponent<scpGifAnimator>(), "gscRndr", gif, "giUvAnimationTileX", a.Int("tiles-x", 4), "giUvAnimationTileY", a.Int("tiles-y", 2), "gfFramesPerSecond", a.Float("gif-fps", 1f));
 			var all = new[] { sheet.gameObject, sign.gameObject, frames.gameObject, gif.gameObject };
 			foreach (GameObject go in all) go.SetActive(true);
 			return all;
 		}
 
-		public static int FrameIndex(scpFrames f) { return Array.IndexOf((Texture2D[])Get(f, "gatxImages"), f.GetComponent<Renderer>().sharedMaterial.mainTexture); }
+		public static int FrameIndex(scpFrames f) { return Array.IndexOf((Texture2D[])Inspector.Get(f, "gatxImages"), f.GetComponent<Renderer>().sharedMaterial.mainTexture); }
 
 		[Job("sprites")]
 		static void Run(Args a)
@@ -60,7 +60,7 @@ namespace Example
 				.Do(a.Float("hide", 6f) + 0.6f, () => objs[2].transform.position = Vector3.zero)
 				.Run(a.Float("seconds", 8f), 0.1f)
 				.Print();
-			Console.WriteLine("scpFrames textures from sprites: " + string.Join(", ", ((Texture2D[])Get(frames, "gatxImages")).Select(t => t.width + "x" + t.height + Rgb(t.GetPixel(t.width - 1, 0)))));
+			Console.WriteLine("scpFrames textures from sprites: " + string.Join(", ", ((Texture2D[])Inspector.Get(frames, "gatxImages")).Select(t => t.width + "x" + t.height + Rgb(t.GetPixel(t.width - 1, 0)))));
 			Console.WriteLine("pfRunTimeInSeconds: Sheet " + objs[0].GetComponent<scpAnimateSpriteSheet>().pfRunTimeInSeconds + " s, Frames " + frames.pfRunTimeInSeconds + " s");
 			Console.WriteLine("(Frames moved out of the camera's view at " + a.Float("hide", 6f) + " s and back 0.6 s later; the index waits while hidden)");
 		}

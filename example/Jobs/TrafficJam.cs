@@ -26,13 +26,13 @@ namespace Example
 			kVars.piNCars = a.Int("cars", 4);
 			GameObject hud = Host.Inactive("HUD");
 			s.Ctrl = hud.AddComponent<scpTrafficJamCtrl>();
-			Rig.Set(s.Ctrl, "guiimLED", s.Led = Rig.Child(hud.transform, "LED", Vector3.zero).AddComponent<Image>());
+			Inspector.Set(s.Ctrl, "guiimLED", s.Led = Rig.Child(hud.transform, "LED", Vector3.zero).AddComponent<Image>());
 			GameObject cam = Host.Inactive("Cam2");
 			cam.AddComponent<Camera>();
-			s.Cam2 = Rig.Set(cam.AddComponent<scpSmoothLookAt>(), "gv3Offset", new Vector3(0f, 6f, -10f));
+			s.Cam2 = Inspector.Set(cam.AddComponent<scpSmoothLookAt>(), "gv3Offset", new Vector3(0f, 6f, -10f));
 			cam.SetActive(true);
-			Rig.Set(s.Ctrl, "gsc2ndCam", s.Cam2);
-			Rig.Set(s.Ctrl, "gfFrq_s", a.Float("every", 1f));
+			Inspector.Set(s.Ctrl, "gsc2ndCam", s.Cam2);
+			Inspector.Set(s.Ctrl, "gfFrq_s", a.Float("every", 1f));
 			hud.SetActive(true);
 			s.Platoon = PlatoonJob.Build(a, Enum.TryParse(a.Str("mode", "eCar"), out E_MotionType m) ? m : E_MotionType.eCar);
 			return s;
@@ -40,10 +40,10 @@ namespace Example
 
 		static void Print(Scene s, string when)
 		{
-			var target = Rig.Get<Transform>(s.Cam2, "gtTarget");
+			var target = Inspector.Get<Transform>(s.Cam2, "gtTarget");
 			Console.WriteLine("  " + when + " (t=" + Time.time.ToString("0.0") + " s): LED " + (s.Led.gameObject.activeSelf ? "on" : "off")
 				+ ", watched " + (kVars.plkCarValues == null ? "-" : string.Join(",", kVars.plkCarValues.Select(c => c.name + "@" + (c.pfDeltaSpeed_ms * kVars.F_ms2Kmh).ToString("0.0"))))
-				+ ", platoon started " + Rig.Get<bool>(s.Ctrl, "gbPlatoonStarted") + ", 2nd cam " + (target == null ? "off" : "on " + target.name + " at " + Rig.V(s.Cam2.transform.position))
+				+ ", platoon started " + Inspector.Get<bool>(s.Ctrl, "gbPlatoonStarted") + ", 2nd cam " + (target == null ? "off" : "on " + target.name + " at " + Rig.V(s.Cam2.transform.position))
 				+ ", jam " + kVars.pxTrfInc.bTrfJam + ", in race " + kVars.pxTrfInc.bInRace + ", coins " + kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins
 				+ ", kVars.bCheckTJ " + kVars.bCheckTJ());
 		}

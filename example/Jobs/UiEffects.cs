@@ -39,7 +39,7 @@ namespace Example
 			GameObject intro = Host.Inactive("Intro", root);
 			intro.AddComponent<AudioSource>();
 			Text[] texts = a.Str("texts", "GO!,Ready").Split(',').Select((s, i) => { var t = Child("Text" + i, root, typeof(Text)).GetComponent<Text>(); t.text = s; return t; }).ToArray();
-			Set(intro.AddComponent<scpTextEffect>(), "gauitxTexts", texts, "gxImpact", Host.MakeAudioClip("impact", 0.1f), "gfDelayChar_s", 0.2f, "gfDelayText_s", 1f);
+			Inspector.Set(intro.AddComponent<scpTextEffect>(), "gauitxTexts", texts, "gxImpact", Host.MakeAudioClip("impact", 0.1f), "gfDelayChar_s", 0.2f, "gfDelayText_s", 1f);
 			intro.SetActive(true);
 
 			Add<scpAutoDestroy>("Toast", root, "gfDelay_s", a.Float("life", 1.5f));
@@ -51,7 +51,7 @@ namespace Example
 			Add<scpOnEnabled>("Tip", root);
 
 			GameObject box = Host.Inactive("Box");
-			Set(box.AddComponent<scpRemoveSides>(), "gatSides", "Up,Down,Left,Right,Forward,Back".Split(',').Select(s => Child(s, box.transform)).ToArray(), "gszSides", a.Str("sides", "101101"));
+			Inspector.Set(box.AddComponent<scpRemoveSides>(), "gatSides", "Up,Down,Left,Right,Forward,Back".Split(',').Select(s => Child(s, box.transform)).ToArray(), "gszSides", a.Str("sides", "101101"));
 			box.SetActive(true);
 			Add<scpDebugMode>("Debug", null, "gascRndrs", new Renderer[] { Child("Path", null, typeof(MeshRenderer)).GetComponent<Renderer>(), Child("Nodes", null, typeof(MeshRenderer)).GetComponent<Renderer>() }, "gbDebug", a.Bool("debug", false));
 			Add<scpSharpText>("Label", null, "gascTextMesh", new[] { Child("LabelText", null, typeof(TextMesh)).GetComponent<TextMesh>() });

@@ -15,7 +15,7 @@ namespace Example
 			GameObject go = Host.Inactive(name);
 			go.AddComponent<BoxCollider>();
 			var walker = go.AddComponent<scpMPathWalking>();
-			RouteJob.Set(walker, "gxWPStart", start);
+			Inspector.Set(walker, "gxWPStart", start);
 			walker.gfSpeed = speed;
 			go.SetActive(true);
 			return walker;
@@ -50,23 +50,23 @@ namespace Example
 			Console.WriteLine("mistake: a walker with no start waypoint and no waypoints in the scene ->");
 			scpMPathWalking lost = NewWalker("Lost", null, 5f);
 			Host.Frames(10, 0.1f);
-			Console.WriteLine("  after 1 s: position " + lost.transform.position + ", moving " + RouteJob.Get<bool>(lost, "gbMove"));
+			Console.WriteLine("  after 1 s: position " + lost.transform.position + ", moving " + Inspector.Get<bool>(lost, "gbMove"));
 
 			scpMPathWalking walker = Build(a);
 			float dt = a.Float("dt", 0.05f), seconds = a.Float("seconds", 60f);
 			var inside = new HashSet<Collider>();
 			Host.Step(dt);
-			kWayPoint target = RouteJob.Get<kWayPoint>(walker, "gxWPCurr");
-			Console.WriteLine("walker after one frame at " + walker.transform.position + " (start " + RouteJob.Get<kWayPoint>(walker, "gxWPStart").name + "), speed " + walker.gfSpeed + " m/s, heading to " + target.name);
-			for (float t = dt; t < seconds && RouteJob.Get<bool>(walker, "gbMove"); t += dt)
+			kWayPoint target = Inspector.Get<kWayPoint>(walker, "gxWPCurr");
+			Console.WriteLine("walker after one frame at " + walker.transform.position + " (start " + Inspector.Get<kWayPoint>(walker, "gxWPStart").name + "), speed " + walker.gfSpeed + " m/s, heading to " + target.name);
+			for (float t = dt; t < seconds && Inspector.Get<bool>(walker, "gbMove"); t += dt)
 			{
 				Step(walker, dt, inside);
-				kWayPoint now = RouteJob.Get<kWayPoint>(walker, "gxWPCurr");
+				kWayPoint now = Inspector.Get<kWayPoint>(walker, "gxWPCurr");
 				if (now == target) continue;
 				Console.WriteLine("  t=" + Time.time.ToString("0.00") + " s at " + walker.transform.position + " touched " + target.name + ", now heading to " + now.name);
 				target = now;
 			}
-			Console.WriteLine("at t=" + Time.time.ToString("0.00") + " s: position " + walker.transform.position + ", moving " + RouteJob.Get<bool>(walker, "gbMove") + ", heading to " + target.name);
+			Console.WriteLine("at t=" + Time.time.ToString("0.00") + " s: position " + walker.transform.position + ", moving " + Inspector.Get<bool>(walker, "gbMove") + ", heading to " + target.name);
 		}
 	}
 }
