@@ -39,7 +39,7 @@ namespace Example
 			Console.WriteLine($"button EndGame: state {kVars.peGameState}, music playing {RaceScene.Current.sound.GetComponent<AudioSource>().isPlaying}");
 			RaceScene.Current.buttons["Exit"].onClick.Invoke();
 			Host.Frames(110, 0.02f);
-			Console.WriteLine($"button Exit: 2.2 s later application quitting {Application.isQuitting}");
+			Console.WriteLine($"button Exit: 2.2 s later application quitting {Host.QuitAsked}");
 			RaceScene.Current.buttons["Garage"].onClick.Invoke();
 			Host.Frames(110, 0.02f);
 			Console.WriteLine($"button Garage: 2.2 s later scene {SceneManager.GetActiveScene().name} (index {SceneManager.GetActiveScene().buildIndex}), garage built {GameObject.Find("GarageRoot") != null}");

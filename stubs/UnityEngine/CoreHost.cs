@@ -12,6 +12,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
 		internal static readonly List<string> sceneNames = new List<string>();
 		public static readonly List<string> OpenedUrls = new List<string>();
+		// Set when a script calls Application.Quit.
+		public static bool QuitAsked { get; internal set; }
 
 		// Clears the whole world: objects, time, input, prefs, scenes and every stand-in's static state.
 		public static void Reset()
@@ -178,7 +180,7 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; } = true;
 	}
 
-	// In memory; a host call may save to or load from a file.
+	// Kept in memory for the run.
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -191,15 +193,7 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { if (Host.PrefsFile != null) System.IO.File.WriteAllText(Host.PrefsFile, Newtonsoft.Json.JsonConvert.SerializeObject(values, Newtonsoft.Json.Formatting.Indented, new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.None })); }
-		internal static IEnumerable<string> Keys { get { return values.Keys; } }
-	}
-
-	public static partial class Host
-	{
-		// Where PlayerPrefs.Save writes, when set.
-		public static string PrefsFile;
-		public static IEnumerable<string> PrefKeys() { return PlayerPrefs.Keys.ToList(); }
+		public static void Save() { }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -238,10 +232,9 @@ namespace UnityEngine
 		public static string identifier { get; internal set; } = "com.company.game";
 		public static string version { get; internal set; } = "1.0";
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isQuitting { get; private set; }
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
-		public static void Quit() { isQuitting = true; }
-		internal static void ResetApplication() { logMessageReceived = null; platform = RuntimePlatform.LinuxPlayer; targetFrameRate = -1; isQuitting = false; }
+		public static void Quit() { Host.QuitAsked = true; }
+		internal static void ResetApplication() { logMessageReceived = null; platform = RuntimePlatform.LinuxPlayer; targetFrameRate = -1; Host.QuitAsked = false; }
 	}
 
 	public static class WWW
