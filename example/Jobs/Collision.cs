@@ -62,11 +62,11 @@ namespace Example
 			return moved.Count(m => m > 1e-4f) + "/" + moved.Length + " vertices moved, most " + moved.Max().ToString("0.000");
 		}
 		public static string Body(Collider c) { Rigidbody rb = c.GetComponent<Rigidbody>(); return c.name + "(kinematic " + rb.isKinematic + ", gravity " + rb.useGravity + ", detect " + rb.detectCollisions + ", trigger " + c.isTrigger + ")"; }
-		// What the engine hands to each side when two colliders touch at a point.
-		public static void Hit(Collider a, Collider b, Vector3 point)
+		// What the engine hands to each side when two colliders touch at a point, a's contact normal pointing along `normal`.
+		public static void Hit(Collider a, Collider b, Vector3 point, Vector3 normal)
 		{
-			Host.Collide("OnCollisionEnter", a.gameObject, Host.MakeCollision(b, Vector3.forward * 10f, Host.MakeContact(point, (a.transform.position - b.transform.position).normalized)));
-			Host.Collide("OnCollisionEnter", b.gameObject, Host.MakeCollision(a, Vector3.back * 10f, Host.MakeContact(point, (b.transform.position - a.transform.position).normalized)));
+			Host.Collide("OnCollisionEnter", a.gameObject, Host.MakeCollision(b, normal * 10f, Host.MakeContact(point, normal)));
+			Host.Collide("OnCollisionEnter", b.gameObject, Host.MakeCollision(a, -normal * 10f, Host.MakeContact(point, -normal)));
 		}
 	}
 
@@ -83,16 +83,16 @@ namespace Example
 			Vector3 at = r.body.transform.position;
 			s.other.transform.root.position = at + new Vector3(0f, 0f, 0.5f);
 			float kmh = r.car.pfDeltaSpeed_ms * 3.6f;
-			CrashScene.Hit(r.body, s.other, at + new Vector3(0.5f, 0f, 0.5f));
+			CrashScene.Hit(r.body, s.other, at + new Vector3(0.5f, 0f, 0.5f), Vector3.back);
 			Console.WriteLine("solid hit at " + kmh.ToString("0.0") + " km/h: traffic car " + CrashScene.Dent(s.other) + ", player " + CrashScene.Dent(r.body) + "; HUD " + RaceScene.Incidents(r.ui));
-			CrashScene.Hit(r.body, s.traffic, at);
+			CrashScene.Hit(r.body, s.traffic, at, Vector3.left);
 			s.walker.transform.position = at + Vector3.right;
-			CrashScene.Hit(r.body, s.walker, at + new Vector3(1f, 0f, 1f));
+			CrashScene.Hit(r.body, s.walker, at + new Vector3(1f, 0f, 1f), Vector3.left);
 			Console.WriteLine("hits on old traffic car and walker: walker " + CrashScene.Dent(s.walker) + "; sounds so far " + Host.PlayedSounds.Count + ", in race " + kVars.pxTrfInc.bInRace);
 
 			Console.WriteLine("mistake: the car touches the road (tagged " + kVars.SZ_tgRoad + ") ->");
 			GameObject road = RaceScene.Obj("Road", null, kVars.SZ_tgRoad);
-			CrashScene.Hit(r.body, road.AddComponent<BoxCollider>(), at);
+			CrashScene.Hit(r.body, road.AddComponent<BoxCollider>(), at, Vector3.down);
 			Console.WriteLine("  HUD " + RaceScene.Incidents(r.ui) + ", sounds " + Host.PlayedSounds.Count);
 
 			Host.Trigger("OnTriggerEnter", r.body.gameObject, s.other);

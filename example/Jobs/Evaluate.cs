@@ -31,7 +31,7 @@ namespace Example
 		{
 			RaceScene s = RaceScene.Build(a);
 			s.Start();
-			string cases = a.Str("cases", "eFinish:45:5,eSL:40:5,eBus:45:2,eTank:70:5,eGarbage:30:8,eAmbulance:45:6,eTraffic:80:5,eFire:40:4.5,eTruck:45:12,eWater:45:5,ePerHuida:45:3");
+			string cases = a.Str("cases", "eFinish:45:5,eSL:40:5,eBus:45:2,eTank:70:5,eGarbage:30:8,eAmbulance:45:6,eTraffic:80:5,eFire:40:4.5,eTruck:45:9,eWater:45:5,ePerHuida:45:3");
 			foreach (string c in cases.Split(','))
 			{
 				string[] f = c.Split(':');

@@ -60,7 +60,7 @@ namespace Example
 			kVars.vSetActive((GameObject)null, true);
 			Console.WriteLine("tGetChildTag(" + kVars.SZ_tgWait + ") = " + wait.name + ", vSwapActive -> active " + swapped + ", vSetActive(true) -> " + wait.gameObject.activeSelf + ", next state after eGameOver " + kVars.eGetNextValue(kVars.E_GameState.eGameOver));
 			double t = double.Parse(a.Str("time", "3725.4"), System.Globalization.CultureInfo.InvariantCulture);
-			Console.WriteLine("szFormatCrono(" + t + ") = " + kVars.szFormatCrono(t) + ", szFormatCrono(" + (t % 3600) + ") = " + kVars.szFormatCrono(t % 3600));
+			Console.WriteLine("szFormatCrono(" + t + ") = " + kVars.szFormatCrono(t) + ", szFormatCrono(" + (t % 3600).ToString("0.0") + ") = " + kVars.szFormatCrono(t % 3600));
 			Console.WriteLine("iMutlta2Id: " + string.Join(", ", Enum.GetValues(typeof(kVars.E_Multas)).Cast<kVars.E_Multas>().Select(m => m + "=" + kVars.iMutlta2Id(m))));
 			float from = a.Float("from", 10f), to = a.Float("to", 3f), step = a.Float("step", 2f);
 			string path = from.ToString();

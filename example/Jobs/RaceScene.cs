@@ -18,6 +18,7 @@ namespace Example
 		public scnDmpFctFllwr car;
 		public scpWPCarJoystickCtrl drive;
 		public Slider speed;
+		float kmh;
 		public BoxCollider body;
 		public scpStEvTrigger trigger;
 		public scpStreetEvs evs;
@@ -63,7 +64,7 @@ namespace Example
 			kVars.piSpeedLimit_Kmh = kVars.I_SpLIMIT_Kmh;
 			kVars.peGameState = kVars.E_GameState.ePrepare;
 			kGmParamsCtrlr.vAddItem(new kGameParams {
-				iNCars = 0, fCarOffset = 20f, eCarType = E_MotionType.eCar, fSprElasticity = 1f,
+				iNCars = 0, fCarOffset = 20f, fSprElasticity = 1f, eCarType = Enum.TryParse(a.Str("car-type", "eCar"), out E_MotionType m) ? m : E_MotionType.eCar,
 				iNStEvents = a.Int("events", 3), fDstStEvs = a.Float("spacing", 60f), fDstTriggerStEvs = a.Float("trigger-gap", 20f),
 				fStEvDelay_s = a.Float("delay", 0.5f), fDstVarPerc = a.Float("vary", 10f) });
 			UnityEngine.Random.InitState(a.Int("seed", 3));
@@ -128,7 +129,7 @@ namespace Example
 			drive = go.AddComponent<scpWPCarJoystickCtrl>();
 			speed = Add<Slider>("SpeedSlider", null);
 			speed.maxValue = kVars.I_SpeedMax_Kmh;
-			speed.value = a.Float("speed", 50f);
+			kmh = a.Float("speed", 50f);
 			Set(drive, "gscSpSlider_Kmh", speed);
 			Set(drive, "gscAnimator", anim);
 			Set(drive, "gfAcel_ms", a.Float("accel", 8f));
@@ -287,8 +288,8 @@ namespace Example
 
 		public scpOnActivated Current { get { return evs.scGetStEvent(); } }
 		public X_Racer Record { get { return kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr]; } }
-		// The race starts as the start button tells the HUD.
-		public void Start() { ui.vGameManager_GameStateChanged(kVars.E_GameState.eRaceOn, kVars.peGameState); }
+		// The race starts as the start button tells the HUD, and the driver sets the speed slider.
+		public void Start() { ui.vGameManager_GameStateChanged(kVars.E_GameState.eRaceOn, kVars.peGameState); speed.value = kmh; }
 		public static float Angle(Transform t) { float z = t.rotation.eulerAngles.z; return z > 180f ? 360f - z : -z; }
 	}
 }

@@ -41,8 +41,8 @@ namespace Example
 					lastId = id.text;
 					Console.WriteLine(Time.time.ToString("0.00") + " s trigger at car pk " + s.car.pfPkmTot.ToString("0.0") + ": event " + id.text + " placed at " + s.evs.transform.position + ", trigger moved to " + s.trigger.transform.position + ", street events hidden " + !s.evs.gameObject.activeSelf);
 				}
-				string state = s.evs.gameObject.activeSelf ? s.Current.geEsEvType + " " + s.evs.peStatus : lastState;
-				if (state != lastState && s.evs.gameObject.activeSelf && kVars.peGameState == kVars.E_GameState.eRaceOn)
+				string state = s.Current.gameObject.activeInHierarchy ? s.Current.geEsEvType + " " + s.evs.peStatus : lastState;
+				if (state != lastState && kVars.peGameState == kVars.E_GameState.eRaceOn)
 				{
 					lastState = state;
 					Console.WriteLine(Time.time.ToString("0.00") + " s " + Show(s) + "; icon " + img.sprite?.name + " " + img.color + ", tacho event needle " + RaceScene.Angle(s.tacho.transform.Find("NeedlePathStEv")).ToString("0.0") + "deg");

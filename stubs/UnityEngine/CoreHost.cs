@@ -16,7 +16,7 @@ namespace UnityEngine
 		// Clears the whole world: objects, time, input, prefs, scenes and every stand-in's static state.
 		public static void Reset()
 		{
-			foreach (GameObject go in World.objects.ToList()) go.destroyed = true;
+			foreach (GameObject go in World.objects.ToList()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			World.objects.Clear(); World.destroyQueue.Clear(); World.routines.Clear(); World.invokes.Clear();
 			Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll();
 			Screen.width = 1280; Screen.height = 720;
