@@ -17,6 +17,7 @@ namespace Example
 			string bars = string.Join(" ", ev.GetComponentsInChildren<HealthBarBottle>(true).Select(b => (b.gameObject.activeSelf ? "" : "~") + b.transform.Find("Fill").GetComponent<Image>().fillAmount.ToString("0.00") + (b.transform.Find("Critical").gameObject.activeSelf ? "!" : "")));
 			return ev.geEsEvType + " " + s.evs.peStatus + " TL(GYR)=" + lamps + " mode " + s.evs.peTLMode + ", door " + door.localRotation.eulerAngles.y.ToString("0") + "deg"
 				+ ", bars " + bars + ", walker " + (walker.gameObject.activeSelf ? walker.localPosition.x.ToString("0.0") : "hidden")
+				+ ", works " + ev.transform.Find("Works").gameObject.activeSelf + ", street light " + ev.transform.Find("Lamp").gameObject.activeSelf
 				+ ", recommended " + (s.car.pfSpRecomended_ms * 3.6f).ToString("0.0") + " km/h, limit " + kVars.piSpeedLimit_Kmh + ", sound " + ev.GetComponent<AudioSource>().isPlaying;
 		}
 
