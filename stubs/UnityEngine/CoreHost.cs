@@ -18,7 +18,9 @@ namespace UnityEngine
 		// Clears the whole world: objects, time, input, prefs, scenes and every stand-in's static state.
 		public static void Reset()
 		{
-			foreach (GameObject go in World.objects.ToList()) { go.destroyed = true; go.components.ForEach(c => c.destroyed = true); }
+			// As when the player quits: every object is destroyed, with OnDisable and OnDestroy.
+			foreach (GameObject go in World.objects.Where(o => o.transform.parent == null).ToList()) World.DestroyNow(go);
+			foreach (GameObject go in World.objects.ToList()) World.DestroyNow(go);
 			World.objects.Clear(); World.destroyQueue.Clear(); World.routines.Clear(); World.invokes.Clear();
 			Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll();
 			Screen.width = 1280; Screen.height = 720;
