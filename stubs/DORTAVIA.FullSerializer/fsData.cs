@@ -25,11 +25,8 @@ namespace DORTAVIA.FullSerializer
         public static fsData CreateDictionary() => new fsData(new Dictionary<string, fsData>(StringComparer.Ordinal));
 
         public bool IsNull => Type == fsDataType.Null;
-        public bool IsBool => Type == fsDataType.Boolean;
-        public bool IsDouble => Type == fsDataType.Double;
         public bool IsInt64 => Type == fsDataType.Int64;
         public bool IsString => Type == fsDataType.String;
-        public bool IsList => Type == fsDataType.Array;
         public bool IsDictionary => Type == fsDataType.Object;
 
         public bool AsBool => As<bool>(fsDataType.Boolean);

@@ -62,7 +62,6 @@ namespace DORTAVIA.FullSerializer
     {
         public static string CompressedJson(fsData data) => Print(data, Formatting.None);
 
-        public static string PrettyJson(fsData data) => Print(data, Formatting.Indented);
 
         // Infinity and NaN (a stepped curve's tangents) are written as bare symbols, which the parser reads back as numbers.
         static string Print(fsData data, Formatting formatting)

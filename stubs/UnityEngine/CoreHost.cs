@@ -90,7 +90,7 @@ namespace UnityEngine
 				if (!c.done && !c.endOfFrame && c.owner.gameObject.activeInHierarchy && Time.time >= c.resumeAt && (c.waitFor == null || c.waitFor.done)) World.Advance(c);
 			foreach (World.Invocation i in World.invokes.Where(i => Time.time >= i.at).OrderBy(i => i.at).ToList())
 			{
-				if (i.rate > 0f) i.at += i.rate; else World.invokes.Remove(i);
+				World.invokes.Remove(i);
 				if (!i.owner.destroyed) World.Call(i.owner, i.method, null);
 			}
 			MovementEffects.Timing.Tick();
@@ -142,7 +142,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-		static readonly Dictionary<KeyCode, int> pressedAt = new Dictionary<KeyCode, int>(), releasedAt = new Dictionary<KeyCode, int>();
+		static readonly Dictionary<KeyCode, int> pressedAt = new Dictionary<KeyCode, int>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static bool mouseHeld;
 		static int mouseDownAt = -1, mouseUpAt = -1;
@@ -152,7 +152,7 @@ namespace UnityEngine
 		internal static void SetKey(KeyCode key, bool down)
 		{
 			if (down && held.Add(key)) pressedAt[key] = Time.frameCount + 1;
-			if (!down && held.Remove(key)) releasedAt[key] = Time.frameCount + 1;
+			if (!down) held.Remove(key);
 		}
 		internal static void SetMouse(Vector3 position, bool down)
 		{
@@ -163,13 +163,11 @@ namespace UnityEngine
 		}
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return pressedAt.TryGetValue(key, out int f) && f == Time.frameCount; }
-		public static bool GetKeyUp(KeyCode key) { return releasedAt.TryGetValue(key, out int f) && f == Time.frameCount; }
 		public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
-		public static float GetAxisRaw(string name) { return (float)Math.Round(GetAxis(name)); }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDownAt == Time.frameCount; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUpAt == Time.frameCount; }
-		internal static void Reset() { held.Clear(); pressedAt.Clear(); releasedAt.Clear(); axes.Clear(); mouseHeld = false; mouseDownAt = mouseUpAt = -1; mousePosition = Vector3.zero; }
+		internal static void Reset() { held.Clear(); pressedAt.Clear(); axes.Clear(); mouseHeld = false; mouseDownAt = mouseUpAt = -1; mousePosition = Vector3.zero; }
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
@@ -286,5 +284,3 @@ namespace UnityEngine.SceneManagement
 		}
 	}
 }
-
-namespace UnityEditor { }

@@ -97,13 +97,10 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string method) { return StartCoroutine((IEnumerator)World.Call(this, method, null)); }
 		public void StopCoroutine(IEnumerator routine) { World.routines.ForEach(c => { if (c.owner == this && c.root == routine) c.done = true; }); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { World.routines.ForEach(c => { if (c.owner == this) c.done = true; }); }
 
-		public void Invoke(string method, float time) { World.invokes.Add(new World.Invocation { owner = this, method = method, at = Time.time + time, rate = -1f }); }
-		public void InvokeRepeating(string method, float time, float rate) { World.invokes.Add(new World.Invocation { owner = this, method = method, at = Time.time + time, rate = rate }); }
+		public void Invoke(string method, float time) { World.invokes.Add(new World.Invocation { owner = this, method = method, at = Time.time + time }); }
 		public void CancelInvoke() { World.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string method) { World.invokes.RemoveAll(i => i.owner == this && i.method == method); }
-		public bool IsInvoking(string method) { return World.invokes.Any(i => i.owner == this && i.method == method); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -185,7 +182,6 @@ namespace UnityEngine
 			}
 			return World.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return World.objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray(); }
 

@@ -30,7 +30,7 @@ namespace UnityEngine
 		internal static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
-		internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
 		internal static IEnumerable<MonoBehaviour> Behaviours() { return objects.ToList().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>().ToList()); }
 		internal static IEnumerable<Object> Find(Type type)

@@ -31,7 +31,6 @@ namespace UnityEngine.UI
     // A control the user can operate.
     public class Selectable : UIBehaviour
     {
-        public bool interactable { get; set; } = true;
     }
 
     // The host presses a button by invoking onClick.

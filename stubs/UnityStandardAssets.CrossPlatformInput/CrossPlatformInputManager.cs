@@ -30,12 +30,6 @@ namespace UnityStandardAssets.CrossPlatformInput
 
         public static VirtualAxis VirtualAxisReference(string name) => name != null && axes.TryGetValue(name, out var a) ? a : null;
 
-        public static void RegisterVirtualAxis(VirtualAxis axis)
-        {
-            if (AxisExists(axis.name) && axes[axis.name] != axis) Debug.LogError("There is already a virtual axis named " + axis.name + " registered.");
-            else axes[axis.name] = axis;
-        }
-
         public static void UnRegisterVirtualAxis(string name)
         {
             if (name != null) axes.Remove(name);
