@@ -46,7 +46,7 @@ get
 
             // The enum's integer value picks the sprite, so gaxIcons must be ordered like
             // E_StEvType.
-            int iCont = Mathf.Clamp((int)(e_Type), 0, gaxIcons.Length);
+            int iCont = Mathf.Clamp((int)(e_Type), 0, gaxIcons.Length - 1);
             guiimImage.sprite = gaxIcons[iCont];
 
             vStartBlinking();

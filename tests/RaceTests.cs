@@ -144,4 +144,16 @@ public class RaceTests
 		Assert.Equal(3f, kVars.fSmooth(4f, 3f, 2f));
 		Assert.Equal(new[] { 0, 1, 2, 3 }, Array.ConvertAll(new[] { kVars.E_Multas.eNone, kVars.E_Multas.eSL, kVars.E_Multas.eTL, kVars.E_Multas.eRisk }, kVars.iMutlta2Id));
 	}
+
+	[Fact]
+	public void AnEventPastTheLastIconShowsTheLastIcon()
+	{
+		Host.Reset();
+		var icons = new[] { StreetScene.Icon("finish"), StreetScene.Icon("limit") };
+		var image = new GameObject("Image").AddComponent<Image>();
+		scpSetStEvIcon icon = StreetScene.Add<scpSetStEvIcon>("Icon").Set("guiimImage", image, "gaxIcons", icons, "gacColor", new[] { Color.red });
+		icon.vSetIcon(kVars.E_StEvType.ePerHuida);
+		Assert.Equal("limit", image.sprite.name);
+		Assert.Equal(Color.red, image.color);
+	}
 }
