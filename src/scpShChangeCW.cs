@@ -69,7 +69,7 @@ public class scpShChangeCW : MonoBehaviour
                     if (renderers[j].materials[k].shader == gxShaderCW)
                     {
                         // we don't want them sorted!
-                        glmtMats.Add(renderers[j].material);
+                        glmtMats.Add(renderers[j].materials[k]);
 
                         temp = Mathf.Min(temp, glmtMats[i].GetFloat("_Curvature"));
                         i++;

@@ -86,4 +86,15 @@ public class SceneEffectsTests
 		Assert.False(s.led.gameObject.activeSelf);
 		Assert.InRange(s.rows[0].position.y, -0.001f, 0.401f);
 	}
+
+	[Fact]
+	public void OnlyTheCurvedWorldMaterialOfARendererIsCurved()
+	{
+		Host.Reset();
+		CurvedWorldJob.Scene s = CurvedWorldJob.Build(new Args(new[] { "delay=0.5", "max=3" }));
+		var both = new GameObject("SignAndPole").AddComponent<MeshRenderer>();
+		both.sharedMaterials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Custom/shCurvedWorld")) };
+		Host.Frames(8, 0.1f);
+		Assert.Equal((0f, 3f), (both.materials[0].GetFloat("_Curvature"), both.materials[1].GetFloat("_Curvature")));
+	}
 }
