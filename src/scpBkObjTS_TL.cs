@@ -31,7 +31,7 @@ public class scpBkObjTS_TL : MonoBehaviour
 
     void OnDestroy()
     {
-        Timing.KillCoroutines(SZ_CrtTL);
+        Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrtTL);
     }
 
     public void vSetMode(kVars.E_ModeTL e_TL)

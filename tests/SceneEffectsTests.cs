@@ -97,4 +97,14 @@ public class SceneEffectsTests
 		Host.Frames(8, 0.1f);
 		Assert.Equal((0f, 3f), (both.materials[0].GetFloat("_Curvature"), both.materials[1].GetFloat("_Curvature")));
 	}
+
+	[Fact]
+	public void ARemovedSignLeavesTheOtherLightsCycling()
+	{
+		Host.Reset();
+		SignalsJob.Scene s = SignalsJob.Build(new Args(new[] { "green=2", "yellow=1", "red=3" }));
+		Object.Destroy(s.sign.gameObject);
+		Host.Frames(4, 0.5f);
+		Assert.Equal("off_green,on_yellow,off_red", string.Join(",", s.lamps.Select(Tex)));
+	}
 }
