@@ -30,6 +30,16 @@ public class TrafficTests
 		Assert.Equal(cars[1].transform.Find("PtIni").position, line.transform.position);
 	}
 
+	[Fact]
+	public void TrainModeFollowersMoveBehindTheLeader()
+	{
+		Host.Reset();
+		PlatoonJob.Scene s = PlatoonJob.Build(new Args(new[] { "cars=3", "gap=6", "offset=10" }), E_MotionType.eTrain);
+		PlatoonJob.Drive(s, 50f, 8f);
+		float[] pks = Pks(s);
+		for (int i = 1; i < pks.Length; i++) Assert.InRange(pks[i - 1] - pks[i], 5.8f, 6.6f);
+	}
+
 	[Theory]
 	[InlineData(E_MotionType.eCar)]
 	[InlineData(E_MotionType.eRigid)]

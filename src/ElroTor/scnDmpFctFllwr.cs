@@ -227,7 +227,8 @@ namespace ElroTor{
 				switch (peMotionCopyingType) {
 
 
-				case E_MotionType.eDamped: {
+				case E_MotionType.eDamped:
+				case E_MotionType.eTrain: {
 
                         pfPkmTot = v3NewPosition.x;
 
