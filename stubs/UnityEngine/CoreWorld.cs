@@ -115,7 +115,7 @@ namespace UnityEngine
 		// Unity's serializer gives null serialized strings, arrays, lists and [Serializable] classes an empty value.
 		internal static bool IsSerialized(FieldInfo f)
 		{
-			return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+			return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 		}
 		static void FillSerialized(object obj, int depth)
 		{
