@@ -29,20 +29,20 @@ public class SavesTests
 		Host.Reset();
 		var (example, controler) = SaveZExampleJob.Build();
 		example.items[1].pricing[MoneyType.CNY] = 99f;
-		SavesHost.Click("SaveZExample.SaveItems");
+		MenusKit.Click("SaveZExample.SaveItems");
 		controler.items = null;
-		SavesHost.Click("LevelControler.LoadItems");
+		MenusKit.Click("LevelControler.LoadItems");
 		Assert.Equal(new[] { "item 1", "item 2" }, controler.items.Select(i => i.name));
 		Assert.Equal(CustomItemState.Better, controler.items[1].category);
 		Assert.Equal(Vector3.one, controler.items[1].position);
 		Assert.Equal(new[] { 3f, 2f, 1f }, controler.items[1].arrayData);
 		Assert.Equal(99f, controler.items[1].pricing[MoneyType.CNY]);
-		SavesHost.Click("LevelControler.SaveTodayBestScore");
-		SavesHost.Click("SaveZExample.MakeTodayBestScoreExpired");
+		MenusKit.Click("LevelControler.SaveTodayBestScore");
+		MenusKit.Click("SaveZExample.MakeTodayBestScoreExpired");
 		Assert.Equal(0, SaveZ.LoadIn(SaveZExample.TodayBestScoreKey, 0, DateRange.Today));
 		Assert.Equal(100, SaveZ.Load<SaveZ.Record>(SaveZExample.TodayBestScoreKey).data);
-		SavesHost.Click("SaveZExample.DeleteItems");
-		SavesHost.Click("SaveZExample.LoadItems");
+		MenusKit.Click("SaveZExample.DeleteItems");
+		MenusKit.Click("SaveZExample.LoadItems");
 		Assert.Null(example.items);
 	}
 
@@ -51,19 +51,19 @@ public class SavesTests
 	{
 		Host.Reset();
 		LevelItemsJob.Build();
-		SavesHost.Click("Read");
+		MenusKit.Click("Read");
 		Assert.Equal("", LevelItemsJob.Shown());
-		SavesHost.Click("Start");
-		SavesHost.Click("Start");
-		SavesHost.Click("Save");
-		SavesHost.Click("Change");
+		MenusKit.Click("Start");
+		MenusKit.Click("Start");
+		MenusKit.Click("Save");
+		MenusKit.Click("Change");
 		Assert.Equal("10 | 210 | ", LevelItemsJob.Shown());
-		SavesHost.Click("Read");
+		MenusKit.Click("Read");
 		Assert.Equal("0 | 200 | ", LevelItemsJob.Shown());
 		Assert.Equal("kItem_1", kLevelControler.plkLevel[1].szName);
 		Assert.Equal(1000f, kLevelControler.plkLevel[1].dPrices[E_Money.eCOIN]);
 		kLevelControler.vDeleteItems();
-		SavesHost.Click("Read");
+		MenusKit.Click("Read");
 		Assert.Equal("", LevelItemsJob.Shown());
 	}
 

@@ -16,10 +16,10 @@ namespace Example
 			scpDemo demo = go.AddComponent<scpDemo>();
 			Inspector.Set(demo, "guitxValue", new GameObject("Value").AddComponent<Text>());
 			go.SetActive(true);
-			SavesHost.Button("Start", demo.vStart);
-			SavesHost.Button("Save", demo.vSave);
-			SavesHost.Button("Change", demo.vChange);
-			SavesHost.Button("Read", demo.vRead);
+			MenusKit.Btn("Start", null, demo.vStart);
+			MenusKit.Btn("Save", null, demo.vSave);
+			MenusKit.Btn("Change", null, demo.vChange);
+			MenusKit.Btn("Read", null, demo.vRead);
 			Host.Step(1f / 60f);
 			return demo;
 		}
@@ -33,25 +33,25 @@ namespace Example
 		{
 			Build();
 			Console.WriteLine("mistake: Read before anything is saved ->");
-			SavesHost.Click("Read");
+			MenusKit.Click("Read");
 			Console.WriteLine("items " + kLevelControler.plkLevel.Count + ", text '" + Shown() + "'");
 
 			int adds = a.Int("adds", 3);
-			for (int i = 0; i < adds; i++) SavesHost.Click("Start");
+			for (int i = 0; i < adds; i++) MenusKit.Click("Start");
 			Console.WriteLine("after " + adds + " Start clicks: text '" + Shown() + "', items " + Items());
-			SavesHost.Click("Save");
+			MenusKit.Click("Save");
 			Console.WriteLine("stored under " + kLevelControler.SZ_ItemsKey + ": " + SavesHost.Stored(kLevelControler.SZ_ItemsKey));
 
 			int changes = a.Int("changes", 2);
-			for (int i = 0; i < changes; i++) SavesHost.Click("Change");
+			for (int i = 0; i < changes; i++) MenusKit.Click("Change");
 			Console.WriteLine("after " + changes + " Change clicks: text '" + Shown() + "'");
-			SavesHost.Click("Read");
+			MenusKit.Click("Read");
 			Console.WriteLine("after Read: text '" + Shown() + "', items " + Items());
 			kLevelControler.vSerializeItems();
 
 			kLevelControler.vDeleteItems();
 			Console.WriteLine("deleted: " + SavesHost.Stored(kLevelControler.SZ_ItemsKey));
-			SavesHost.Click("Read");
+			MenusKit.Click("Read");
 			Console.WriteLine("Read after delete: items " + kLevelControler.plkLevel.Count + ", text '" + Shown() + "'");
 		}
 	}

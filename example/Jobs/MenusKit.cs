@@ -29,7 +29,7 @@ namespace Example
 			return c;
 		}
 
-		// A button in the scene whose onClick calls the action; Click presses it by name.
+		// A button in the scene (under `parent`, or a root) whose onClick calls the action; Click presses it by name.
 		public static Button Btn(string name, Transform parent, UnityAction action)
 		{
 			var go = new GameObject(name);

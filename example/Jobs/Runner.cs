@@ -66,15 +66,8 @@ namespace Example
 		public static Action Contacts(Collider player)
 		{
 			var touching = new HashSet<Collider>();
-			return () =>
-			{
-				foreach (scpGoldController g in UnityEngine.Object.FindObjectsOfType<scpGoldController>())
-				{
-					Collider c = g.GetComponent<Collider>();
-					if (!c.bounds.Intersects(player.bounds)) touching.Remove(c);
-					else if (touching.Add(c)) Host.Trigger("OnTriggerEnter", g.gameObject, player);
-				}
-			};
+			return () => Example.Contacts.Track(player, UnityEngine.Object.FindObjectsOfType<scpGoldController>().Select(g => g.GetComponent<Collider>()), touching,
+				c => Host.Trigger("OnTriggerEnter", c.gameObject, player));
 		}
 
 		[Job("runner")]

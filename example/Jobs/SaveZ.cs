@@ -10,18 +10,9 @@ using UnityEngine.UI;
 
 namespace Example
 {
-	// What the save jobs share: buttons wired as the scene wires them, inspector-only fields, the stored text.
+	// What the save jobs share: the stored text and the lines src logs.
 	public static class SavesHost
 	{
-		public static Button Button(string name, UnityAction call)
-		{
-			Button b = new GameObject(name).AddComponent<Button>();
-			b.onClick.AddListener(call);
-			return b;
-		}
-
-		public static void Click(string name) { GameObject.Find(name).GetComponent<Button>().onClick.Invoke(); }
-
 		public static string Stored(string key) { return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key) : "(no key)"; }
 
 		// The lines src logs while `act` runs.

@@ -21,7 +21,7 @@ namespace Example
 				foreach (string action in Actions)
 				{
 					var m = c.GetType().GetMethod(action);
-					SavesHost.Button(c.name + "." + action, () => m.Invoke(c, null));
+					MenusKit.Btn(c.name + "." + action, null, () => m.Invoke(c, null));
 				}
 			Host.Step(1f / 60f); // Start: the default items
 			return (example, controler);
@@ -51,20 +51,20 @@ namespace Example
 		{
 			var (example, controler) = Build();
 			Console.WriteLine("SaveZExample items at start: " + Items(example.items));
-			SavesHost.Click("SaveZExample.SerializeItems");
-			SavesHost.Click("SaveZExample.SaveItems");
+			MenusKit.Click("SaveZExample.SerializeItems");
+			MenusKit.Click("SaveZExample.SaveItems");
 			Console.WriteLine("stored under " + SaveZExample.ItemsKey + ": " + SavesHost.Stored(SaveZExample.ItemsKey));
 			controler.items = null;
-			SavesHost.Click("LevelControler.LoadItems");
+			MenusKit.Click("LevelControler.LoadItems");
 			Console.WriteLine("scpLevelControler loads the same key: " + Items(controler.items));
 
-			SavesHost.Click("LevelControler.SaveTodayBestScore");
+			MenusKit.Click("LevelControler.SaveTodayBestScore");
 			Console.WriteLine("stored under " + scpLevelControler.TodayBestScoreKey + ": " + SavesHost.Stored(scpLevelControler.TodayBestScoreKey));
-			SavesHost.Click("SaveZExample.LoadTodayBestScore");
-			SavesHost.Click("SaveZExample.MakeTodayBestScoreExpired");
+			MenusKit.Click("SaveZExample.LoadTodayBestScore");
+			MenusKit.Click("SaveZExample.MakeTodayBestScoreExpired");
 			Console.WriteLine("after expiry: " + SavesHost.Stored(SaveZExample.TodayBestScoreKey) + ", this week's best " + SaveZ.LoadIn(SaveZExample.TodayBestScoreKey, 0, DateRange.ThisWeek)
 				+ ", this month's " + SaveZ.LoadIn(SaveZExample.TodayBestScoreKey, 0, DateRange.ThisMonth));
-			SavesHost.Click("LevelControler.LoadTodayBestScore");
+			MenusKit.Click("LevelControler.LoadTodayBestScore");
 
 			kLevelControler.vStart();
 			Console.WriteLine("kLevelControler.vStart defaults: " + string.Join("; ", kLevelControler.plkLevel.Select(i => i.szName + " x" + i.iCount)));
@@ -79,8 +79,8 @@ namespace Example
 				Console.WriteLine("Evaluate(" + t + "): saved " + curve.Evaluate(t) + ", read back " + back.Evaluate(t));
 
 			Console.WriteLine("mistake: nothing saved ->");
-			SavesHost.Click("SaveZExample.DeleteItems");
-			SavesHost.Click("SaveZExample.LoadItems");
+			MenusKit.Click("SaveZExample.DeleteItems");
+			MenusKit.Click("SaveZExample.LoadItems");
 			Console.WriteLine("SaveZExample items after loading a deleted key: " + Items(example.items));
 		}
 	}

@@ -266,12 +266,8 @@ namespace Example
 			{
 				Host.Step(dt);
 				if (trigger == null) return; // another scene was loaded
-				foreach (Collider c in new Collider[] { trigger.GetComponent<BoxCollider>(), eval.GetComponent<BoxCollider>() })
-				{
-					bool now = c.gameObject.activeInHierarchy && c.bounds.Intersects(body.bounds);
-					if (now && inside.Add(c)) Host.Trigger("OnTriggerEnter", c.gameObject, body);
-					else if (!now && inside.Remove(c)) Host.Trigger("OnTriggerExit", c.gameObject, body);
-				}
+				Contacts.Track(body, new Collider[] { trigger.GetComponent<BoxCollider>(), eval.GetComponent<BoxCollider>() }, inside,
+					c => Host.Trigger("OnTriggerEnter", c.gameObject, body), c => Host.Trigger("OnTriggerExit", c.gameObject, body));
 				each?.Invoke();
 			}
 		}

@@ -36,12 +36,8 @@ namespace Example
 		public static void Step(scpMPathWalking walker, float dt, HashSet<Collider> inside)
 		{
 			Host.Step(dt);
-			Bounds b = walker.GetComponent<Collider>().bounds;
-			foreach (Collider c in UnityEngine.Object.FindObjectsOfType<BoxCollider>().Where(c => c.isTrigger))
-			{
-				if (!b.Intersects(c.bounds)) inside.Remove(c);
-				else if (inside.Add(c)) Host.Trigger("OnTriggerEnter", walker.gameObject, c);
-			}
+			Contacts.Track(walker.GetComponent<Collider>(), UnityEngine.Object.FindObjectsOfType<BoxCollider>().Where(c => c.isTrigger), inside,
+				c => Host.Trigger("OnTriggerEnter", walker.gameObject, c));
 		}
 
 		[Job("walker")]
