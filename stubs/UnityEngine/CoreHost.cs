@@ -87,7 +87,7 @@ namespace UnityEngine
 			Time.time = (float)(Time.clock += Time.deltaTime); // summed in double, so 0.1 s frames reach 2.5 s exactly
 			Run("Update");
 			foreach (Coroutine c in World.routines.ToList())
-				if (!c.done && !c.endOfFrame && c.owner.gameObject.activeInHierarchy && Time.time >= c.resumeAt && (c.waitFor == null || c.waitFor.done)) World.Advance(c);
+				if (!c.done && c.owner.gameObject.activeInHierarchy && Time.time >= c.resumeAt) World.Advance(c);
 			foreach (World.Invocation i in World.invokes.Where(i => Time.time >= i.at).OrderBy(i => i.at).ToList())
 			{
 				World.invokes.Remove(i);
@@ -101,7 +101,6 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in cam.gameObject.components.OfType<MonoBehaviour>().Where(b => b.enabled).ToList()) World.Message(mb, "OnPostRender");
 			BeginGuiFrame();
 			Run("OnGUI");
-			foreach (Coroutine c in World.routines.ToList()) if (!c.done && c.endOfFrame) World.Advance(c);
 			World.routines.RemoveAll(c => c.done);
 			foreach (var d in World.destroyQueue.Where(d => d.at <= Time.time).ToList()) { World.destroyQueue.Remove(d); World.DestroyNow(d.obj); }
 			if (pendingScene != null) LoadPendingScene();

@@ -94,9 +94,7 @@ namespace UnityEngine
 		public bool useGUILayout { get; set; } = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return World.StartRoutine(this, routine); }
-		public Coroutine StartCoroutine(string method) { return StartCoroutine((IEnumerator)World.Call(this, method, null)); }
 		public void StopCoroutine(IEnumerator routine) { World.routines.ForEach(c => { if (c.owner == this && c.root == routine) c.done = true; }); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 
 		public void Invoke(string method, float time) { World.invokes.Add(new World.Invocation { owner = this, method = method, at = Time.time + time }); }
 		public void CancelInvoke() { World.invokes.RemoveAll(i => i.owner == this); }

@@ -9,8 +9,6 @@ namespace UnityEngine
 {
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -18,8 +16,7 @@ namespace UnityEngine
 		internal IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal float resumeAt;
-		internal bool endOfFrame, done;
-		internal Coroutine waitFor;
+		internal bool done;
 	}
 
 	// The scene's state; the frame loop is in Host.
@@ -51,7 +48,7 @@ namespace UnityEngine
 			foreach (Transform c in go.transform.children.ToList()) Walk(c.gameObject, action);
 		}
 
-		// Messages: a method by name, public or not, with no parameter or one; an IEnumerator result runs as a coroutine.
+		// Messages: a method by name, public or not, with no parameter or one.
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static MethodInfo Method(Type type, string name)
 		{
@@ -60,17 +57,13 @@ namespace UnityEngine
 				m = t.GetMethods(Members | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
 			return methods[(type, name)] = m;
 		}
-		internal static object Call(MonoBehaviour mb, string name, object arg)
+		internal static void Call(MonoBehaviour mb, string name, object arg)
 		{
 			MethodInfo m = Method(mb.GetType(), name);
-			if (m == null) return null;
-			object result;
-			try { result = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
-			if (result is IEnumerator routine && IsEngineMessage(name)) StartRoutine(mb, routine);
-			return result;
+			if (m == null) return;
+			try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg }); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 		}
-		static bool IsEngineMessage(string name) { return name == "Start" || name == "OnEnable" || name == "Awake"; }
 		internal static void Message(MonoBehaviour mb, string name) { Call(mb, name, null); }
 
 		internal static Component AddComponent(GameObject go, Type type)
@@ -292,11 +285,8 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				c.resumeAt = 0f; c.endOfFrame = false; c.waitFor = null;
 				if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
-				if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
-				else if (y is WaitForEndOfFrame) c.endOfFrame = true;
-				else if (y is Coroutine other) c.waitFor = other;
+				c.resumeAt = y is WaitForSeconds w ? Time.time + w.seconds : 0f;
 				return;
 			}
 		}
