@@ -59,7 +59,7 @@ public class MenusTests
 		Assert.Equal(("Car1(Clone)", 1, "40"), (car.name, kGmParamsCtrlr.piLevelCurr, sc.puitxTotalCoins.text));
 		Assert.Equal(0f, car.position.x, 3);
 		Assert.Equal(1.5f, car.localScale.x, 3);
-		Assert.True(sc.puibtLockButon.gameObject.activeSelf);
+		Assert.Equal((true, false), (sc.puibtSelectButon.gameObject.activeSelf, sc.puibtLockButon.gameObject.activeSelf));	// level 0 passed in the save
 		GarageJob.Drag(-130f);
 		sc.puibtSelectButon.onClick.Invoke();
 		Host.Step(0.02f);
@@ -82,6 +82,15 @@ public class MenusTests
 		sc.puibtSelectButon.onClick.Invoke();
 		Host.Step(0.02f);
 		Assert.Equal(("Main", 2, true), (SceneManager.GetActiveScene().name, PlayerPrefs.GetInt(scpCharacterManager.SZ_CURRENT_CHARACTER_KEY), car.pbIsUnlocked));
+	}
+
+	[Fact]
+	public void GarageJobEndsAtTheFirstSelectAndNeverPressesAHiddenButton()
+	{
+		Example.Program.Run("garage", "coins=10,50,40,80");	// Car1 affordable: the race scene is loaded, no second drag
+		Assert.Equal(("Main", 1), (SceneManager.GetActiveScene().name, PlayerPrefs.GetInt(scpCharacterManager.SZ_CURRENT_CHARACTER_KEY, -1)));
+		Example.Program.Run("garage", "finished=1");	// Car2 affordable but level 1 not passed: its select is hidden
+		Assert.Equal(("Garage", -1), (SceneManager.GetActiveScene().name, PlayerPrefs.GetInt(scpCharacterManager.SZ_CURRENT_CHARACTER_KEY, -1)));
 	}
 
 	[Fact]

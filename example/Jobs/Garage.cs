@@ -69,13 +69,16 @@ namespace Example
 				+ " colour a " + c.GetComponentInChildren<Renderer>().material.GetColor("_Color").a)));
 		}
 
-		static void Select(scpCharacterScroller sc)
+		// A player's press of the select button: refused while the button is hidden; true once the race scene is loaded.
+		static bool Select(scpCharacterScroller sc)
 		{
 			scpCharacter c = Current(sc).GetComponent<scpCharacter>();
 			Console.WriteLine("select " + c.name + " (price " + c.piPrice + ", level " + kGmParamsCtrlr.piLevelCurr + " coins " + kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins + ")");
+			if (!sc.puibtSelectButon.gameObject.activeSelf) { Console.WriteLine("  -> refused: select hidden, lock shown " + sc.puibtLockButon.gameObject.activeSelf); return false; }
 			sc.puibtSelectButon.onClick.Invoke();
 			Host.Step(1f / 60f);
 			Console.WriteLine("  -> unlocked " + c.pbIsUnlocked + ", saved character " + PlayerPrefs.GetInt(scpCharacterManager.SZ_CURRENT_CHARACTER_KEY, -1) + ", scene " + SceneManager.GetActiveScene().name);
+			return sc == null;
 		}
 
 		[Job("garage")]
@@ -89,8 +92,7 @@ namespace Example
 			float drag = a.Float("drag", -130f);
 			Drag(drag);
 			Show(sc, "dragged " + drag + " px and snapped (" + string.Join(",", Host.PlayedSounds.Skip(mark).Select(p => p.clip.name)) + " played)");
-			Console.WriteLine("mistake: not enough coins ->");
-			Select(sc);
+			if (Select(sc)) return;
 			Drag(drag);
 			Show(sc, "dragged " + drag + " px again");
 			Select(sc);

@@ -13,7 +13,7 @@ namespace Example
 	{
 		static int[] Ints(Args a, string key, string def) { return a.Str(key, def).Split(',').Select(int.Parse).ToArray(); }
 
-		// What an earlier session saved: the levels' game parameters and the player's racers (coins per level); nothing is loaded yet.
+		// What an earlier session saved: the levels' game parameters and the player's racers (coins per level, the first `finished` levels passed); nothing is loaded yet.
 		public static void Save(Args a)
 		{
 			int[] effs = Ints(a, "effs", "0,1,2,3"), cars = Ints(a, "cars", "2,4,6,8"), coins = Ints(a, "coins", "10,40,150,80");
@@ -32,7 +32,11 @@ namespace Example
 			}
 			kGmParamsCtrlr.vSaveItems();
 			kPlayerCtrlr.vCreateItem();
-			for (int i = 0; i < kPlayerCtrlr.pkPlayer.axRacers.Length; i++) kPlayerCtrlr.pkPlayer.axRacers[i].iCoins = coins[i % coins.Length];
+			for (int i = 0; i < kPlayerCtrlr.pkPlayer.axRacers.Length; i++)
+			{
+				kPlayerCtrlr.pkPlayer.axRacers[i].iCoins = coins[i % coins.Length];
+				kPlayerCtrlr.pkPlayer.axRacers[i].bSupered = i < a.Int("finished", 2);
+			}
 			kPlayerCtrlr.vSaveItem();
 			kGmParamsCtrlr.plkLevel = null; kGmParamsCtrlr.piLevelCurr = 0; kPlayerCtrlr.pkPlayer = null;
 		}
