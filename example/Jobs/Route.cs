@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using WP_Editor;
 
@@ -83,11 +82,6 @@ namespace Example
 			Console.WriteLine("  vRemoveWPs(" + keep + "): serials " + string.Join(",", route.pliMyRoute) + ", length " + route.pfPathLength_m + " m, line " + line.positionCount + " points, table " + Table(route.plv2WPDsts));
 			route.vShowPath(false);
 			Console.WriteLine("  vShowPath(false): line enabled " + line.enabled);
-
-			// vCreateRoute(points, start) has no caller in src; asked here as the private builder it is.
-			scpWPRoute byCount = NewRoute("RouteByCount", Vector3.zero);
-			typeof(scpWPRoute).GetMethod("vCreateRoute", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(byCount, new object[] { a.Int("points", 5), route.pkWPStart });
-			Console.WriteLine("vCreateRoute(" + a.Int("points", 5) + "): serials " + string.Join(",", byCount.pliMyRoute) + ", length " + byCount.pfPathLength_m + " m");
 
 			kWayPoint dead = UnityEngine.Object.FindObjectsOfType<kWayPoint>().OrderBy(w => w.piSerial).Last();
 			Console.WriteLine("mistake: a route started at the dead end " + dead.name + " (" + dead.lkGetConnections().Count + " link) ->");
