@@ -1,4 +1,4 @@
-// Job `traffic-jam`: scpTrafficJamCtrl watching the platoon (scpWPSpawner's followers) for a stopped car, with kVars.bCheckTJ.
+// Job `traffic-jam`: scpTrafficJamCtrl watching the platoon (scpWPSpawner's followers) for a stopped car.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -23,7 +23,6 @@ namespace Example
 			kPlayerCtrlr.vStart();
 			kPlayerCtrlr.pkPlayer.axRacers[0].iCoins = a.Int("coins", 30);
 			kVars.pxTrfInc.bInRace = true;
-			kVars.piNCars = a.Int("cars", 4);
 			GameObject hud = Host.Inactive("HUD");
 			s.Ctrl = hud.AddComponent<scpTrafficJamCtrl>();
 			Inspector.Set(s.Ctrl, "guiimLED", s.Led = Rig.Child(hud.transform, "LED", Vector3.zero).AddComponent<Image>());
@@ -44,8 +43,7 @@ namespace Example
 			Console.WriteLine("  " + when + " (t=" + Time.time.ToString("0.0") + " s): LED " + (s.Led.gameObject.activeSelf ? "on" : "off")
 				+ ", watched " + (kVars.plkCarValues == null ? "-" : string.Join(",", kVars.plkCarValues.Select(c => c.name + "@" + (c.pfDeltaSpeed_ms * kVars.F_ms2Kmh).ToString("0.0"))))
 				+ ", platoon started " + Inspector.Get<bool>(s.Ctrl, "gbPlatoonStarted") + ", 2nd cam " + (target == null ? "off" : "on " + target.name + " at " + Rig.V(s.Cam2.transform.position))
-				+ ", jam " + kVars.pxTrfInc.bTrfJam + ", in race " + kVars.pxTrfInc.bInRace + ", coins " + kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins
-				+ ", kVars.bCheckTJ " + kVars.bCheckTJ());
+				+ ", jam " + kVars.pxTrfInc.bTrfJam + ", in race " + kVars.pxTrfInc.bInRace + ", coins " + kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins);
 		}
 
 		[Job("traffic-jam")]
