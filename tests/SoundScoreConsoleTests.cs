@@ -33,7 +33,7 @@ public class SoundScoreConsoleTests
 	public void OverlappingSoundsShareTheVolumeUpToTheLimit()
 	{
 		Host.Reset();
-		scpSoundManager m = SoundJob.Build(new Args(new[] { "max=3", "clip=1" }));
+		scpSoundManager m = SoundJob.Build(new Args(new[] { "max-sounds=3", "clip=1" }));
 		for (int i = 0; i < 4; i++) m.vPlaySound(m.pkCoin);
 		Assert.Equal(new[] { 1f, 0.5f, 1f / 3f }, Host.PlayedSounds.Select(p => p.volume));
 		Host.Frames(43);	// 70% of the 1 s clip frees the slots

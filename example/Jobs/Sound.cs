@@ -10,7 +10,7 @@ namespace Example
 {
 	public static class SoundJob
 	{
-		// The scene's sound manager with its clips (length `clip` seconds, music 30 s) and the mute and music buttons.
+		// The scene's sound manager with its clips (length `clip` seconds, music 30 s, at most `max-sounds` at once) and the mute and music buttons.
 		public static scpSoundManager BuildManager(Args a)
 		{
 			GameObject go = Host.Inactive("SoundManager");
@@ -19,7 +19,7 @@ namespace Example
 			foreach (string k in new[] { "pkButton", "pkCoin", "pkPlace", "pkPlaceUp", "pkGameOver", "pkTick", "pkRewarded" })
 				((scpSoundManager.K_Sound)Inspector.Get(m, k)).pxClip = Host.MakeAudioClip(k.Substring(2).ToLowerInvariant(), len);
 			m.pkBackground.pxClip = Host.MakeAudioClip("music", 30f);
-			m.piMaxSimultaneousSounds = a.Int("max", 7);
+			m.piMaxSimultaneousSounds = a.Int("max-sounds", 7);
 			Btn("BtMute", go.transform, m.vToggleMute);
 			Btn("BtMusic", go.transform, m.vToggleMusic);
 			go.SetActive(true);
