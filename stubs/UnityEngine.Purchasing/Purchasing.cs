@@ -27,12 +27,9 @@ namespace UnityEngine.Purchasing
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
-    public interface IStoreExtension { }
-    public interface IAppleExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
-    public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
+    public interface IExtensionProvider { }
 
     public interface IStoreConfiguration { }
     public interface IGooglePlayConfiguration : IStoreConfiguration { void SetPublicKey(string key); }
@@ -98,13 +95,11 @@ namespace UnityEngine.Purchasing
         // A product id added again replaces the earlier definition.
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            var specific = storeIDs?.FirstOrDefault(p => p.Key == module.storeName).Value ?? id;
+            var specific = storeIDs.FirstOrDefault(p => p.Key == module.storeName).Value ?? id;
             products.RemoveAll(p => p.id == id);
             products.Add(new ProductDefinition(id, specific, type));
             return this;
         }
-
-        public ConfigurationBuilder AddProduct(string id, ProductType type) => AddProduct(id, type, null);
 
         public T Configure<T>() where T : IStoreConfiguration => configs.OfType<T>().First();
     }
@@ -122,7 +117,7 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    sealed class Store : IStoreController, IExtensionProvider, IAppleExtensions
+    sealed class Store : IStoreController, IExtensionProvider
     {
         readonly IStoreListener listener;
         public ProductCollection products { get; }
@@ -141,17 +136,6 @@ namespace UnityEngine.Purchasing
             product.receipt = "{\"Store\":\"" + product.definition.storeSpecificId + "\",\"TransactionID\":\"" + product.transactionID + "\"}";
             var result = listener.ProcessPurchase(new PurchaseEventArgs(product));
             Host.storeLog.Add("purchase " + id + " paid, " + (result == PurchaseProcessingResult.Complete ? "complete" : "pending"));
-        }
-
-        public void ConfirmPendingPurchase(Product product) => Host.storeLog.Add("confirm " + product.definition.id);
-
-        public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;
-
-        // Nothing was ever bought for real, so nothing is restored.
-        public void RestoreTransactions(Action<bool> callback)
-        {
-            Host.storeLog.Add("restore (nothing)");
-            callback?.Invoke(true);
         }
     }
 }
