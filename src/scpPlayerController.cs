@@ -103,6 +103,7 @@ public class scpPlayerController : MonoBehaviour {
         gfFixDistance = gfPlaneScaleZ / 2 - gfPlaneScaleX + (gfPlaneScaleX / 2);
         // Read after the mesh swap so it measures the new model.
         gfPlayerScaleZ = poPlayerChild.GetComponent<Renderer>().bounds.size.z;
+        pv3Dir = gtMe.forward;
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ public class RunnerAnimatorsTests
 		Assert.Equal(2, kPlayerCtrlr.pkPlayer.axRacers[0].iCoins); // the 2 saved ones reset by the touch before the race, then 2 collected
 		Assert.Equal(new[] { "Gold0", "Gold12" }, Object.FindObjectsOfType<scpGoldController>().Select(g => g.name).OrderBy(n => n));
 		Assert.Equal(2, Host.PlayedSounds.Count(s => s.clip.name == "coin"));
-		Assert.Equal(8f, pc.transform.position.x, 3);
+		Assert.Equal(8f, pc.transform.position.z, 3); // along its facing, Z
 		Assert.Equal("Cab", pc.poPlayerChild.GetComponent<MeshFilter>().sharedMesh.name);
 		Assert.Null(GameObject.Find("PlatformX")); // slid off the screen's left edge
 		Assert.NotNull(GameObject.Find("PlatformZ"));

@@ -1,4 +1,4 @@
-// Job `runner`: scpPlayerController (chosen car's model, moving once the race is on, stopping on the crash), scpGoldController
+// Job `runner`: scpPlayerController (chosen car's model, moving the way it faces once the race is on, stopping on the crash), scpGoldController
 // (bouncing, collected on touch), scpPlaneController (sliding platforms, one leaving the screen and destroyed).
 using System;
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ namespace Example
 			return c;
 		}
 
-		// The scene: camera, sound manager, garage's car list, the player, coins on its way and two moving platforms.
+		// The scene: camera, sound manager, garage's car list, the player (rotation 0: facing Z), coins on its way and two moving platforms.
 		public static scpPlayerController Build(Args a)
 		{
 			var cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
@@ -53,10 +53,10 @@ namespace Example
 			GameObject body = Host.Inactive("Body", player.transform);
 			body.AddComponent<MeshFilter>(); body.AddComponent<MeshRenderer>(); body.AddComponent<Rigidbody>().isKinematic = true;
 			body.SetActive(true);
-			var pc = Inspector.Set(player.AddComponent<scpPlayerController>(), "poPlayerChild", body, "pfMovingSpeed", a.Float("speed", 4f), "pv3Dir", Vector3.right);
+			var pc = Inspector.Set(player.AddComponent<scpPlayerController>(), "poPlayerChild", body, "pfMovingSpeed", a.Float("speed", 4f));
 			player.SetActive(true);
 
-			foreach (float x in a.Str("gold", "0,3,6,12").Split(',').Select(float.Parse)) At<scpGoldController>("Gold" + x, new Vector3(x, 0f, 0f));
+			foreach (float z in a.Str("gold", "0,3,6,12").Split(',').Select(float.Parse)) At<scpGoldController>("Gold" + z, new Vector3(0f, 0f, z));
 			At<scpPlaneController>("PlatformX", new Vector3(-7f, -2f, 0f), "pbIsMove", true, "pbMovingByXAxis", true, "pbIsTheTopXAxis", true, "piMovingAmplitude", 2, "pfPlaneMovingSpeed", 1f);
 			At<scpPlaneController>("PlatformZ", new Vector3(2f, -2f, 0f), "pbIsMove", true, "piMovingAmplitude", 1, "pfPlaneMovingSpeed", 1f);
 			return pc;
@@ -79,7 +79,7 @@ namespace Example
 			Func<string, string> x = n => GameObject.Find(n) == null ? "gone" : GameObject.Find(n).transform.position.x.ToString("0");
 			new Watch()
 				.Add("state/running/coins", () => kVars.peGameState + " " + pc.pbIsRunning + " " + kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins)
-				.Add("Player x", () => x("Player"))
+				.Add("Player z", () => pc.transform.position.z.ToString("0"))
 				.Add("coins left", () => string.Join(",", UnityEngine.Object.FindObjectsOfType<scpGoldController>().Select(g => g.name)))
 				.Add("coin sounds", () => Host.PlayedSounds.Count.ToString())
 				.Add("PlatformX x", () => x("PlatformX"))
@@ -90,10 +90,9 @@ namespace Example
 				.Each(Contacts(pc.GetComponent<Collider>()))
 				.Run(a.Float("seconds", 4f), 0.05f)
 				.Print();
-			Console.WriteLine("player body: mesh " + body.GetComponent<MeshFilter>().sharedMesh.name + ", material " + body.GetComponent<Renderer>().sharedMaterial.name + ", length " + Inspector.Get(pc, "gfPlayerScaleZ") + "; stopped at x " + pc.transform.position.x.ToString("0.00") + " after the crash at " + crash + " s");
-			Transform g12 = GameObject.Find("Gold12").transform;
-			Console.WriteLine("Gold12 (not reached): height " + g12.position.y.ToString("0.00") + ", turned " + g12.eulerAngles.y.ToString("0") + " deg");
-			Console.WriteLine("(Gold0 lay at the start: touched before the race, it reset the level's coins to 0 and stayed)");
+			Console.WriteLine("player body: mesh " + body.GetComponent<MeshFilter>().sharedMesh.name + ", material " + body.GetComponent<Renderer>().sharedMaterial.name + ", length " + Inspector.Get(pc, "gfPlayerScaleZ") + "; stopped at z " + pc.transform.position.z.ToString("0.00") + " after the crash at " + crash + " s");
+			Console.WriteLine("coins not collected: " + string.Join("; ", UnityEngine.Object.FindObjectsOfType<scpGoldController>().Select(g => g.transform)
+				.Select(g => g.name + " at z " + g.position.z.ToString("0") + ", height " + g.position.y.ToString("0.00") + ", turned " + g.eulerAngles.y.ToString("0") + " deg").DefaultIfEmpty("none")));
 		}
 	}
 }
