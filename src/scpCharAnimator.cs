@@ -113,7 +113,7 @@ public class scpCharAnimator : MonoBehaviour {
 
             Debug.Log(name + ": " + i_Id + " > " + szClip + ", " + iHash);
 
-            gscAController.animationClips[i_Id].wrapMode = WrapMode.Loop;           
+            gscAController.animationClips[i_Id].wrapMode = b_Loop ? WrapMode.Loop : WrapMode.Once;           
             gscAnimator.SetTrigger(iHash);
         }
         catch(System.Exception x)

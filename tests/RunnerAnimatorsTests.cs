@@ -36,7 +36,7 @@ public class RunnerAnimatorsTests
 		Assert.Equal("", AnimatorsJob.Triggers(da, s.clips));
 		s.play.onClick.Invoke();
 		Assert.Equal("Dance", AnimatorsJob.Triggers(da, s.clips));
-		Assert.Equal(WrapMode.Loop, s.clips[2].wrapMode);
+		Assert.Equal(new[] { WrapMode.Once, WrapMode.Default, WrapMode.Loop }, s.clips.Select(c => c.wrapMode)); // the walker's gbLoop is off
 		Host.Frames(6, 0.1f);
 		Assert.Equal("Idle,Wave,Dance", AnimatorsJob.Triggers(ca, s.clips));
 		var logs = new System.Collections.Generic.List<string>();
