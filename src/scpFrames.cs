@@ -93,14 +93,14 @@ public class scpFrames : MonoBehaviour
                 {
                     scR.material.mainTexture = gatxImages[iId];
                 }
-                // Wraps back to the first image after the last.
+                // Wraps back to the first image after the last; gbRunOnce ends the loop there,
+                // once every image was shown.
                 iId = (++iId) % gatxImages.Length;
+                if (gbRunOnce && iId == 0)
+                    yield break;
 
             }
             yield return Timing.WaitForSeconds(fDelay_s);
-            // gbRunOnce ends the loop after a single wait, so only the first image is shown.
-            if (gbRunOnce)
-                yield break;
         }
 
     }

@@ -29,6 +29,7 @@ public class SpritesMeshesTests
 		o[2].transform.position = new Vector3(100f, 0f, 0f);
 		Host.Frames(5, 0.1f);
 		Assert.Equal(2, SpritesJob.FrameIndex(frames)); // out of view: the index waits
+		Assert.Equal(3, SpritesJob.FrameIndex(o[4].GetComponent<scpFrames>())); // run once: every image shown, stopped on the last
 	}
 
 	[Fact]

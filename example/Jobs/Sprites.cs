@@ -1,4 +1,4 @@
-// Job `sprites`: scpAnimateSpriteSheet (started by itself, and by vSetGifParams as a sign does), scpFrames (sprites cut to frames), scpGifAnimator.
+// Job `sprites`: scpAnimateSpriteSheet (started by itself, and by vSetGifParams as a sign does), scpFrames (sprites cut to frames, looping and run once), scpGifAnimator.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -18,7 +18,7 @@ namespace Example
 			return r;
 		}
 
-		// The scene: a main camera looking at a sprite sheet, a sign, a frame player fed by an atlas of sprites, and a GIF quad.
+		// The scene: a main camera looking at a sprite sheet, a sign, a frame player fed by an atlas of sprites, a GIF quad, and a second frame player that runs once.
 		public static GameObject[] Build(Args a)
 		{
 			new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.position = new Vector3(0f, 0f, -10f);
@@ -32,12 +32,17 @@ namespace Example
 			var sprites = Enumerable.Range(0, n).Select(i => Sprite.Create(atlas, new Rect(i * size, 0, size, size), Vector2.zero)).ToList();
 			sprites.Add(Sprite.Create(atlas, new Rect(n * size - 7.5f, 0f, 7.5f, size), Vector2.zero)); // cut at half a pixel: its pixel block overruns the atlas
 			for (int i = 0; i < sprites.Count; i++) sprites[i].name = i < n ? "cell" + i : "half-pixel";
-			var frames = Quad("Frames", atlas);
-			Inspector.Set(frames.gameObject.AddComponent<scpFrames>(), "gaspImages", sprites.ToArray(), "gascRndrs", new Renderer[] { frames }, "gfFramesPerSecond", a.Float("frames-fps", 5f), "gbRunOnce", false);
+			GameObject Frames(string name, bool once)
+			{
+				var q = Quad(name, atlas);
+				Inspector.Set(q.gameObject.AddComponent<scpFrames>(), "gaspImages", sprites.ToArray(), "gascRndrs", new Renderer[] { q }, "gfFramesPerSecond", a.Float("frames-fps", 5f), "gbRunOnce", once);
+				return q.gameObject;
+			}
+			GameObject frames = Frames("Frames", false);
 
 			var gif = Quad("Gif", null);
 			Inspector.Set(gif.gameObject.AddComponent<scpGifAnimator>(), "gscRndr", gif, "giUvAnimationTileX", a.Int("tiles-x", 4), "giUvAnimationTileY", a.Int("tiles-y", 2), "gfFramesPerSecond", a.Float("gif-fps", 1f));
-			var all = new[] { sheet.gameObject, sign.gameObject, frames.gameObject, gif.gameObject };
+			var all = new[] { sheet.gameObject, sign.gameObject, frames, gif.gameObject, Frames("FramesOnce", true) };
 			foreach (GameObject go in all) go.SetActive(true);
 			return all;
 		}
@@ -54,6 +59,7 @@ namespace Example
 				.Add("Sheet scale/offset", () => M(0).GetTextureScale("_MainTex") + " " + M(0).GetTextureOffset("_MainTex"))
 				.Add("Sign texture/scale/offset", () => M(1).mainTexture?.name + " " + M(1).GetTextureScale("_MainTex") + " " + M(1).GetTextureOffset("_MainTex"))
 				.Add("Frames index", () => FrameIndex(frames).ToString())
+				.Add("FramesOnce index", () => FrameIndex(objs[4].GetComponent<scpFrames>()).ToString())
 				.Add("Gif scale/offset", () => M(3).GetTextureScale("_MainTex") + " " + M(3).GetTextureOffset("_MainTex"))
 				.Do(1f, () => objs[1].GetComponent<scpAnimateSpriteSheet>().vSetGifParams(new Vector4(2f, 2f, 2f, 1f), Filled("sign", 4, 4, (x, y) => Color.yellow)))
 				.Do(a.Float("hide", 6f), () => objs[2].transform.position = new Vector3(100f, 0f, 0f))
