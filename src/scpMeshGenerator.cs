@@ -110,9 +110,9 @@ public class scpMeshGenerator : MonoBehaviour
         for (int i = 0; i < asvNormals.Length; i++)
         {
 			var pos = asvVertices[i];
-            // Edge vertices stay at height 0. These comparisons use scaled coordinates but the
-            // unscaled giDimension.
-            if (pos.x !=0 && pos.z != 0 && pos.x != giDimension && pos.z != giDimension)
+            // Edge vertices stay at height 0; positions are scaled, so the far edge is at
+            // giDimension * gfScale.
+            if (pos.x !=0 && pos.z != 0 && pos.x != giDimension * gfScale && pos.z != giDimension * gfScale)
 			{
 				// The small offsets move the sample off integer points, where Perlin noise is
 				// always about 0.5.

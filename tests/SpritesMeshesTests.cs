@@ -42,6 +42,7 @@ public class SpritesMeshesTests
 		Assert.Equal(24, grid.vertexCount);
 		Assert.Equal(Enumerable.Range(0, 24), grid.triangles);
 		Assert.All(grid.vertices, v => Assert.Equal(v.x == 1f && v.z == 1f ? Mathf.PerlinNoise(1.3f, 1.1f) * 3f : 0f, v.y));
+		Assert.All(o[4].GetComponent<MeshFilter>().sharedMesh.vertices, v => Assert.Equal(v.x == 2f && v.z == 2f ? Mathf.PerlinNoise(2.3f, 2.1f) * 3f : 0f, v.y)); // scale 2: the edges stay flat
 		Assert.Equal(grid.vertices.Select(v => new Vector2(v.x, v.z)), grid.uv);
 		Assert.Equal(48, sea.vertexCount);
 		Assert.Equal(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f) }, sea.vertices.Take(3).Select(v => new Vector3(v.x, 0f, v.z)));
