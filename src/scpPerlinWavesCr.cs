@@ -27,12 +27,13 @@ public class scpPerlinWavesCr : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Same height formula as scpPerlinWaves, but the phase input is gfDelay_s rather than an
-	/// accumulated time.
+	/// Same height formula as scpPerlinWaves; the phase grows by f_Delay_s on each pass, as
+	/// scpPerlinWaves's grows with time.
 	/// </summary>
 	IEnumerator<float> ieCreateWaves (float f_Delay_s)
 	{
 		Mesh xNewMesh = new Mesh ();
+		float fPhase = 0f;
 
 		// Never exits on its own. Each pass rebuilds the mesh once, then waits.
 		while (true) {
@@ -43,10 +44,10 @@ public class scpPerlinWavesCr : MonoBehaviour
 
 			for (int i = 0; i < av3Vertices.Length; i++) {
 				Vector3 v3Vertex = av3BaseHeight [i];
-				v3Vertex.y = gfSinePower * Mathf.Sin (gfDelay_s + (v3Vertex.z * 1));//sine wave equation
-				v3Vertex.y = v3Vertex.y + gfSinePower * Mathf.Sin (gfDelay_s + (v3Vertex.x * 1));//sine wave equation
-				v3Vertex.y = v3Vertex.y + Mathf.PerlinNoise (v3Vertex.x + gfDelay_s,
-					v3Vertex.z + gfDelay_s - .5f) * gfPerlinPower;//perlin noise addition
+				v3Vertex.y = gfSinePower * Mathf.Sin (fPhase + (v3Vertex.z * 1));//sine wave equation
+				v3Vertex.y = v3Vertex.y + gfSinePower * Mathf.Sin (fPhase + (v3Vertex.x * 1));//sine wave equation
+				v3Vertex.y = v3Vertex.y + Mathf.PerlinNoise (v3Vertex.x + fPhase,
+					v3Vertex.z + fPhase - .5f) * gfPerlinPower;//perlin noise addition
 				av3Vertices [i] = v3Vertex;
 			}
 
@@ -57,6 +58,7 @@ public class scpPerlinWavesCr : MonoBehaviour
 
 			// Waits f_Delay_s seconds between passes instead of running every frame.
 			yield return Timing. WaitForSeconds (f_Delay_s);
+			fPhase += f_Delay_s;
 		}
 	}
 }

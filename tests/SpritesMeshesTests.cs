@@ -46,11 +46,12 @@ public class SpritesMeshesTests
 		Assert.Equal(grid.vertices.Select(v => new Vector2(v.x, v.z)), grid.uv);
 		Assert.Equal(48, sea.vertexCount);
 		Assert.Equal(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f) }, sea.vertices.Take(3).Select(v => new Vector3(v.x, 0f, v.z)));
-		float y = sea.vertices[1].y, yCr = o[2].GetComponent<MeshFilter>().sharedMesh.vertices[1].y;
+		float y = sea.vertices[1].y;
 		Host.Frames(3, 0.1f);
 		Assert.NotEqual(y, o[1].GetComponent<MeshFilter>().sharedMesh.vertices[1].y);
-		Assert.Equal(0.05f * (Mathf.Sin(0.4f + 1f) + Mathf.Sin(0.4f)) + Mathf.PerlinNoise(0.4f, 1f + 0.4f - 0.5f) * 0.2f, o[1].GetComponent<MeshFilter>().sharedMesh.vertices[1].y, 4);
-		Assert.Equal(yCr, o[2].GetComponent<MeshFilter>().sharedMesh.vertices[1].y);
+		float y4 = 0.05f * (Mathf.Sin(0.4f + 1f) + Mathf.Sin(0.4f)) + Mathf.PerlinNoise(0.4f, 1f + 0.4f - 0.5f) * 0.2f;
+		Assert.Equal(y4, o[1].GetComponent<MeshFilter>().sharedMesh.vertices[1].y, 4);
+		Assert.Equal(y4, o[2].GetComponent<MeshFilter>().sharedMesh.vertices[1].y, 4); // the coroutine's phase grew by its 0.1 s wait on each pass
 
 		o[3].SendMessage("OnDrawGizmosSelected");
 		o[3].SendMessage("OnDrawGizmosSelected");
