@@ -31,9 +31,9 @@ public class scpCarJoystickCtrl : kCarValues {
 
     private void Update() {
         if(gscJoystick.vertical > 0) {
-            gfSpWanted_ms += gfAcel_ms * gscJoystick.vertical * gfSpeedCft * Time.time;
+            gfSpWanted_ms += gfAcel_ms * gscJoystick.vertical * gfSpeedCft * Time.deltaTime;
         } else if(gscJoystick.vertical < 0) {
-            gfSpWanted_ms += gfBrake_ms * gscJoystick.vertical * gfSpeedCft * Time.time;
+            gfSpWanted_ms += gfBrake_ms * gscJoystick.vertical * gfSpeedCft * Time.deltaTime;
         }
         // Target speed is kept between 0 and 33.333336 m/s, so braking stops the car and never
         // reverses it.

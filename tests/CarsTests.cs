@@ -45,7 +45,7 @@ public class CarsTests
 	}
 
 	[Fact]
-	public void JoystickCarFollowsThePathAndStopsWithoutReversing()
+	public void JoystickCarGainsTheSameSpeedPerPushAtAnyTimeFollowsThePathAndStopsWithoutReversing()
 	{
 		Host.Reset();
 		scpCarJoystickCtrl car = CarsJob.BuildFree(new Args(new string[0]), out UIJoystick joystick);
@@ -54,18 +54,25 @@ public class CarsTests
 		CarsJob.Push(joystick, 1f);
 		Host.Frames(200, 0.05f);
 		Assert.Equal(1f, joystick.vertical, 3);
-		Assert.InRange(car.pfDeltaSpeed_ms, 30f, 33.34f);
+		CarsJob.Push(joystick, 0f);
+		Assert.Equal(0f, joystick.vertical);
+		Host.Frames(20, 0.05f);
+		// A full push adds gfAcel_ms * gfSpeedCft = 0.1 * 30 m/s each second: 10 s give 30 m/s.
+		Assert.InRange(car.pfDeltaSpeed_ms, 29.9f, 30.05f);
 		Assert.Equal(2, car.piWPCurr);
 		Assert.Equal(car.pfPkmTot - 100f, car.pfPkmPar, 2);
 		Assert.True(Vector3.Distance(car.pscPath.v3GetPathPosTot(car.pfPkmTot, out int _, out float _), car.transform.position) < 1e-3f);
 		Assert.Equal((car.piWPCurr, car.pfPkmTot, car.pfPkmPar), (f.piWPCurr, f.pfPkmTot, f.pfPkmPar));
-		CarsJob.Push(joystick, 0f);
-		Assert.Equal(0f, joystick.vertical);
 		CarsJob.Push(joystick, -1f);
-		Host.Frames(200, 0.05f);
+		Host.Frames(300, 0.05f);
 		float run = car.pfPkmTot;
 		Host.Frames(20, 0.05f);
 		Assert.InRange(car.pfDeltaSpeed_ms, 0f, 0.01f);
 		Assert.InRange(car.pfPkmTot - run, 0f, 0.01f);
+		CarsJob.Push(joystick, 1f);
+		Host.Frames(20, 0.05f);
+		CarsJob.Push(joystick, 0f);
+		Host.Frames(20, 0.05f);
+		Assert.InRange(car.pfDeltaSpeed_ms, 2.9f, 3.05f); // the same 3 m/s for a second's push 27 s into the game
 	}
 }

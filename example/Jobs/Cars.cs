@@ -88,7 +88,7 @@ namespace Example
 			joystick.stick = new GameObject("Stick").transform;
 			joystick.stick.SetParent(pad.transform, false);
 			var car = NewCar<scpCarJoystickCtrl>("FreeCar", path.v3GetWPPos(0), a.Float("acel", 0.1f), a.Float("brake", 0.1f));
-			Inspector.Set(car, "gfSpeedCft", a.Float("cft", 0.5f));
+			Inspector.Set(car, "gfSpeedCft", a.Float("cft", 30f));
 			Inspector.Set(car, "gscJoystick", joystick);
 			car.pscPath = path;
 			car.gameObject.SetActive(true);
@@ -113,8 +113,8 @@ namespace Example
 				+ ", " + car.piWPCurr + ", " + car.pfPkmPar.ToString("0.0") + ", " + f.piWPCurr + ", " + car.transform.position);
 			Console.WriteLine("mistake: the stick held fully back to reverse ->");
 			Push(joystick, -1f);
-			Host.Frames(40, 0.05f);
-			Console.WriteLine("  after 2 s: stick " + joystick.vertical + ", speed " + car.pfDeltaSpeed_ms.ToString("0.00") + " m/s (the car stops, never reverses), distance " + car.pfPkmTot.ToString("0.0"));
+			Host.Frames(200, 0.05f);
+			Console.WriteLine("  after 10 s: stick " + joystick.vertical + ", speed " + car.pfDeltaSpeed_ms.ToString("0.00") + " m/s (the car stops, never reverses), distance " + car.pfPkmTot.ToString("0.0"));
 		}
 	}
 }

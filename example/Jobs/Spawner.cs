@@ -46,6 +46,7 @@ namespace Example
 			lane.Leader = lead.AddComponent<scpCarJoystickCtrl>();
 			Inspector.Set(lane.Leader, "gscJoystick", lane.Stick);
 			Inspector.Set(lane.Leader, "gscAnimator", anim);
+			Inspector.Set(lane.Leader, "gfSpeedCft", a.Float("cft", 30f));
 			lane.Leader.pscPath = path;
 			scnDmpFctFllwr dmp = lead.GetComponent<scnDmpFctFllwr>();
 			dmp.pscRoute = route;
