@@ -124,8 +124,8 @@ public class scpMultiLine : MonoBehaviour {
 
         // Rises evenly across the middle points: height 1 with 22 points gives 0.05 per point.
         float FactorZ = gfHeight / (giNumPtos - 2);
-        // Degrees per point, but the angle is fed to Cos and Sin, which take radians.
-        float FactorA = 360f / giPtsCircle;
+        // Radians per point, as Cos and Sin take them: one turn every giPtsCircle points.
+        float FactorA = 2f * Mathf.PI / giPtsCircle;
         float AngAct = 0;
         int vNen = 0;
         for (int vp = 0; vp < giNumPtos; vp++)

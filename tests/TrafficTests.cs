@@ -9,6 +9,16 @@ public class TrafficTests
 {
 	static string Skin(Component car) { return car.GetComponentInChildren<MeshRenderer>().sharedMaterial.mainTexture.name; }
 	static float[] Pks(PlatoonJob.Scene s) { return s.Platoon.Select(c => c.pfPkmTot).ToArray(); }
+	// A spring's coil points S1..S3 go round the unit circle a tenth of a turn apart (10 points a circle).
+	static void AssertCoil(LineRenderer line)
+	{
+		for (int i = 1; i <= 3; i++)
+		{
+			Vector3 p = line.transform.Find("S" + i).localPosition;
+			Assert.Equal(System.MathF.Cos(i * System.MathF.PI / 5f), p.x, 4);
+			Assert.Equal(System.MathF.Sin(i * System.MathF.PI / 5f), p.y, 4);
+		}
+	}
 
 	[Fact]
 	public void PlatoonFollowsLeaderOnSpringsAndShowsTrafficLights()
@@ -28,6 +38,7 @@ public class TrafficTests
 		var line = s.Springs.GetComponentInChildren<LineRenderer>();
 		Assert.Equal(22, line.positionCount);
 		Assert.Equal(cars[1].transform.Find("PtIni").position, line.transform.position);
+		AssertCoil(line);
 	}
 
 	[Fact]
@@ -94,6 +105,7 @@ public class TrafficTests
 			Assert.InRange(lane.Leader.pfPkmTot - cars[0].pfPkmTot, 7.5f, 9f);
 			Assert.All(cars, c => Assert.True(c.GetComponent<Rigidbody>().isKinematic && c.GetComponent<Rigidbody>().detectCollisions && c.GetComponent<BoxCollider>().isTrigger && c.GetComponent<Rigidbody>().mass == 700f));
 			Assert.Equal(2, lane.Springs.GetComponentsInChildren<scpMultiLine>().Count(m => m.GetComponent<LineRenderer>() != null));
+			AssertCoil(lane.Springs.GetComponentInChildren<LineRenderer>(true));
 		}
 		Assert.True(s.Lanes[0].Leader.pfPkmTot > s.Lanes[1].Leader.pfPkmTot + 5f);
 		GameObject car = s.Lanes[0].Cars.GetChild(0).gameObject;

@@ -96,6 +96,9 @@ namespace Example
 			return s;
 		}
 
+		// A spring's first coil points S1..S3 in its own axes (built at the origin facing +Z).
+		public static string Coil(Transform spring) { return string.Join(" ", Enumerable.Range(1, 3).Select(i => V(spring.Find("S" + i).localPosition))); }
+
 		public static string V(Vector3 v) { return "(" + v.x.ToString("0.0") + "," + v.y.ToString("0.0") + "," + v.z.ToString("0.0") + ")"; }
 	}
 
@@ -197,7 +200,7 @@ namespace Example
 				Drive(s, 0f, a.Float("stop", 10f));
 				Print(s, "stopped");
 				var line = s.Springs.GetComponentInChildren<LineRenderer>(true);
-				if (s.Springs.gameObject.activeSelf) Console.WriteLine("  spring " + line.name + ": " + line.positionCount + " points, stretched to z-scale " + line.transform.localScale.z.ToString("0.00") + " at " + Rig.V(line.transform.position));
+				if (s.Springs.gameObject.activeSelf) Console.WriteLine("  spring " + line.name + ": " + line.positionCount + " points, stretched to z-scale " + line.transform.localScale.z.ToString("0.00") + " at " + Rig.V(line.transform.position) + ", coil's first points " + Rig.Coil(line.transform));
 			}
 			Host.Reset();
 			Console.WriteLine("mistake: spawner with no target ->");

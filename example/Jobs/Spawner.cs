@@ -143,6 +143,7 @@ namespace Example
 			Console.WriteLine("cars' rigidbodies: mass " + string.Join(",", rb.Select(r => r.mass)) + ", kinematic " + rb.All(r => r.isKinematic) + ", detect collisions " + rb.All(r => r.detectCollisions)
 				+ ", triggers " + rb.All(r => r.GetComponent<BoxCollider>().isTrigger));
 			Print(s, "spawned");
+			Console.WriteLine("  spring coil's first points (spring's own axes): " + Rig.Coil(s.Lanes[0].Springs.GetComponentInChildren<LineRenderer>().transform));
 			Drive(s, a.Float("drive", 6f), a.Float("push", 0.6f), a.Float("push1", 0.3f));
 			Print(s, "after pushing the sticks");
 			Drive(s, a.Float("brake", 4f), -1f);
