@@ -198,9 +198,7 @@ public class scpOnActivated : MonoBehaviour {
 		gscSound.Play ();
 		
 		gscTLCntrl.vSetModeTL (kVars.E_ModeTL.eRed);
-		// In eFirst, eMed and eEnded, peTLMode is set opposite to the mode sent to gscTLCntrl. The
-		// evaluator fines on peTLMode being red.
-		peTLMode = gxObjs.bTLs ? kVars.E_ModeTL.eGreen : kVars.E_ModeTL.eNone;
+		peTLMode = gxObjs.bTLs ? kVars.E_ModeTL.eRed : kVars.E_ModeTL.eNone;
 
 		gscBrCntrl.vSetStatus(false);
 		vReCalculate (0, true);
@@ -227,7 +225,7 @@ public class scpOnActivated : MonoBehaviour {
 		gscSound.Stop ();
 
 		gscTLCntrl.vSetModeTL (kVars.E_ModeTL.eGreen);
-		peTLMode = gxObjs.bTLs ? kVars.E_ModeTL.eRed : kVars.E_ModeTL.eNone;
+		peTLMode = gxObjs.bTLs ? kVars.E_ModeTL.eGreen : kVars.E_ModeTL.eNone;
 
 		gscBrCntrl.vSetStatus(true);
 		kVars.vSetActive (gtObjMove, false);
@@ -256,6 +254,7 @@ public class scpOnActivated : MonoBehaviour {
 		gscSound.Play ();
 		
 		gscTLCntrl.vSetModeTL (kVars.E_ModeTL.eRed);
+		peTLMode = gxObjs.bTLs ? kVars.E_ModeTL.eRed : kVars.E_ModeTL.eNone;
 		gscBrCntrl.vSetStatus(false);
 		kVars.vSetActive (gtHObras, gxObjs.bObras);
 		vShowCritical (1, false);
@@ -272,7 +271,7 @@ public class scpOnActivated : MonoBehaviour {
 		gscSound.Stop ();
 		
 		gscTLCntrl.vSetModeTL (kVars.E_ModeTL.eGreen);
-		peTLMode = gxObjs.bTLs ? kVars.E_ModeTL.eRed : kVars.E_ModeTL.eNone;
+		peTLMode = gxObjs.bTLs ? kVars.E_ModeTL.eGreen : kVars.E_ModeTL.eNone;
 		
 		gscBrCntrl.vSetStatus(true);
 		kVars.vSetActive (gtObjMove, false);

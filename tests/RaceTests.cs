@@ -43,7 +43,7 @@ public class RaceTests
 		Assert.Equal(0.75f, s.Current.transform.Find("Bar0/Fill").GetComponent<Image>().fillAmount, 1);
 		Host.Frames(240);
 		Assert.Equal(kVars.E_StEvsStatus.eMed, s.evs.peStatus);
-		Assert.Equal(kVars.E_ModeTL.eRed, s.evs.peTLMode);
+		Assert.Equal(kVars.E_ModeTL.eGreen, s.evs.peTLMode);   // the mode the lamps show
 		Assert.Equal("Green", s.Current.transform.Find("TLs/G").GetComponent<MeshRenderer>().sharedMaterial.name);
 		Assert.True(s.Current.transform.Find("Bar1/Critical").gameObject.activeSelf);
 		Assert.InRange(s.Current.transform.Find("Barriers/Door").localRotation.eulerAngles.y, 80f, 90f);
@@ -57,9 +57,9 @@ public class RaceTests
 		Assert.Equal((160, (string)null), Pass(s, kVars.E_StEvType.eAmbulance, 50.5f, 5f));   // 0.5 km/h over the limit is tolerated
 		Assert.Equal((-200 + 140, "SL"), Pass(s, kVars.E_StEvType.eTank, 52f, 5f));
 		Assert.Equal((-200 + 120, "SL"), Pass(s, kVars.E_StEvType.eSL, 27f, 5f));               // eSL lowers the limit to 25
-		Assert.Equal((-400 - 200 + 170, "TL"), Pass(s, kVars.E_StEvType.eTraffic, 60f, 5f));   // red in eMed, and fast
-		Assert.Equal((-400 - 300 + 150, "Risk"), Pass(s, kVars.E_StEvType.eGarbage, 40f, 8f)); // still red in eLast, and risk
-		Assert.Equal((-300 + 130, "Risk"), Pass(s, kVars.E_StEvType.eBus, 40f, 1f));          // green in eFirst, risk only
+		Assert.Equal((-200 + 170, "SL"), Pass(s, kVars.E_StEvType.eTraffic, 60f, 5f));         // green in eMed, fast only
+		Assert.Equal((-400 - 300 + 150, "Risk"), Pass(s, kVars.E_StEvType.eGarbage, 40f, 8f)); // red in eLast, and risk
+		Assert.Equal((-400 - 300 + 130, "Risk"), Pass(s, kVars.E_StEvType.eBus, 40f, 1f));    // red in eFirst, and risk
 		Assert.Equal(6, s.Record.iStEvs);
 		Assert.Equal(6, s.Record.iNoFinish);
 	}
