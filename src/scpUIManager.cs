@@ -155,12 +155,12 @@ public class scpUIManager : MonoBehaviour
 			}
 
 			// Race time grows only on frames where the canvas and joystick are active, and is
-			// reset to 0 outside a race.
+			// reset to 0 while the game is prepared.
 			if (kVars.peGameState == kVars.E_GameState.eRaceOn)
 			{
 				kPlayerCtrlr.pkPlayer.fTCurrent_s += Time.deltaTime;
 			}
-			else
+			else if (kVars.peGameState == kVars.E_GameState.ePrepare)
 			{
 				kPlayerCtrlr.pkPlayer.fTCurrent_s = 0f;
 			}

@@ -33,7 +33,8 @@ public class RaceHudTests
 		kVars.vEndRace(kVars.E_EndGame.eShowResult);
 		Host.Frames(60, 0.05f);
 		Assert.False(s.hud["Header"].gameObject.activeSelf);
-		Assert.StartsWith("42 <> ", s.ui.poRewardUI.GetComponentInChildren<Text>().text);
+		Assert.InRange(kPlayerCtrlr.pkPlayer.fTCurrent_s, 11.9f, 12.1f);   // the race's time stays after the race
+		Assert.Equal("42 <> 12", s.ui.poRewardUI.GetComponentInChildren<Text>().text);
 	}
 
 	[Fact]

@@ -89,7 +89,7 @@ namespace Example
 			kVars.vEndRace(kVars.E_EndGame.eShowResult);
 			Host.Frames(70, 0.05f);
 			Console.WriteLine($"race ended (result): state {kVars.peGameState}, header shown {s.hud["Header"].gameObject.activeSelf}, game buttons shown {s.hud["HolderGameBts"].gameObject.activeSelf}"
-				+ $", reward panel shown {s.ui.poRewardUI.activeSelf}: \"{s.ui.poRewardUI.GetComponentInChildren<UnityEngine.UI.Text>().text}\"");
+				+ $", reward panel shown {s.ui.poRewardUI.activeSelf}: \"{s.ui.poRewardUI.GetComponentInChildren<UnityEngine.UI.Text>().text}\" (coins <> secs), race time {kPlayerCtrlr.pkPlayer.fTCurrent_s:0.00} s");
 			s.buttons["CloseReward"].onClick.Invoke();
 			Console.WriteLine($"button CloseReward: reward panel shown {s.ui.poRewardUI.activeSelf}");
 		}
