@@ -76,6 +76,7 @@ public class scpGameManager : MonoBehaviour {
 
 	private void vSaveLevels() {
 		// Exactly four level entries are saved, so pakLevelParams must hold at least four items.
+		kGmParamsCtrlr.plkLevel = new List<kGameParams>();
 		for(int i = 0; i < 4; i++) {
 			pakLevelParams[i].iId = i;
 			kGmParamsCtrlr.vAddItem(pakLevelParams[i]);

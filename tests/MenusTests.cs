@@ -46,6 +46,9 @@ public class MenusTests
 		MenusKit.Click("BtRead");
 		MenusKit.Click("BtPrev");
 		Assert.Equal((0, "3"), (kGmParamsCtrlr.piLevelCurr, Field(sel, "NCars").text));
+		sel = LevelSelectJob.RaceAndReturn();   // the race saves its own four levels
+		for (int i = 0; i < 4; i++) MenusKit.Click("BtNext");
+		Assert.Equal((3, "3", "6"), (kGmParamsCtrlr.piLevelCurr, Field(sel, "Id").text, Field(sel, "NCars").text));
 	}
 
 	[Fact]

@@ -50,6 +50,7 @@ public class RaceHudTests
 		Host.Frames(2, 0.02f);
 		Assert.Equal(0, kGmParamsCtrlr.piLevelCurr);
 		Assert.NotSame(s, RaceScene.Current);
+		Assert.Equal(4, kGmParamsCtrlr.piLevels);   // saved anew, not appended
 		Assert.Equal(kVars.E_CamPos.eTop, kVars.peCamPos);
 		RaceScene.Current.buttons["EndGame"].onClick.Invoke();
 		Assert.Equal(kVars.E_GameState.eGameOver, kVars.peGameState);

@@ -1,4 +1,4 @@
-// Job `level-select`: scpLevelSelect with scpShowLevel in the garage scene: a level's game parameters read by id and shown, next/previous level, level circle, credits, player reset, video link.
+// Job `level-select`: scpLevelSelect with scpShowLevel in the garage scene: a level's game parameters read by id and shown, next/previous level, level circle, credits, player reset, video link, and the panel after a race and the return.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,6 +73,17 @@ namespace Example
 			return UnityEngine.Object.FindObjectOfType<scpLevelSelect>();
 		}
 
+		// A race in the "Main" scene (the race scene of `game`, which saves its own four levels), left by its Garage button: the garage panel after the 2 s wait.
+		public static scpLevelSelect RaceAndReturn()
+		{
+			Host.RegisterScene("Main", () => RaceScene.Objects(new Args(new string[0])));
+			SceneManager.LoadScene("Main");
+			Host.Frames(2);
+			RaceScene.Current.buttons["Garage"].onClick.Invoke();
+			Host.Frames(150);
+			return UnityEngine.Object.FindObjectOfType<scpLevelSelect>();
+		}
+
 		static string Shown(scpLevelSelect sel)
 		{
 			return string.Join(" ", new[] { "Id", "EffLevel", "CarType", "NCars", "NStEvents", "RoadCurveLimits", "DstStEvs", "DstTrigger", "CicleDN" }
@@ -115,6 +126,17 @@ namespace Example
 			((InputField)Inspector.Get(sel, "guiifGPId")).text = past;
 			Click("BtRead");
 			Console.WriteLine("  level " + kGmParamsCtrlr.piLevelCurr + " shown: " + Shown(sel));
+
+			for (int race = 1; race <= a.Int("races", 2); race++)
+			{
+				sel = RaceAndReturn();
+				Console.WriteLine("race " + race + " played and left by its Garage button: scene " + SceneManager.GetActiveScene().name + ", " + kGmParamsCtrlr.piLevels + " levels in the list");
+				((InputField)Inspector.Get(sel, "guiifGPId")).text = "1";
+				Click("BtRead");
+				Console.WriteLine("  read id 1: level " + kGmParamsCtrlr.piLevelCurr + " shown: " + Shown(sel));
+				Click("BtNext"); Click("BtNext"); Click("BtNext");
+				Console.WriteLine("  BtNext x3: level " + kGmParamsCtrlr.piLevelCurr + " shown: " + Shown(sel));
+			}
 		}
 	}
 }
