@@ -131,7 +131,7 @@ public class scpTachometer : MonoBehaviour
 
         // The tank holds 5 L, so the race ends once 5 L have been consumed.
         if ((5 - gkCar.pfFuelCons_l) <= 0 )
-        { kVars.vEndRace(kVars.E_EndGame.eGarage); }
+        { kVars.vEndRace(kVars.E_EndGame.eGarage); enabled = false; }
 
 #endregion __________ __________
     }

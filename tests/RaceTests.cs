@@ -99,8 +99,11 @@ public class RaceTests
 
 		s = Race("used=4.999");
 		s.car.pfFuelCons_l = 4.999f;
+		int built = 0;
+		Host.RegisterScene("Garage", () => { StreetScene.Obj("GarageRoot"); built++; });
 		s.Drive(4f);
-		Assert.Equal("Garage", SceneManager.GetActiveScene().name);
+		Host.Frames(180);
+		Assert.Equal(("Garage", 1), (SceneManager.GetActiveScene().name, built));   // the race ends once
 	}
 
 	[Fact]

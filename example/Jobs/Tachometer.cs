@@ -1,5 +1,6 @@
 // Job `tachometer`: scpTachometer with scpFuelCons on the player's car driving the level: needles, wanted/recommended/limit speeds, fuel and consumption sliders.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -36,9 +37,12 @@ namespace Example
 			Host.Reset();
 			s = StreetScene.Build(a);
 			s.car.pfFuelCons_l = a.Float("used", 4.995f);
+			var built = new List<string>();
+			Host.RegisterScene("Garage", () => { StreetScene.Obj("GarageRoot"); built.Add(Time.time.ToString("0.00") + " s"); });
 			s.Start();
 			s.Drive(a.Float("dry", 6f), () => { if (Time.frameCount % 60 == 0) Console.WriteLine("  " + Time.time.ToString("0.00") + " s: " + Show(s)); });
-			Console.WriteLine("  scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ", Garage loaded " + (GameObject.Find("GarageRoot") != null));
+			Host.Frames(a.Int("after", 180));
+			Console.WriteLine("  " + Time.time.ToString("0.00") + " s: scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ", Garage built " + built.Count + " time(s), at " + string.Join(", ", built));
 		}
 	}
 }
