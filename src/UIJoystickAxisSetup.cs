@@ -42,12 +42,14 @@ public class UIJoystickAxisSetup : MonoBehaviour
         if (horizontalAxis == null)
         {
             horizontalAxis = new CrossPlatformInputManager.VirtualAxis(horizontalAxisName);
+            CrossPlatformInputManager.RegisterVirtualAxis(horizontalAxis);
         }
 
         verticalAxis = CrossPlatformInputManager.VirtualAxisReference(verticalAxisName);
         if (verticalAxis == null)
         {
             verticalAxis = new CrossPlatformInputManager.VirtualAxis(verticalAxisName);
+            CrossPlatformInputManager.RegisterVirtualAxis(verticalAxis);
         }
     }
 

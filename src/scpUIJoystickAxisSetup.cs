@@ -51,12 +51,14 @@ public class scpUIJoystickAxisSetup : MonoBehaviour
         if (gxAxisHzt == null)
         {
             gxAxisHzt = new CrossPlatformInputManager.VirtualAxis(gszlAxisNameHzt);
+            CrossPlatformInputManager.RegisterVirtualAxis(gxAxisHzt);
         }
 
         gxAxisVrt = CrossPlatformInputManager.VirtualAxisReference(gszlAxisNameVrt);
         if (gxAxisVrt == null)
         {
             gxAxisVrt = new CrossPlatformInputManager.VirtualAxis(gszlAxisNameVrt);
+            CrossPlatformInputManager.RegisterVirtualAxis(gxAxisVrt);
         }
     }
 

@@ -14,16 +14,19 @@ namespace UnityStandardAssets.CrossPlatformInput
             float value;
             public string name { get; }
 
-            // A new axis is registered under its name unless that name is taken already.
-            public VirtualAxis(string name)
-            {
-                this.name = name;
-                if (!AxisExists(name)) axes[name] = this;
-            }
+            // A new axis is only named: RegisterVirtualAxis makes it readable through GetAxis.
+            public VirtualAxis(string name) => this.name = name;
 
             public void Update(float value) => this.value = value;
             public float GetValue => value;
             public void Remove() => UnRegisterVirtualAxis(name);
+        }
+
+        // Registers the axis under its name unless that name is taken already.
+        public static void RegisterVirtualAxis(VirtualAxis axis)
+        {
+            if (AxisExists(axis.name)) Debug.LogError("There is already a virtual axis named " + axis.name + " registered.");
+            else axes[axis.name] = axis;
         }
 
         public static bool AxisExists(string name) => name != null && axes.ContainsKey(name);
