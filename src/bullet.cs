@@ -17,8 +17,10 @@ public class bullet : MonoBehaviour
 	//初始化
 	void Start ()
 	{
-		// The direction is read once, so later turns of the weapon don't steer this bullet.
+		// The direction is read once from the weapon, then the bullet leaves it, so later moves and
+		// turns of the weapon don't carry or steer this bullet.
 		dir = transform.parent.transform.forward;
+		transform.parent = null;
 	}
 	
 	//非遊戲開始時，每幀更新

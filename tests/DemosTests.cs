@@ -29,6 +29,14 @@ public class DemosTests
 		Assert.True(red == null);
 		Assert.Equal(2, reds.Count);
 		Assert.Single(GameObject.FindGameObjectsWithTag("redguy"));
+		Host.SetKey(KeyCode.F, false);
+		Host.Step(1f / 60f);
+		bullet flying = Object.FindObjectOfType<bullet>();
+		Vector3 at = flying.transform.position;
+		Host.SetAxis("Horizontal", 1f);
+		ShooterJob.Play(0.2f, touching, bullets, reds);
+		Assert.Equal(at.x, flying.transform.position.x, 4);
+		Assert.True(flying.transform.position.z > at.z + 3f);
 	}
 
 	[Fact]
