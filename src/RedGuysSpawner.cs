@@ -38,7 +38,8 @@ public class RedGuysSpawner : MonoBehaviour
 			redGuys.Add(RedGuy);
 		}
 
-		// Destroyed RedGuys stay in the list and compare equal to null, so they are skipped.
+		// Destroyed RedGuys compare equal to null: they leave the list before the others move.
+		redGuys.RemoveAll(redGuy => redGuy == null);
 		foreach(var redGuy in redGuys){
 			if(redGuy != null){
 				redGuy.transform.position =  Vector3.MoveTowards(redGuy.transform.position, player.transform.position, speed*Time.deltaTime); //移動範圍
