@@ -113,9 +113,9 @@ namespace DORTAVIA
                         else
                             break;
                     case DateRange.ThisWeek:
-                        // The year is checked first, so a week crossing New Year matches only when
-                        // both dates fall in the same year.
-                        if (now.Year == record.saveAt.Year)
+                        // Only a save less than seven days away can share this week, whatever
+                        // its year: a week may cross New Year.
+                        if ((now - record.saveAt).Duration().TotalDays < 7)
                         {
                             // Each date is moved back to its Sunday, since DayOfWeek counts Sunday
                             // as 0. A Wednesday goes back 3 days. Weeks match when those Sundays
