@@ -37,8 +37,8 @@ public class scpBarrierMove : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// gbDoorStatus true means open, so the destination is the closed pose when open and the
-		// open pose when closed. This keeps firing until gbDoorStatus catches up with gbFounded.
-		if (gbFounded != gbDoorStatus) {
+		// open pose when closed. One move runs at a time, until gbDoorStatus catches up with gbFounded.
+		if (gbFounded != gbDoorStatus && !gbDoorGo) {
 			MovementEffects.Timing.RunCoroutine (ieMoveDoor (gbDoorStatus ? gqDoorClose : gqDoorOpen), 
 				gameObject.GetInstanceID(), SZ_CrtDoor);
 		}

@@ -46,8 +46,25 @@ public class RaceTests
 		Assert.Equal(kVars.E_ModeTL.eGreen, s.evs.peTLMode);   // the mode the lamps show
 		Assert.Equal("Green", s.Current.transform.Find("TLs/G").GetComponent<MeshRenderer>().sharedMaterial.name);
 		Assert.True(s.Current.transform.Find("Bar1/Critical").gameObject.activeSelf);
+		Host.Frames(60);   // the door takes about 1.5 s to open
 		Assert.InRange(s.Current.transform.Find("Barriers/Door").localRotation.eulerAngles.y, 80f, 90f);
 		Assert.False(s.Current.transform.Find("Walker").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ABarrierDoorSwingsOnceToEachNewStatus()
+	{
+		Host.Reset();
+		scpBarrierMove door = StreetScene.Add<scpBarrierMove>("Door");
+		Host.Step(0.02f);
+		door.vSetStatus(true);
+		Host.Frames(30);
+		Assert.InRange(door.transform.localRotation.eulerAngles.y, 45f, 70f);   // half a second in: part way
+		Host.Frames(90);
+		Assert.InRange(door.transform.localRotation.eulerAngles.y, 86f, 90f);
+		door.vSetStatus(false);
+		Host.Frames(120);
+		Assert.InRange(door.transform.localRotation.eulerAngles.y, 0f, 4f);
 	}
 
 	[Fact]
