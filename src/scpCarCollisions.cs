@@ -124,14 +124,15 @@ public class scpCarCollisions : MonoBehaviour {
     void vCarCrash( Collision x_Col ){      // disfigure mesh
 
         MeshFilter mf = x_Col.collider.GetComponent<MeshFilter>();
+        if( mf == null ) return;                // no mesh to dent
         Mesh mesh = mf.mesh;
         Vector3[] vertices = mesh.vertices;
-        Vector3 v3RelativePoint = transform.InverseTransformPoint(x_Col.contacts[0].point);
+        Vector3 v3RelativePoint = mf.transform.InverseTransformPoint(x_Col.contacts[0].point);
         // Deformation radius equals current speed in mesh units; with no car values it falls back
         // to 100. At speed 0 nothing is dented.
         float  f_Deformability = gkCarVals == null ? 100f : gkCarVals.pfDeltaSpeed_ms; 
 
-        Vector3 v3Normal = transform.InverseTransformDirection(-x_Col.contacts[0].normal);
+        Vector3 v3Normal = mf.transform.InverseTransformDirection(-x_Col.contacts[0].normal);
 
         for( int i = 0; i < vertices.Length; i++ ){
 
@@ -146,7 +147,7 @@ public class scpCarCollisions : MonoBehaviour {
             }
         }
 
-        // Writing back to the mesh instance returned by MeshFilter.mesh affects only this object,
+        // Writing back to the mesh instance returned by MeshFilter.mesh affects only the hit car,
         // not the shared asset.
         mesh.vertices = vertices;
         mesh.RecalculateBounds();

@@ -41,6 +41,20 @@ public class CollisionTests
 	}
 
 	[Fact]
+	public void TheDentSitsWhereTheOtherCarWasHit()
+	{
+		CrashScene s = Crash();
+		s.other.transform.root.position += new Vector3(0f, 0f, 0.5f);
+		CrashScene.Hit(s.race.body, s.other, s.other.transform.position, Vector3.back);
+		Assert.InRange(Moved(s.other, 12), 0.99f, 1.01f);     // its centre, where it was hit
+		var errors = new System.Collections.Generic.List<string>();
+		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
+		Collider bare = StreetScene.Obj("Bare", StreetScene.Obj("Truck").transform, kVars.SZ_tgBody).AddComponent<BoxCollider>();
+		CrashScene.Hit(s.race.body, bare, s.race.body.transform.position, Vector3.back);   // a body without a mesh: nothing to dent
+		Assert.Empty(errors);
+	}
+
+	[Fact]
 	public void OnlyBodiesCountAndWalkersDentThemselves()
 	{
 		CrashScene s = Crash("sounds=bang");
