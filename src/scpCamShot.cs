@@ -25,6 +25,7 @@ public class scpCamShot : Singleton<scpCamShot> {
     [SerializeField] private bool gbShot;
 
     private int giAntiAliasingSettingsOld;
+    private Sprite gxPhoto;
     private kVars.E_Multas geMType = kVars.E_Multas.eRisk;
     protected static scpCamShot gscCurrent;
     protected static scpCamShot pscCurrent {
@@ -92,14 +93,17 @@ public class scpCamShot : Singleton<scpCamShot> {
         Vector2 v2Pivot = new Vector2(0f,0f);
         // Bottom-left pivot at 70 pixels per unit, covering the whole capture.
         Sprite xSprite = Sprite.Create(txScreenShot,rCamRect,v2Pivot,70f);
+        // The previous photo's sprite and texture are freed, so each shot does not keep another.
+        if(gxPhoto != null) { Destroy(gxPhoto.texture); Destroy(gxPhoto); }
+        gxPhoto = xSprite;
         guiimImage.sprite = xSprite;
         kVars.vSetActive(gtImgParent,true);
         if(gbSavePict) {
             byte[] baPixels = txScreenShot.EncodeToPNG();
             // The name has one-second resolution, so two saves in the same second go to one path
-            // and the later overwrites. File.WriteAllBytes throws if the screenshots folder does
-            // not exist.
+            // and the later overwrites. The screenshots folder is made when it does not exist.
             string szPath = szScreenShotName(giCamPixelsWidth,giCamPixelsHeight);
+            Directory.CreateDirectory(Path.GetDirectoryName(szPath));
             File.WriteAllBytes(szPath,baPixels);
         }
         QualitySettings.antiAliasing = giAntiAliasingSettingsOld;

@@ -18,6 +18,7 @@ public class scpCamShot2 : Singleton<scpCamShot2> {
 
     [SerializeField] private bool gbSavePict;
     [SerializeField] private bool gbShot;
+    private Sprite gxPhoto;
 
     protected static scpCamShot2 gscCurrent;
     protected static scpCamShot2 pscCurrent {
@@ -79,12 +80,16 @@ public class scpCamShot2 : Singleton<scpCamShot2> {
 
         Vector2 v2Pivot = new Vector2(0f,0f);
         Sprite xSprite = Sprite.Create(txScreenShot,rCamRect,v2Pivot,70f);
+        // The previous photo's sprite and texture are freed, so each shot does not keep another.
+        if(gxPhoto != null) { Destroy(gxPhoto.texture); Destroy(gxPhoto); }
+        gxPhoto = xSprite;
         guiimImage.sprite = xSprite;
         kVars.vSetActive(gtImgParent,true);
 
         if(gbSavePict) {
             byte[] baPixels = txScreenShot.EncodeToPNG();
             string szPath = szScreenShotName(giCamPixelsWidth,giCamPixelsHeight);
+            Directory.CreateDirectory(Path.GetDirectoryName(szPath));
             File.WriteAllBytes(szPath,baPixels);
         }
         // The camera is switched off only after the optional save, not right after rendering.

@@ -63,6 +63,26 @@ public class SceneEffectsTests
 	}
 
 	[Fact]
+	public void PhotosAreSavedWithoutAScreenshotsFolderAndTheLastOneIsFreed()
+	{
+		Host.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "camshot-test-" + System.Guid.NewGuid().ToString("N"));
+		CamShotJob.Scene s = CamShotJob.Build(new Args(new[] { "dir=" + dir, "aa=2" }));
+		Directory.Delete(Path.Combine(dir, "screenshots"));
+		s.shot.vCamPhoto(kVars.E_Multas.eSL);
+		s.shot2.vCamPhoto();
+		Host.Frames(15, 0.02f);
+		Assert.Equal((2, 2), (Directory.GetFiles(Path.Combine(dir, "screenshots")).Length, QualitySettings.antiAliasing));
+		Assert.False(s.shot2.GetComponent<Camera>().enabled);
+		Sprite first = s.photo.sprite;
+		Texture2D firstTexture = first.texture;
+		s.shot.vCamPhoto(kVars.E_Multas.eTL);
+		Host.Frames(3, 0.02f);
+		Assert.True(first == null && firstTexture == null);   // the earlier photo and its texture are destroyed
+		Directory.Delete(dir, true);
+	}
+
+	[Fact]
 	public void CurveReachesCollectedMaterialsAndBuildingsSinkAndRise()
 	{
 		Host.Reset();
