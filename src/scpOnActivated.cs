@@ -291,7 +291,7 @@ public class scpOnActivated : MonoBehaviour {
 			// Each bar drains from I_BH_MAX to 0 across its own phase.
 			gascHBars [0].currentHp = (1.0f - fPend)*I_BH_MAX;
 			e_Status  = kVars.E_StEvsStatus.eFirst;
-			vSetSpRecomended (f_Time_s);
+			vSetSpRecomended (v3_Zones.x - f_Time_s);
 		} else if(f_Time_s < v3_Zones.x + v3_Zones.y){
 			fPend = v3_Zones.y > 0.0f ? (f_Time_s - v3_Zones.x) / v3_Zones.y : 1.0f;
 			gascHBars [1].currentHp = (1.0f - fPend)*I_BH_MAX;

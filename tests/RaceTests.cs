@@ -68,6 +68,17 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TheFirstPhaseRecommendsTheSpeedToArriveAsItEnds()
+	{
+		StreetScene s = Race();
+		s.evs.vStartStreetEv(3, s.car.pfPkmTot + 20f);
+		Host.Frames(60);
+		float left = s.Current.pv3MovTimers.x - s.Current.Get<float>("gfTimeCurr_s");
+		float far = Vector3.Distance(s.Current.transform.position, s.car.transform.position);
+		Assert.Equal(far / left, s.car.pfSpRecomended_ms, 1);   // distance over the time left, 3 s here
+	}
+
+	[Fact]
 	public void FinesAddUpAndTheLastMatchedIsPhotographed()
 	{
 		StreetScene s = Race("accel=0.6");
