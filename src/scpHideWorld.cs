@@ -50,9 +50,9 @@ public class scpHideWorld : MonoBehaviour {
 		gfDelta += fDelta;
 		for(int i = 0; i < gatTargets.Length; i++) {
 			// Hiding lowers each target from its start by gfDelta; showing starts gfDist below and
-			// rises back to the start.
+			// rises back to the start. Each target keeps its own x and z.
 			float fPos = gafPosIni[i] - (!gbShow ? gfDelta : gfDist - gfDelta);
-			gatTargets[i].position = fPos * gv3Dir;
+			gatTargets[i].position = Vector3.Scale(gatTargets[i].position, new Vector3(1f, 0f, 1f)) + fPos * gv3Dir;
 		}
 		// Movement stops once gfDelta passes gfDist; targets stay active only while moving or when
 		// shown.

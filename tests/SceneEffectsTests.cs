@@ -108,6 +108,17 @@ public class SceneEffectsTests
 	}
 
 	[Fact]
+	public void BuildingsSinkInPlace()
+	{
+		Host.Reset();
+		CurvedWorldJob.Scene s = CurvedWorldJob.Build(new Args(new[] { "delay=0.1", "depth=4", "speed=4" }));
+		s.rows[1].position = new Vector3(3f, 0f, 7f);
+		Host.Frames(5, 0.1f);
+		Assert.Equal((3f, 7f), (s.rows[1].position.x, s.rows[1].position.z));
+		Assert.True(s.rows[1].position.y < 0f);
+	}
+
+	[Fact]
 	public void OnlyTheCurvedWorldMaterialOfARendererIsCurved()
 	{
 		Host.Reset();
