@@ -34,7 +34,8 @@ public class scpSlFactor : MonoBehaviour
 
     /// <summary>
     /// x is the minimum, y the current value and z the maximum; the slider clamps the value to the
-    /// limits set at the time it is assigned.
+    /// limits set at the time it is assigned. The value is pushed to the controller here, as Update
+    /// sees it equal to gv3Values.y.
     /// </summary>
     public void vSetCrvFactorLimits(Vector3 v3_Limits)
     {
@@ -42,5 +43,6 @@ public class scpSlFactor : MonoBehaviour
         guislFactCW.minValue = gv3Values.x;
         guislFactCW.value = gv3Values.y;
         guislFactCW.maxValue = gv3Values.z;
+        gscCWController.pfCurve = guislFactCW.value;
     }
 }

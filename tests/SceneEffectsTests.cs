@@ -105,6 +105,9 @@ public class SceneEffectsTests
 		Assert.True(s.rows[0].gameObject.activeSelf);
 		Assert.False(s.led.gameObject.activeSelf);
 		Assert.InRange(s.rows[0].position.y, -0.001f, 0.401f);
+		s.factor.vSetCrvFactorLimits(new Vector3(-3f, 1f, 3f));
+		Host.Frames(1, 0.1f);
+		Assert.All(s.curved, r => Assert.Equal(1f, r.material.GetFloat("_Curvature")));
 	}
 
 	[Fact]
