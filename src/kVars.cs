@@ -280,10 +280,12 @@ public static class kVars
         kVars.vShowWait(false);
     }
 
-    // Show/Hide waiting image
+    // Show/Hide waiting image. Kept once found: the tag search skips it after hiding made it inactive.
+    static GameObject goWait;
     private static void vShowWait(bool b_Mode)
     {
-        GameObject oWait = GameObject.FindGameObjectWithTag(SZ_tgWait);
+        if (goWait == null) goWait = GameObject.FindGameObjectWithTag(SZ_tgWait);
+        GameObject oWait = goWait;
         if (oWait != null)
         {
             // Passing true includes inactive children. The tagged root is in the result too, so it
