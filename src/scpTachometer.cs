@@ -264,7 +264,8 @@ public class scpTachometer : MonoBehaviour
         // Floors to whole km/h, e.g. 13.9 m/s * 3.6 = 50.04 -> "50".
         guitxSpWanted.text = Mathf.FloorToInt(gfSpWanted_ms * 3.6f).ToString();
 
-        // Shows the wanted-speed text for 3 s.
+        // Shows the wanted-speed text for 3 s from the latest change.
+        Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrSpWanted);
         Timing.RunCoroutine(ieShowSpWanted(3), gameObject.GetInstanceID(), SZ_CrSpWanted);
     }
 
