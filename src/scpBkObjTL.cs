@@ -28,6 +28,11 @@ public class scpBkObjTL : MonoBehaviour {
     {        
     }
 
+    void OnDestroy()
+    {
+        Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrtTL);
+    }
+
     public void vSetMode(kVars.E_ModeTL e_TL)
     {
         for (int iCont = 0; iCont < gascRndrs.Length; iCont++)
