@@ -14,8 +14,7 @@ public class scpCarAnimatorCtr : MonoBehaviour {
 	}
 
     void Update(){
-        // Runs every frame, so it replaces the follower's speed-based wheel state set earlier,
-        // whenever gfWheelSpeed is above 0.01.
+        // Runs every frame with the last speed set, so the driver's wheel state holds.
         vSetAnimatorWheels( gfWheelSpeed );
     }
 
@@ -25,6 +24,7 @@ public class scpCarAnimatorCtr : MonoBehaviour {
 	}
 
 	public void vSetAnimatorWheels(float f_Speed ){    // Wheels animation
+		gfWheelSpeed = f_Speed;
 		foreach( Animator a in gascAnimWheels ){
 			// Disabling the Animator freezes the wheel pose rather than resetting it.
 			a.enabled = Mathf.Abs( f_Speed ) > 0.01f;
