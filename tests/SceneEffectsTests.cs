@@ -63,6 +63,26 @@ public class SceneEffectsTests
 	}
 
 	[Fact]
+	public void PhotosAreSavedWithoutAScreenshotsFolderAndTheLastOneIsFreed()
+	{
+		Host.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "camshot-test-" + System.Guid.NewGuid().ToString("N"));
+		CamShotJob.Scene s = CamShotJob.Build(new Args(new[] { "dir=" + dir, "aa=2" }));
+		Directory.Delete(Path.Combine(dir, "screenshots"));
+		s.shot.vCamPhoto(kVars.E_Multas.eSL);
+		s.shot2.vCamPhoto();
+		Host.Frames(15, 0.02f);
+		Assert.Equal((2, 2), (Directory.GetFiles(Path.Combine(dir, "screenshots")).Length, QualitySettings.antiAliasing));
+		Assert.False(s.shot2.GetComponent<Camera>().enabled);
+		Sprite first = s.photo.sprite;
+		Texture2D firstTexture = first.texture;
+		s.shot.vCamPhoto(kVars.E_Multas.eTL);
+		Host.Frames(3, 0.02f);
+		Assert.True(first == null && firstTexture == null);   // the earlier photo and its texture are destroyed
+		Directory.Delete(dir, true);
+	}
+
+	[Fact]
 	public void CurveReachesCollectedMaterialsAndBuildingsSinkAndRise()
 	{
 		Host.Reset();
@@ -85,6 +105,20 @@ public class SceneEffectsTests
 		Assert.True(s.rows[0].gameObject.activeSelf);
 		Assert.False(s.led.gameObject.activeSelf);
 		Assert.InRange(s.rows[0].position.y, -0.001f, 0.401f);
+		s.factor.vSetCrvFactorLimits(new Vector3(-3f, 1f, 3f));
+		Host.Frames(1, 0.1f);
+		Assert.All(s.curved, r => Assert.Equal(1f, r.material.GetFloat("_Curvature")));
+	}
+
+	[Fact]
+	public void BuildingsSinkInPlace()
+	{
+		Host.Reset();
+		CurvedWorldJob.Scene s = CurvedWorldJob.Build(new Args(new[] { "delay=0.1", "depth=4", "speed=4" }));
+		s.rows[1].position = new Vector3(3f, 0f, 7f);
+		Host.Frames(5, 0.1f);
+		Assert.Equal((3f, 7f), (s.rows[1].position.x, s.rows[1].position.z));
+		Assert.True(s.rows[1].position.y < 0f);
 	}
 
 	[Fact]
