@@ -302,8 +302,9 @@ public class scpWPRoute : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Returns -1 if the node has at most one connection. Otherwise it picks random connections
-	/// until one is not this node, not the node just left, and not a forbidden turn.
+	/// Returns -1 if the node has at most one connection or none of them is a way on. Otherwise it
+	/// picks random connections until one is not this node, not the node just left, and not a
+	/// forbidden turn.
 	/// </summary>
 	private int iSelectNextWaypoint(WP_Editor.kWayPoint k_WP, int i_Prev)
 	{
@@ -311,15 +312,14 @@ public class scpWPRoute : MonoBehaviour
 		int i_MySerial		= k_WP.piSerial;
 		
 		int i_Connectors	= k_WP.GetComponent<WP_Editor.kWayPoint>().lkGetConnections().Count;
-		if (i_Connectors <= 1)
+		if (i_Connectors <= 1 || !k_WP.lkGetConnections().Exists(k_Next => k_Next.piSerial != i_MySerial && k_Next.piSerial != i_Prev && !bNoRouteDir(i_Prev, i_MySerial, k_Next.piSerial)))
 		{
 			Debug.Log("Error Path ended : " + k_WP.name);
 		}
 		else
 		{
 			int 		i_RandNext = i_MySerial;
-			// This loop never ends if every connection is rejected, for example when the only way
-			// out apart from going back is a forbidden turn.
+			// Ends, since at least one connection is accepted.
 			while ((i_RandNext == i_MySerial) || (i_RandNext == i_Prev) || bNoRouteDir(i_Prev, i_MySerial,i_RandNext))
 			{				
 				var i_Rand = UnityEngine.Random.Range(0, i_Connectors);

@@ -9,6 +9,7 @@ using Xunit;
 public class RouteTests
 {
 	static List<kWayPoint> Waypoints() { return Object.FindObjectsOfType<kWayPoint>().OrderBy(w => w.piSerial).ToList(); }
+	static kVarsWP.X_NoRoute NoRoute(int prev, int node, int next) { return new kVarsWP.X_NoRoute { iSerialPrev = prev, iSerialNode = node, iSerialNext = next }; }
 
 	[Fact]
 	public void RouteFollowsLinksToTheAskedLength()
@@ -42,6 +43,17 @@ public class RouteTests
 			}
 		}
 		Assert.True(throughForbiddenNode > 0);
+	}
+
+	[Fact]
+	public void RouteEndsWhereEveryWayOnIsForbidden()
+	{
+		Host.Reset();
+		scpWPRoute route = RouteJob.NewRoute("Route", Vector3.zero, NoRoute(0, 1, 3), NoRoute(0, 2, 3));
+		route.pkWPStart = RouteJob.Waypoints(route.transform, 2, 2, 60f)[0];
+		route.vCreateRouteLength(400f);
+		Assert.Equal(2, route.pliMyRoute.Count);
+		Assert.Equal(60f, route.pfPathLength_m);
 	}
 
 	[Fact]
