@@ -42,6 +42,20 @@ public class TrafficTests
 	}
 
 	[Fact]
+	public void PausedGameLeavesTheFollowersWhereTheyWere()
+	{
+		Host.Reset();
+		PlatoonJob.Scene s = PlatoonJob.Build(new Args(new[] { "cars=3", "gap=6", "offset=10" }));
+		PlatoonJob.Drive(s, 50f, 4f);
+		float[] pks = Pks(s);
+		Host.Frames(10, 0f);
+		Assert.Equal(pks, Pks(s));
+		PlatoonJob.Drive(s, 50f, 4f);
+		pks = Pks(s);
+		for (int i = 1; i < pks.Length; i++) Assert.InRange(pks[i - 1] - pks[i], 5.8f, 6.6f);
+	}
+
+	[Fact]
 	public void TrainModeFollowersMoveBehindTheLeader()
 	{
 		Host.Reset();

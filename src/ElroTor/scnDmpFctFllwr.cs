@@ -84,8 +84,13 @@ namespace ElroTor{
                 gkCValsSourceObj = pkPositionalSpring.ptSourceObject.GetComponent<scnDmpFctFllwr>();
             }
 
-            // Velocity comes from the change in route distance since last frame, so a zero
-            // deltaTime divides by zero.
+            // A paused game (time scale zero) gives a zero deltaTime: nothing moves, and the
+            // velocities below, which divide by it, are left as they were.
+            if (Time.deltaTime == 0f) {
+                return;
+            }
+
+            // Velocity comes from the change in route distance since last frame.
             gv3MyVelocity_ms = (v3Pk2Vector3( pfPkmTot) - gv3MyLastPosition)/Time.deltaTime;
             gfMyVelocity_ms = gv3MyVelocity_ms.magnitude;
             gv3MyLastPosition = v3Pk2Vector3( pfPkmTot );
