@@ -51,6 +51,10 @@ public class scpSpringWD : MonoBehaviour {
     void Update() {
         if (gtOrigin!= null && gtTarget != null )
         {
+            // Targets set in the Inspector, with no vSetTargets call, get their spring built here.
+            if (gaoChilds == null) {
+                vCreateSpring();
+            }
             gtMe.position = gtOrigin.position;
             // The spring length is capped at pfDistanceMin: with the default 2 and cars 5 apart it
             // is 2, with cars 1 apart it is 1.
@@ -154,8 +158,8 @@ public class scpSpringWD : MonoBehaviour {
     #region Funciones Publicas
 
     /// <summary>
-    /// Must be called before Update can draw, since it creates the line and the children that
-    /// Update reads.
+    /// Creates the line and the children that Update reads; for targets set in the Inspector
+    /// Update creates them itself.
     /// </summary>
     public void vSetTargets(Transform t_Front, Transform t_Rear) {
         gtTarget = t_Front;

@@ -55,6 +55,26 @@ public class TrafficTests
 		for (int i = 1; i < pks.Length; i++) Assert.InRange(pks[i - 1] - pks[i], 5.8f, 6.6f);
 	}
 
+	static LineRenderer InspectorSpring<T>() where T : MonoBehaviour
+	{
+		GameObject go = Host.Inactive(typeof(T).Name);
+		Inspector.Set(go.AddComponent<T>(), "gtOrigin", new GameObject("Rear").transform, "gtTarget", new GameObject("Front").transform);
+		go.SetActive(true);
+		Host.Step(PlatoonJob.Dt);
+		return go.GetComponent<LineRenderer>();
+	}
+
+	[Fact]
+	public void SpringsWithInspectorTargetsAreBuiltOnTheirFirstFrame()
+	{
+		Host.Reset();
+		foreach (LineRenderer line in new[] { InspectorSpring<scpMultiLine>(), InspectorSpring<scpSpringWD>() })
+		{
+			Assert.Equal(22, line.positionCount);
+			AssertCoil(line);
+		}
+	}
+
 	[Fact]
 	public void TrainModeFollowersMoveBehindTheLeader()
 	{
