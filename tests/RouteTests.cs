@@ -96,6 +96,9 @@ public class RouteTests
 		Host.Step(0.02f);
 		Assert.Equal(new[] { wps[0], wps[2] }, wps[1].lkGetConnections());
 		Assert.DoesNotContain(wps[4], wps[3].lkGetConnections());
+		Object.Destroy(wps[0].gameObject); // the dead end 9 links to 0 one way
+		Host.Step(0.02f);
+		Assert.Empty(wps[9].lkGetConnections());
 	}
 
 	[Fact]

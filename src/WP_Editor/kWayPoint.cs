@@ -17,16 +17,14 @@ namespace WP_Editor
 
 
         /// <summary>
-        /// Removes this waypoint from each neighbour's list so no link to a destroyed waypoint
-        /// stays behind; links are not guaranteed two-way.
+        /// Removes this waypoint from every waypoint's list, not only its own neighbours', so no
+        /// link to a destroyed waypoint stays behind, a one-way link included.
         /// </summary>
         void OnDestroy()
         {
-            if (glkConnections != null && glkConnections.Count > 0) {
-                foreach (kWayPoint ksWp in glkConnections) {
-                    if (ksWp != null && ksWp.glkConnections != null && ksWp.glkConnections.Count > 0) {
-                        ksWp.glkConnections.Remove(this);
-                    }
+            foreach (kWayPoint ksWp in FindObjectsOfType<kWayPoint>()) {
+                if (ksWp != null && ksWp.glkConnections != null && ksWp.glkConnections.Count > 0) {
+                    ksWp.glkConnections.Remove(this);
                 }
             }
         }
