@@ -34,8 +34,8 @@ public static class kVarsWP
         public int iSerialNext;
 
         /// <summary>
-        /// Equal when each of this object's three serials matches one of the other's, in any order;
-        /// duplicates let e.g. (1,1,2) equal (1,2,2).
+        /// Equal when both hold the same three serials in any order, each as often: (1,2,3) equals
+        /// (3,1,2), but (1,1,2) differs from (1,2,2) and (1,1,1) from (1,2,3), either way round.
         /// </summary>
         public override bool Equals(object o_Obj)
         {
@@ -56,7 +56,11 @@ public static class kVarsWP
                     Mathf.Abs(this.iSerialPrev - k_No.iSerialNode),
                     Mathf.Abs(this.iSerialPrev - k_No.iSerialPrev)
                 );
-                return iDiff == 0;
+                // Each of this object's serials is among the other's; the same sum and XOR then
+                // leave no room for a serial the other holds more often.
+                return iDiff == 0
+                    && this.iSerialPrev + this.iSerialNode + this.iSerialNext == k_No.iSerialPrev + k_No.iSerialNode + k_No.iSerialNext
+                    && (this.iSerialPrev ^ this.iSerialNode ^ this.iSerialNext) == (k_No.iSerialPrev ^ k_No.iSerialNode ^ k_No.iSerialNext);
             } else {
                 return false;
             }

@@ -57,6 +57,16 @@ public class RouteTests
 	}
 
 	[Fact]
+	public void ForbiddenTurnsAreEqualOnlyWithTheSameSerials()
+	{
+		kVarsWP.X_NoRoute a = NoRoute(1, 2, 3), b = NoRoute(3, 1, 2), c = NoRoute(1, 1, 2), d = NoRoute(1, 2, 2), e = NoRoute(1, 1, 1);
+		Assert.True(a.Equals(b) && b.Equals(a));
+		Assert.Equal(a.GetHashCode(), b.GetHashCode());
+		Assert.False(c.Equals(d) || d.Equals(c));
+		Assert.False(e.Equals(a) || a.Equals(e));
+	}
+
+	[Fact]
 	public void RouteLengthIsClampedAndADeadEndStopsIt()
 	{
 		Host.Reset();
