@@ -154,8 +154,8 @@ public class scpWPRoute : MonoBehaviour
 		int i_Next	;
 		
 		List<WP_Editor.kWayPoint>	pl_WP	= new List<kWayPoint>();
-		// pl_WP is indexed by serial, so the order from FindGameObjectsWithTag must match serial
-		// order.
+		// pl_WP is indexed by serial, so it is sorted by serial whatever order
+		// FindGameObjectsWithTag returns.
 		GameObject[]  				list_WP	= GameObject.FindGameObjectsWithTag("Waypoint") ;		
 		foreach (GameObject 		oWP		in list_WP)
 		{
@@ -165,8 +165,12 @@ public class scpWPRoute : MonoBehaviour
 				pl_WP.Add(kWP);
 			}
 		}
+		pl_WP.Sort(kVarsWP.iSortBySerial);
 		//lista seriali
 		pliMyRoute	= new List<int>();
+		// A new route replaces the previous one's line points and distance table.
+		gkLRdata.plv3Points.Clear();
+		plv2WPDsts.Clear();
 		pliMyRoute.Add(i_SerialNode);
 		WP_Editor.kWayPoint		kSelectWP = pkWPStart;
 		vAddWP(kSelectWP.transform.position, kSelectWP.piSerial);
@@ -220,8 +224,11 @@ public class scpWPRoute : MonoBehaviour
 				pl_WP.Add(kWP);
 			}
 		}
+		pl_WP.Sort(kVarsWP.iSortBySerial);
 		//lista seriali
 		pliMyRoute	= new List<int>();
+		gkLRdata.plv3Points.Clear();
+		plv2WPDsts.Clear();
 		pliMyRoute.Add(i_SerialNode);
 		WP_Editor.kWayPoint		kSelectWP = pkWPStart;
 		vAddWP(kSelectWP.transform.position, kSelectWP.piSerial);

@@ -67,6 +67,23 @@ public class RouteTests
 	}
 
 	[Fact]
+	public void RouteIsRebuiltFromSerialsInAnyOrder()
+	{
+		Host.Reset();
+		scpWPRoute route = RouteJob.NewRoute("Route", Vector3.zero);
+		List<kWayPoint> wps = RouteJob.Waypoints(route.transform, 4, 3, 60f);
+		foreach (kWayPoint w in wps) w.piSerial = wps.Count - 1 - w.piSerial;
+		route.pkWPStart = wps[0];
+		route.vCreateRouteLength(400f);
+		route.vCreateRouteLength(300f);
+		List<int> r = route.pliMyRoute;
+		Assert.Equal(300f, route.pfPathLength_m);
+		Assert.Equal(r.Count, route.plv2WPDsts.Count);
+		Assert.Equal(r.Count, GameObject.Find("RouteLine").GetComponent<LineRenderer>().positionCount);
+		for (int i = 0; i < r.Count; i++) Assert.Equal(wps.Single(w => w.piSerial == r[i]).transform.position, route.v3GetWPPos(i));
+	}
+
+	[Fact]
 	public void RouteLengthIsClampedAndADeadEndStopsIt()
 	{
 		Host.Reset();
