@@ -65,8 +65,8 @@ public class scpMiniMap : MonoBehaviour {
 
         Vector3 v3TDpos;
         Vector3 v3Pos;
-        // Index i addresses gltIconHolder, gltRoadIcons and gltCarIcons alike. An icon therefore
-        // takes its position from the holder entry at the same index in the combined add order.
+        // Index i addresses gltIconHolder, gltRoadIcons and gltCarIcons alike: each add puts a null
+        // in the other kind's lists, so every icon takes its position from its own holder entry.
         for(int i = 0; i < gltIconHolder.Count; i++) {
             // Both points share one height, so the distance compared is horizontal only.
             v3TDpos = new Vector3(gltIconHolder[i].transform.position.x,
@@ -77,7 +77,7 @@ public class scpMiniMap : MonoBehaviour {
                                 transform.position.y - gfViewScale,
                                 gtPlayer.position.z);
 
-            if(i < gltRoadIcons.Count) {
+            if(i < gltRoadIcons.Count && gltRoadIcons[i] != null) {
                 // Beyond gfIconRadius the icon is pinned to the circle edge, shrunk and
                 // recoloured. With radius 60, an object 100 away along X is shown 60 away along X.
                 if(Vector3.Distance(v3TDpos,v3Pos) > gfIconRadius) {
@@ -93,7 +93,7 @@ public class scpMiniMap : MonoBehaviour {
                 }
             }
 
-            if(i < gltCarIcons.Count) {
+            if(i < gltCarIcons.Count && gltCarIcons[i] != null) {
                 if(Vector3.Distance(v3TDpos,v3Pos) > gfIconRadius) {
                     Vector3 v3fromOriginToObject = v3TDpos - v3Pos;
                     gltCarIcons[i].position =  v3Pos + Vector3.ClampMagnitude(v3fromOriginToObject,gfIconRadius);
@@ -132,7 +132,9 @@ public class scpMiniMap : MonoBehaviour {
         xSpRnd.sprite = gxEnemyIcon;
         gltCarIcons.Add(goInst.transform);        
         gltCarRndr.Add(xSpRnd);
-        // Each add grows gltIconHolder and one icon list together. Entries are never removed.
+        gltRoadIcons.Add(null);
+        gltRoadRndr.Add(null);
+        // Each add grows gltIconHolder and all four icon lists together. Entries are never removed.
         gltIconHolder.Add(t_Obj);
     }
 
@@ -145,6 +147,8 @@ public class scpMiniMap : MonoBehaviour {
         xSpRnd.sprite = gxRoadIcon;
         gltRoadIcons.Add(goInst.transform);
         gltRoadRndr.Add(xSpRnd);
+        gltCarIcons.Add(null);
+        gltCarRndr.Add(null);
         gltIconHolder.Add(t_Obj);
     }
 

@@ -83,6 +83,13 @@ public class CameraTests
 		Camera cam2 = s.Cam2.GetComponent<Camera>();
 		Assert.True(cam2.enabled);
 		Assert.Equal(cars[3].position + new Vector3(0f, 6f, -10f), s.Cam2.transform.position);
+		Transform block = new GameObject("Block").transform;
+		block.position = lead.position + new Vector3(5f, 0f, 0f);
+		s.Map.vAddBlock(block);
+		Host.Step(1f / 30f);
+		Transform road = s.Map.transform.GetChild(4);
+		Vector3 off = road.position - block.position;
+		Assert.InRange(new Vector3(off.x, 0f, off.z).magnitude, 0f, 0.5f); // the road icon over its block, not over a car
 
 		s.Cam2.vSetTarget(null);
 		Host.Step(1f / 30f);
