@@ -71,8 +71,10 @@ public class scpSplitScreen : MonoBehaviour {
             return;
         }
 
-        //if there are less than two players, use the primary camera only
-        if (piNumPlayers < 2) return;
+        // With no player there is nothing to follow. A single player is the central position, at
+        // zero distance from itself, so the check below stops split screen and the primary camera
+        // alone follows them.
+        if (piNumPlayers < 1) return;
 
         //position is based on central position
         vSetCentralPosition();
@@ -164,7 +166,8 @@ public class scpSplitScreen : MonoBehaviour {
         AudioListener primaryAudioListener = pscPrimaryCamera.GetComponent<AudioListener>();
         if (primaryAudioListener) {
             Debug.Log("scpSplitScreen: Primary Camera has an AudioListener. It will be removed.");
-            Destroy(primaryAudioListener);
+            // Removed at once, so the secondary camera copied from it below gets no listener.
+            DestroyImmediate(primaryAudioListener);
         }
 
         AudioListener[] audioListeners = FindObjectsOfType(typeof(AudioListener)) as AudioListener[];

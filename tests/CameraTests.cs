@@ -27,6 +27,28 @@ public class CameraTests
 		PlatoonJob.Drive(s.Platoon, 0f, 16f);
 		Assert.False(s.Split.pbIsSplitscreenOn);
 		Assert.False(second.gameObject.activeSelf);
+		PlatoonJob.Drive(s.Platoon, 60f, 10f);
+		Assert.True(s.Split.pbIsSplitscreenOn);
+		s.Split.vSetTarget(1, null); // player 1 left alone: one view, on them
+		PlatoonJob.Drive(s.Platoon, 60f, 1f);
+		Assert.False(second.gameObject.activeSelf);
+		Vector3 lead = s.Top.WorldToScreenPoint(s.Split.ptPlayer1.position);
+		Assert.Equal(640f, lead.x, 0);
+		Assert.Equal(360f, lead.y, 0);
+	}
+
+	[Fact]
+	public void SplitScreenLeavesOnlyItsOwnListener()
+	{
+		Host.Reset();
+		GameObject cam = Host.Inactive("Primary");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<AudioListener>();
+		cam.SetActive(true);
+		scpSplitScreen split = CamerasJob.SplitScreen(new Args(new string[0]), cam.GetComponent<Camera>());
+		Host.Step(1f / 30f);
+		Assert.True(split.pbIsInitialized);
+		Assert.Equal(new[] { "Audio Listener (scpSplitScreen)" }, split.GetComponentsInChildren<AudioListener>(true).Select(l => l.name));
 	}
 
 	[Fact]
