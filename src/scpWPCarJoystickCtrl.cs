@@ -50,18 +50,20 @@ public class scpWPCarJoystickCtrl : MonoBehaviour
 	
 	void Update ()
     {
-        if (!gbActive) return;
+        // Switched off, the car stands still, so the wheels get no distance either.
+        if (!gbActive) { gfDelta = 0; return; }
 
         // The slider is clamped to 0–120 km/h; 0.2777778 is 1/3.6 to get m/s.
         pscSFFr.pfSpWanted_ms = Mathf.Clamp (gscSpSlider_Kmh.value, 0, 120) * 0.2777778f;
 
         float fAddSpeed = 0;
         if (pscSFFr.pfSpWanted_ms > pscSFFr.pfDeltaSpeed_ms) {
-            fAddSpeed += gfAcel_ms * Time.deltaTime;
+            fAddSpeed += Mathf.Min(gfAcel_ms * Time.deltaTime, pscSFFr.pfSpWanted_ms - pscSFFr.pfDeltaSpeed_ms);
         } else if (pscSFFr.pfSpWanted_ms < pscSFFr.pfDeltaSpeed_ms) {
-            fAddSpeed -= gfBrake_ms * Time.deltaTime;
+            fAddSpeed -= Mathf.Min(gfBrake_ms * Time.deltaTime, pscSFFr.pfDeltaSpeed_ms - pscSFFr.pfSpWanted_ms);
         }
-        // Speed ramps by gfAcel_ms or gfBrake_ms per second and never goes negative.
+        // Speed ramps by gfAcel_ms or gfBrake_ms per second, stops at the wanted speed and never
+        // goes negative.
         pscSFFr.pfDeltaSpeed_ms = Mathf.Max (pscSFFr.pfDeltaSpeed_ms + fAddSpeed, 0);
         gfDelta = pscSFFr.pfDeltaSpeed_ms * Time.deltaTime;
         if (gfDelta != 0) {
