@@ -154,8 +154,8 @@ public class scpWPRoute : MonoBehaviour
 		int i_Next	;
 		
 		List<WP_Editor.kWayPoint>	pl_WP	= new List<kWayPoint>();
-		// pl_WP is indexed by serial, so the order from FindGameObjectsWithTag must match serial
-		// order.
+		// pl_WP is indexed by serial, so it is sorted by serial whatever order
+		// FindGameObjectsWithTag returns.
 		GameObject[]  				list_WP	= GameObject.FindGameObjectsWithTag("Waypoint") ;		
 		foreach (GameObject 		oWP		in list_WP)
 		{
@@ -165,8 +165,12 @@ public class scpWPRoute : MonoBehaviour
 				pl_WP.Add(kWP);
 			}
 		}
+		pl_WP.Sort(kVarsWP.iSortBySerial);
 		//lista seriali
 		pliMyRoute	= new List<int>();
+		// A new route replaces the previous one's line points and distance table.
+		gkLRdata.plv3Points.Clear();
+		plv2WPDsts.Clear();
 		pliMyRoute.Add(i_SerialNode);
 		WP_Editor.kWayPoint		kSelectWP = pkWPStart;
 		vAddWP(kSelectWP.transform.position, kSelectWP.piSerial);
@@ -220,8 +224,11 @@ public class scpWPRoute : MonoBehaviour
 				pl_WP.Add(kWP);
 			}
 		}
+		pl_WP.Sort(kVarsWP.iSortBySerial);
 		//lista seriali
 		pliMyRoute	= new List<int>();
+		gkLRdata.plv3Points.Clear();
+		plv2WPDsts.Clear();
 		pliMyRoute.Add(i_SerialNode);
 		WP_Editor.kWayPoint		kSelectWP = pkWPStart;
 		vAddWP(kSelectWP.transform.position, kSelectWP.piSerial);
@@ -302,8 +309,9 @@ public class scpWPRoute : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Returns -1 if the node has at most one connection. Otherwise it picks random connections
-	/// until one is not this node, not the node just left, and not a forbidden turn.
+	/// Returns -1 if the node has at most one connection or none of them is a way on. Otherwise it
+	/// picks random connections until one is not this node, not the node just left, and not a
+	/// forbidden turn.
 	/// </summary>
 	private int iSelectNextWaypoint(WP_Editor.kWayPoint k_WP, int i_Prev)
 	{
@@ -311,15 +319,14 @@ public class scpWPRoute : MonoBehaviour
 		int i_MySerial		= k_WP.piSerial;
 		
 		int i_Connectors	= k_WP.GetComponent<WP_Editor.kWayPoint>().lkGetConnections().Count;
-		if (i_Connectors <= 1)
+		if (i_Connectors <= 1 || !k_WP.lkGetConnections().Exists(k_Next => k_Next.piSerial != i_MySerial && k_Next.piSerial != i_Prev && !bNoRouteDir(i_Prev, i_MySerial, k_Next.piSerial)))
 		{
 			Debug.Log("Error Path ended : " + k_WP.name);
 		}
 		else
 		{
 			int 		i_RandNext = i_MySerial;
-			// This loop never ends if every connection is rejected, for example when the only way
-			// out apart from going back is a forbidden turn.
+			// Ends, since at least one connection is accepted.
 			while ((i_RandNext == i_MySerial) || (i_RandNext == i_Prev) || bNoRouteDir(i_Prev, i_MySerial,i_RandNext))
 			{				
 				var i_Rand = UnityEngine.Random.Range(0, i_Connectors);

@@ -27,6 +27,28 @@ public class CameraTests
 		PlatoonJob.Drive(s.Platoon, 0f, 16f);
 		Assert.False(s.Split.pbIsSplitscreenOn);
 		Assert.False(second.gameObject.activeSelf);
+		PlatoonJob.Drive(s.Platoon, 60f, 10f);
+		Assert.True(s.Split.pbIsSplitscreenOn);
+		s.Split.vSetTarget(1, null); // player 1 left alone: one view, on them
+		PlatoonJob.Drive(s.Platoon, 60f, 1f);
+		Assert.False(second.gameObject.activeSelf);
+		Vector3 lead = s.Top.WorldToScreenPoint(s.Split.ptPlayer1.position);
+		Assert.Equal(640f, lead.x, 0);
+		Assert.Equal(360f, lead.y, 0);
+	}
+
+	[Fact]
+	public void SplitScreenLeavesOnlyItsOwnListener()
+	{
+		Host.Reset();
+		GameObject cam = Host.Inactive("Primary");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<AudioListener>();
+		cam.SetActive(true);
+		scpSplitScreen split = CamerasJob.SplitScreen(new Args(new string[0]), cam.GetComponent<Camera>());
+		Host.Step(1f / 30f);
+		Assert.True(split.pbIsInitialized);
+		Assert.Equal(new[] { "Audio Listener (scpSplitScreen)" }, split.GetComponentsInChildren<AudioListener>(true).Select(l => l.name));
 	}
 
 	[Fact]
@@ -83,6 +105,13 @@ public class CameraTests
 		Camera cam2 = s.Cam2.GetComponent<Camera>();
 		Assert.True(cam2.enabled);
 		Assert.Equal(cars[3].position + new Vector3(0f, 6f, -10f), s.Cam2.transform.position);
+		Transform block = new GameObject("Block").transform;
+		block.position = lead.position + new Vector3(5f, 0f, 0f);
+		s.Map.vAddBlock(block);
+		Host.Step(1f / 30f);
+		Transform road = s.Map.transform.GetChild(4);
+		Vector3 off = road.position - block.position;
+		Assert.InRange(new Vector3(off.x, 0f, off.z).magnitude, 0f, 0.5f); // the road icon over its block, not over a car
 
 		s.Cam2.vSetTarget(null);
 		Host.Step(1f / 30f);

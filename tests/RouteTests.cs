@@ -9,6 +9,7 @@ using Xunit;
 public class RouteTests
 {
 	static List<kWayPoint> Waypoints() { return Object.FindObjectsOfType<kWayPoint>().OrderBy(w => w.piSerial).ToList(); }
+	static kVarsWP.X_NoRoute NoRoute(int prev, int node, int next) { return new kVarsWP.X_NoRoute { iSerialPrev = prev, iSerialNode = node, iSerialNext = next }; }
 
 	[Fact]
 	public void RouteFollowsLinksToTheAskedLength()
@@ -42,6 +43,44 @@ public class RouteTests
 			}
 		}
 		Assert.True(throughForbiddenNode > 0);
+	}
+
+	[Fact]
+	public void RouteEndsWhereEveryWayOnIsForbidden()
+	{
+		Host.Reset();
+		scpWPRoute route = RouteJob.NewRoute("Route", Vector3.zero, NoRoute(0, 1, 3), NoRoute(0, 2, 3));
+		route.pkWPStart = RouteJob.Waypoints(route.transform, 2, 2, 60f)[0];
+		route.vCreateRouteLength(400f);
+		Assert.Equal(2, route.pliMyRoute.Count);
+		Assert.Equal(60f, route.pfPathLength_m);
+	}
+
+	[Fact]
+	public void ForbiddenTurnsAreEqualOnlyWithTheSameSerials()
+	{
+		kVarsWP.X_NoRoute a = NoRoute(1, 2, 3), b = NoRoute(3, 1, 2), c = NoRoute(1, 1, 2), d = NoRoute(1, 2, 2), e = NoRoute(1, 1, 1);
+		Assert.True(a.Equals(b) && b.Equals(a));
+		Assert.Equal(a.GetHashCode(), b.GetHashCode());
+		Assert.False(c.Equals(d) || d.Equals(c));
+		Assert.False(e.Equals(a) || a.Equals(e));
+	}
+
+	[Fact]
+	public void RouteIsRebuiltFromSerialsInAnyOrder()
+	{
+		Host.Reset();
+		scpWPRoute route = RouteJob.NewRoute("Route", Vector3.zero);
+		List<kWayPoint> wps = RouteJob.Waypoints(route.transform, 4, 3, 60f);
+		foreach (kWayPoint w in wps) w.piSerial = wps.Count - 1 - w.piSerial;
+		route.pkWPStart = wps[0];
+		route.vCreateRouteLength(400f);
+		route.vCreateRouteLength(300f);
+		List<int> r = route.pliMyRoute;
+		Assert.Equal(300f, route.pfPathLength_m);
+		Assert.Equal(r.Count, route.plv2WPDsts.Count);
+		Assert.Equal(r.Count, GameObject.Find("RouteLine").GetComponent<LineRenderer>().positionCount);
+		for (int i = 0; i < r.Count; i++) Assert.Equal(wps.Single(w => w.piSerial == r[i]).transform.position, route.v3GetWPPos(i));
 	}
 
 	[Fact]
@@ -84,6 +123,9 @@ public class RouteTests
 		Host.Step(0.02f);
 		Assert.Equal(new[] { wps[0], wps[2] }, wps[1].lkGetConnections());
 		Assert.DoesNotContain(wps[4], wps[3].lkGetConnections());
+		Object.Destroy(wps[0].gameObject); // the dead end 9 links to 0 one way
+		Host.Step(0.02f);
+		Assert.Empty(wps[9].lkGetConnections());
 	}
 
 	[Fact]
