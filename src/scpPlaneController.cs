@@ -95,6 +95,8 @@ public class scpPlaneController : MonoBehaviour {
                 }
 
                 pbIsTheTopXAxis = !pbIsTheTopXAxis;
+                // A zero speed makes no pass: wait a frame so the loop does not spin.
+                if (fT == 0.0f) yield return 0.0f;
             }
         }
         else
@@ -122,6 +124,7 @@ public class scpPlaneController : MonoBehaviour {
                 }
 
                 pbIsTheTopZAxis = !pbIsTheTopZAxis;
+                if (fT == 0.0f) yield return 0.0f;
             }
         }
     }

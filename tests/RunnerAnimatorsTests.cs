@@ -26,6 +26,17 @@ public class RunnerAnimatorsTests
 	}
 
 	[Fact]
+	public void APlatformAtSpeedZeroStaysAndTheFramesGoOn()
+	{
+		Host.Reset();
+		RunnerJob.Build(new Args(new string[0]));
+		Transform p = GameObject.Find("PlatformZ").transform;
+		p.GetComponent<scpPlaneController>().pfPlaneMovingSpeed = 0f; // left at its default
+		Assert.True(System.Threading.Tasks.Task.Run(() => Host.Frames(3, 0.05f)).Wait(5000)); // no endless loop
+		Assert.Equal(0f, p.position.z);
+	}
+
+	[Fact]
 	public void ClipsAreTriggeredAndAWrongIndexIsOnlyLogged()
 	{
 		Host.Reset();
