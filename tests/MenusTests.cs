@@ -117,6 +117,19 @@ public class MenusTests
 	}
 
 	[Fact]
+	public void AClosedRewardAnimationLetsTheNextRewardRun()
+	{
+		Host.Reset();
+		scpUIManager ui = RewardsJob.Build(new Args(new[] { "hours=0", "min=10", "max=10" }));
+		MenusKit.Click("BtDailyReward");
+		Host.Frames(30);
+		ui.vHideRewardUI();	// closed while the gift box shakes
+		MenusKit.Click("BtDailyReward");
+		Host.Frames(300);
+		Assert.Equal("10", ui.poRewardUI.GetComponent<scpRewardUIController>().puitxReward.text);
+	}
+
+	[Fact]
 	public void SavedRewardTimeGatesTheGrab()
 	{
 		Host.Reset();

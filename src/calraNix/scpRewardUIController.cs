@@ -19,6 +19,7 @@ namespace calraNix {
 
         void OnEnable () {
             print("Get Values");
+            gbIsRewarding = false; //Disabling the object stopped any running animation
             vGetValues();
         }
 
@@ -42,8 +43,8 @@ namespace calraNix {
         /// </summary>
         /// <param name="i_RewardValue"></param>
         public void vReward(int i_RewardValue) {
-            // Ignored while an animation runs; the flag is cleared only when it ends, and
-            // disabling the object mid-run stops the coroutine without clearing it.
+            // Ignored while an animation runs; the flag is cleared when it ends, or on the next
+            // OnEnable after disabling the object stopped it mid-run.
             if (!gbIsRewarding) StartCoroutine(iePlayRewardAnim(i_RewardValue));
         }
 
