@@ -171,7 +171,7 @@ public class scpConsoleGame : Singleton<scpConsoleGame>
             GC.Collect();
     }
     //---
-    private void FixedUpdate()
+    private void LateUpdate()
     {
         if (gbFPS)
         {
@@ -361,7 +361,7 @@ public class scpConsoleGame : Singleton<scpConsoleGame>
     private void vFixedUpdateFPS(bool b_SetQlty)
     {
         giFPSFrames++;
-        gfFPSTime += Time.fixedDeltaTime;
+        gfFPSTime += Time.unscaledDeltaTime;
         if (gfFPSTime > pfFPSDelta)
         {
             giFPS = (int)(giFPSFrames / pfFPSDelta);

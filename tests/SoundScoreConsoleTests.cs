@@ -84,13 +84,13 @@ public class SoundScoreConsoleTests
 	{
 		Host.Reset();
 		scpConsoleGame c = ConsoleJob.Build(new Args(new[] { "min-fps=60" }));
-		Host.Frames(330);	// 5 s of 50 physics steps a second: 50 is below 60
+		Host.Frames(160, 1f / 30f);	// 5 s drawn at 30 frames a second: 30 is below 60
 		Assert.Equal(4, QualitySettings.GetQualityLevel());
-		Inspector.Set(c, "giMinFPS", 30);	// 50 is above 1.2 x 30
-		Host.Frames(300);
+		Inspector.Set(c, "giMinFPS", 20);	// 30 is above 1.2 x 20
+		Host.Frames(160, 1f / 30f);
 		Assert.Equal(5, QualitySettings.GetQualityLevel());
 		c.pbShow = true;
 		ConsoleJob.Gui("FPSMin");
-		Assert.Equal(50, Application.targetFrameRate);
+		Assert.Equal(30, Application.targetFrameRate);
 	}
 }
