@@ -80,9 +80,9 @@ public class scpTileMap : MonoBehaviour
 			goPlane.transform.position = v3_Position - 1f * base.transform.TransformDirection(Vector3.forward);
 			// Moves the plane to the map centre. Example: a 20 x 10 map is centred at +10, +5.
 			goPlane.transform.position += new Vector3(f_MapWidth / 2f, f_MapHeight / 2f, 0f);
-			// The primitive plane spans 10 units, so scale x equals the map width times 0.1 of
-			// what is needed unless gv3PlaneScale supplies it. The Y scale is always zero.
-			goPlane.transform.localScale = new Vector3(f_MapWidth * gv3PlaneScale.x, 0f * gv3PlaneScale.y, f_MapHeight * gv3PlaneScale.z);
+			// The primitive plane spans 10 units, so a tenth of the map size covers the map, times
+			// gv3PlaneScale. The Y scale is always zero.
+			goPlane.transform.localScale = new Vector3(f_MapWidth / 10f * gv3PlaneScale.x, 0f * gv3PlaneScale.y, f_MapHeight / 10f * gv3PlaneScale.z);
 			Material material = new Material(Shader.Find("Unlit/Texture"));
 			material.name = "mtPlane";
 			if (gtxImage != null)

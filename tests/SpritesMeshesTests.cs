@@ -57,7 +57,7 @@ public class SpritesMeshesTests
 		o[3].SendMessage("OnDrawGizmosSelected");
 		GameObject plane = Host.Objects().Single(g => g.name == "Plane");
 		Assert.Equal(new Vector3(10f, 5f, -1f), plane.transform.position);
-		Assert.Equal(new Vector3(20f, 0f, 10f), plane.transform.localScale);
+		Assert.Equal(new Vector3(2f, 0f, 1f), plane.transform.localScale); // the 10-unit plane covers the 20 x 10 map
 		Assert.Equal("mtPlane", plane.GetComponent<Renderer>().sharedMaterial.name);
 	}
 }
