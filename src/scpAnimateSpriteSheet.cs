@@ -110,6 +110,8 @@ public class scpAnimateSpriteSheet : MonoBehaviour
         giColumns = i_Cols;
         gfFramesPerSecond = f_Fps;
         gbRunOnce = b_RunOnce;
+        if (gscRndr == null)
+            gscRndr = GetComponent<Renderer>();
         gscRndr.material.mainTexture = tx_Img;
 
         // Runs after the texture is assigned, so the copied material carries it.

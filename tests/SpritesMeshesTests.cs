@@ -30,6 +30,10 @@ public class SpritesMeshesTests
 		Host.Frames(5, 0.1f);
 		Assert.Equal(2, SpritesJob.FrameIndex(frames)); // out of view: the index waits
 		Assert.Equal(3, SpritesJob.FrameIndex(o[4].GetComponent<scpFrames>())); // run once: every image shown, stopped on the last
+		var bare = SpritesJob.Quad("Bare", null).gameObject.AddComponent<scpAnimateSpriteSheet>(); // renderer not set in the inspector
+		Texture2D tx = new Texture2D(4, 4);
+		bare.vSetGifParams(new Vector4(2f, 2f, 2f, 1f), tx);
+		Assert.Same(tx, bare.GetComponent<Renderer>().sharedMaterial.mainTexture);
 	}
 
 	[Fact]
