@@ -29,7 +29,7 @@ public class scpPerlinWaves : MonoBehaviour {
 	/// the previous frame's y never feeds back.
 	/// </summary>
 	void vCreateWaves() {
-		Mesh xNewMesh = new Mesh();
+		Mesh xNewMesh;
 		xNewMesh = gscMeshFilter.mesh;
 
 		Vector3[] av3BaseHeight = gscMeshFilter.mesh.vertices;

@@ -51,7 +51,9 @@ public class SpritesMeshesTests
 		Assert.Equal(48, sea.vertexCount);
 		Assert.Equal(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f) }, sea.vertices.Take(3).Select(v => new Vector3(v.x, 0f, v.z)));
 		float y = sea.vertices[1].y;
+		int id = new Mesh().GetInstanceID();
 		Host.Frames(3, 0.1f);
+		Assert.Equal(id + 1, new Mesh().GetInstanceID()); // the waves make no new mesh each frame
 		Assert.NotEqual(y, o[1].GetComponent<MeshFilter>().sharedMesh.vertices[1].y);
 		float y4 = 0.05f * (Mathf.Sin(0.4f + 1f) + Mathf.Sin(0.4f)) + Mathf.PerlinNoise(0.4f, 1f + 0.4f - 0.5f) * 0.2f;
 		Assert.Equal(y4, o[1].GetComponent<MeshFilter>().sharedMesh.vertices[1].y, 4);
