@@ -45,6 +45,7 @@ public class scpAnimateSpriteSheet : MonoBehaviour
     void OnDestroy()
     {
         Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrtGifs);
+        Destroy(gmtCopy);
     }
 
     void vRun() {
@@ -61,8 +62,8 @@ public class scpAnimateSpriteSheet : MonoBehaviour
             gscRndr = GetComponent<Renderer>();
 
         // Copying the material keeps tiling changes from reaching other renderers that share the
-        // original.
-        gmtCopy = new Material(gscRndr.sharedMaterial);         //Force material Copy
+        // original; the renderer makes its own copy once, later calls reuse it.
+        gmtCopy = gscRndr.material;         //Force material Copy
         gscRndr.sharedMaterial = gmtCopy;
 
        
