@@ -83,7 +83,7 @@ public class scpCharacterScroller : MonoBehaviour {
 		pcLockColor.a = 0;
 		kPlayerCtrlr.vStart();
 
-		int currentCharacterIndex = 0;
+		int currentCharacterIndex = Singleton<scpCharacterManager>.Instance.piCurrentCharacterIndex;
 		// The clamp keeps the start index inside the spawned list, so an empty character array
 		// makes the upper bound -1 and the later list lookup fails.
 		currentCharacterIndex = Mathf.Clamp(currentCharacterIndex, 0, Singleton<scpCharacterManager>.Instance.paoCharacters.Length - 1);
