@@ -78,8 +78,8 @@ public class scpShowLevel : MonoBehaviour
         // The int cast stops the needle once it is within 1 degree of the target.
         if((int)fDelta == 0) { return; }
 
-        // Moves a fixed gfSpNeedle degrees per frame, so sweep time depends on the frame rate.
-        gfDeltaAngDrv_Cur += Mathf.Sign(fDelta) * gfSpNeedle;
+        // Moves gfSpNeedle degrees per frame up to the target, so sweep time depends on the frame rate.
+        gfDeltaAngDrv_Cur = Mathf.MoveTowards(gfDeltaAngDrv_Cur, gfDeltaAngDrv_Eff, gfSpNeedle);
 
         guirtNeedle.rotation = Quaternion.Euler(new Vector3(0, 0, -gfDeltaAngDrv_Cur));
     }
@@ -89,7 +89,7 @@ public class scpShowLevel : MonoBehaviour
         float fDelta = gfDeltaAngLvl_Eff - gfDeltaAngLvl_Cur;
         if ((int)fDelta == 0) { return; }
 
-        gfDeltaAngLvl_Cur += Mathf.Sign(fDelta) * gfSpNeedle;
+        gfDeltaAngLvl_Cur = Mathf.MoveTowards(gfDeltaAngLvl_Cur, gfDeltaAngLvl_Eff, gfSpNeedle);
 
         guirtNeedleLevel.rotation = Quaternion.Euler(new Vector3(0, 0, -gfDeltaAngLvl_Cur));
     }
