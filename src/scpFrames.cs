@@ -128,9 +128,9 @@ public class scpFrames : MonoBehaviour
         try
         {
             Rect rTL = x_Sprite.rect;
-            // A sprite narrower than its texture is cut out of the atlas. A sprite filling its
-            // texture returns that texture itself.
-            if (rTL.width != x_Sprite.texture.width)
+            // A sprite narrower or lower than its texture is cut out of the atlas. A sprite filling
+            // its texture returns that texture itself.
+            if (rTL.width != x_Sprite.texture.width || rTL.height != x_Sprite.texture.height)
             {
                 // Ceil gives whole-pixel bounds for GetPixels.
                 Rect rTRG = new Rect(Mathf.CeilToInt(x_Sprite.textureRect.x), Mathf.CeilToInt(x_Sprite.textureRect.y),
