@@ -30,6 +30,10 @@ public class SpritesMeshesTests
 		Host.Frames(5, 0.1f);
 		Assert.Equal(2, SpritesJob.FrameIndex(frames)); // out of view: the index waits
 		Assert.Equal(3, SpritesJob.FrameIndex(o[4].GetComponent<scpFrames>())); // run once: every image shown, stopped on the last
+		var bare = SpritesJob.Quad("Bare", null).gameObject.AddComponent<scpAnimateSpriteSheet>(); // renderer not set in the inspector
+		Texture2D tx = new Texture2D(4, 4);
+		bare.vSetGifParams(new Vector4(2f, 2f, 2f, 1f), tx);
+		Assert.Same(tx, bare.GetComponent<Renderer>().sharedMaterial.mainTexture);
 	}
 
 	[Fact]
@@ -47,7 +51,9 @@ public class SpritesMeshesTests
 		Assert.Equal(48, sea.vertexCount);
 		Assert.Equal(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f) }, sea.vertices.Take(3).Select(v => new Vector3(v.x, 0f, v.z)));
 		float y = sea.vertices[1].y;
+		int id = new Mesh().GetInstanceID();
 		Host.Frames(3, 0.1f);
+		Assert.Equal(id + 1, new Mesh().GetInstanceID()); // the waves make no new mesh each frame
 		Assert.NotEqual(y, o[1].GetComponent<MeshFilter>().sharedMesh.vertices[1].y);
 		float y4 = 0.05f * (Mathf.Sin(0.4f + 1f) + Mathf.Sin(0.4f)) + Mathf.PerlinNoise(0.4f, 1f + 0.4f - 0.5f) * 0.2f;
 		Assert.Equal(y4, o[1].GetComponent<MeshFilter>().sharedMesh.vertices[1].y, 4);
@@ -57,7 +63,7 @@ public class SpritesMeshesTests
 		o[3].SendMessage("OnDrawGizmosSelected");
 		GameObject plane = Host.Objects().Single(g => g.name == "Plane");
 		Assert.Equal(new Vector3(10f, 5f, -1f), plane.transform.position);
-		Assert.Equal(new Vector3(20f, 0f, 10f), plane.transform.localScale);
+		Assert.Equal(new Vector3(2f, 0f, 1f), plane.transform.localScale); // the 10-unit plane covers the 20 x 10 map
 		Assert.Equal("mtPlane", plane.GetComponent<Renderer>().sharedMaterial.name);
 	}
 }
