@@ -74,16 +74,16 @@ public static class kLevelControler
         if (plkLevel == null)
             plkLevel = new List<kLevelItem>();
 
-        int li_Num = plkLevel.Count;
+        int iIndex = plkLevel.Count;
         kLevelItem itemData = null;
         itemData = new kLevelItem();
         itemData.eCategory = E_State.eBest;
         // Name and count come from the current list size. With 3 items, the new one is kItem_3
         // with count 600.
-        itemData.szName = "kItem_" + li_Num;
+        itemData.szName = "kItem_" + iIndex;
         itemData.v3Position = Vector3.zero;
         itemData.afData = new float[] { 1.0f, 2.0f, 3.0f };
-        itemData.iCount = li_Num * 200;
+        itemData.iCount = iIndex * 200;
         itemData.dPrices = new Dictionary<E_Money, float>();
         itemData.dPrices.Add(E_Money.eUSD, 2.0f);
         itemData.dPrices.Add(E_Money.eCNY, 12.0f);
