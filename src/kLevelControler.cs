@@ -75,8 +75,7 @@ public static class kLevelControler
             plkLevel = new List<kLevelItem>();
 
         int iIndex = plkLevel.Count;
-        kLevelItem itemData = null;
-        itemData = new kLevelItem();
+        kLevelItem itemData = new kLevelItem();
         itemData.eCategory = E_State.eBest;
         // Name and count come from the current list size. With 3 items, the new one is kItem_3
         // with count 600.
