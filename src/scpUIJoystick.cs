@@ -101,9 +101,9 @@ public class scpUIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, I
             Ray lxRayScreen = lcamWorld.ScreenPointToRay(x_EventData.position);
             // The pointer ray is projected onto the joystick's plane, so the offset is measured in
             // world space.
-            Plane p = new Plane(transform.forward, transform.position);
+            Plane lxPlane = new Plane(transform.forward, transform.position);
             float lfDist = 0;
-            p.Raycast(lxRayScreen, out lfDist);
+            lxPlane.Raycast(lxRayScreen, out lfDist);
             Vector3 lv3PointInPlane = lxRayScreen.origin + lxRayScreen.direction * lfDist;
             Vector3 lv3Diff = lv3PointInPlane - gv3StartPosition;
             lv3Diff = Vector3.ClampMagnitude(lv3Diff, gfRadius);
