@@ -84,11 +84,11 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
             // The pointer ray is projected onto the joystick's own plane, so the hit point is in
             // world space like startPosition.
             Camera worldCam = canvas.worldCamera;
-            Ray screenPosition = worldCam.ScreenPointToRay(evnt.position);
+            Ray screenRay = worldCam.ScreenPointToRay(evnt.position);
             Plane p = new Plane(transform.forward, transform.position);
             float distance = 0;
-            p.Raycast(screenPosition, out distance);
-            Vector3 pointInPlane = screenPosition.origin + screenPosition.direction * distance;
+            p.Raycast(screenRay, out distance);
+            Vector3 pointInPlane = screenRay.origin + screenRay.direction * distance;
             Vector3 diff = pointInPlane - startPosition;
 
             diff = Vector3.ClampMagnitude(diff, radius);
@@ -97,11 +97,11 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
         if (canvas.renderMode == RenderMode.ScreenSpaceCamera)
         {
             Camera worldCam = canvas.worldCamera;
-            Ray screenPosition = worldCam.ScreenPointToRay(evnt.position);
+            Ray screenRay = worldCam.ScreenPointToRay(evnt.position);
             Plane p = new Plane(transform.forward, transform.position);
             float distance = 0;
-            p.Raycast(screenPosition, out distance);
-            Vector3 pointInPlane = screenPosition.origin + screenPosition.direction * distance;
+            p.Raycast(screenRay, out distance);
+            Vector3 pointInPlane = screenRay.origin + screenRay.direction * distance;
             Vector3 diff = pointInPlane - startPosition;
 
             diff = Vector3.ClampMagnitude(diff, radius);
