@@ -73,8 +73,7 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
         // compared directly.
         if (canvas.renderMode == RenderMode.ScreenSpaceOverlay)
         {
-            Vector2 pos = evnt.position;
-            Vector2 diff = pos - (Vector2)startPosition;
+            Vector2 diff = evnt.position - (Vector2)startPosition;
 
             diff = Vector3.ClampMagnitude(diff, radius);
             stick.transform.position = (Vector2)startPosition + diff;
