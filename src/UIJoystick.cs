@@ -73,8 +73,7 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
         // compared directly.
         if (canvas.renderMode == RenderMode.ScreenSpaceOverlay)
         {
-            Vector2 pos = evnt.position;
-            Vector2 diff = pos - (Vector2)startPosition;
+            Vector2 diff = evnt.position - (Vector2)startPosition;
 
             diff = Vector3.ClampMagnitude(diff, radius);
             stick.transform.position = (Vector2)startPosition + diff;
@@ -84,11 +83,11 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
             // The pointer ray is projected onto the joystick's own plane, so the hit point is in
             // world space like startPosition.
             Camera worldCam = canvas.worldCamera;
-            Ray screenPosition = worldCam.ScreenPointToRay(evnt.position);
+            Ray screenRay = worldCam.ScreenPointToRay(evnt.position);
             Plane p = new Plane(transform.forward, transform.position);
             float distance = 0;
-            p.Raycast(screenPosition, out distance);
-            Vector3 pointInPlane = screenPosition.origin + screenPosition.direction * distance;
+            p.Raycast(screenRay, out distance);
+            Vector3 pointInPlane = screenRay.origin + screenRay.direction * distance;
             Vector3 diff = pointInPlane - startPosition;
 
             diff = Vector3.ClampMagnitude(diff, radius);
@@ -97,11 +96,11 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
         if (canvas.renderMode == RenderMode.ScreenSpaceCamera)
         {
             Camera worldCam = canvas.worldCamera;
-            Ray screenPosition = worldCam.ScreenPointToRay(evnt.position);
+            Ray screenRay = worldCam.ScreenPointToRay(evnt.position);
             Plane p = new Plane(transform.forward, transform.position);
             float distance = 0;
-            p.Raycast(screenPosition, out distance);
-            Vector3 pointInPlane = screenPosition.origin + screenPosition.direction * distance;
+            p.Raycast(screenRay, out distance);
+            Vector3 pointInPlane = screenRay.origin + screenRay.direction * distance;
             Vector3 diff = pointInPlane - startPosition;
 
             diff = Vector3.ClampMagnitude(diff, radius);
