@@ -40,28 +40,28 @@ public class scpTileMap : MonoBehaviour
 	/// </summary>
 	private void OnDrawGizmosSelected()
 	{
-		float num = (float)piColumns * pfTileWidth;
-		float num2 = (float)piRows * pfTileHeight;
-		Vector3 position = base.transform.position;
+		float fMapWidth = piColumns * pfTileWidth;
+		float fMapHeight = piRows * pfTileHeight;
+		Vector3 v3Pos = base.transform.position;
 		Gizmos.color = Color.white;
-		Gizmos.DrawLine(position, position + new Vector3(num, 0f, 0f));
-		Gizmos.DrawLine(position, position + new Vector3(0f, num2, 0f));
-		Gizmos.DrawLine(position + new Vector3(num, 0f, 0f), position + new Vector3(num, num2, 0f));
-		Gizmos.DrawLine(position + new Vector3(0f, num2, 0f), position + new Vector3(num, num2, 0f));
+		Gizmos.DrawLine(v3Pos, v3Pos + new Vector3(fMapWidth, 0f, 0f));
+		Gizmos.DrawLine(v3Pos, v3Pos + new Vector3(0f, fMapHeight, 0f));
+		Gizmos.DrawLine(v3Pos + new Vector3(fMapWidth, 0f, 0f), v3Pos + new Vector3(fMapWidth, fMapHeight, 0f));
+		Gizmos.DrawLine(v3Pos + new Vector3(0f, fMapHeight, 0f), v3Pos + new Vector3(fMapWidth, fMapHeight, 0f));
 		Gizmos.color = Color.grey;
-		for (float num3 = 1f; num3 < (float)piColumns; num3 += 1f)
+		for (float fCol = 1f; fCol < piColumns; fCol += 1f)
 		{
-			Gizmos.DrawLine(position + new Vector3(num3 * pfTileWidth, 0f, 0f), position + new Vector3(num3 * pfTileWidth, num2, 0f));
+			Gizmos.DrawLine(v3Pos + new Vector3(fCol * pfTileWidth, 0f, 0f), v3Pos + new Vector3(fCol * pfTileWidth, fMapHeight, 0f));
 		}
-		for (float num4 = 1f; num4 < (float)piRows; num4 += 1f)
+		for (float fRow = 1f; fRow < piRows; fRow += 1f)
 		{
-			Gizmos.DrawLine(position + new Vector3(0f, num4 * pfTileHeight, 0f), position + new Vector3(num, num4 * pfTileHeight, 0f));
+			Gizmos.DrawLine(v3Pos + new Vector3(0f, fRow * pfTileHeight, 0f), v3Pos + new Vector3(fMapWidth, fRow * pfTileHeight, 0f));
 		}
 		Gizmos.color = Color.red;
 		Gizmos.DrawWireCube(pv3MarkerPosition, new Vector3(pfTileWidth, pfTileHeight, 1f) * 1.1f);
 		// The plane is built from the gizmo callback, so it appears once the object is selected in
 		// the editor.
-		vCreatePlane(position, num, num2);
+		vCreatePlane(v3Pos, fMapWidth, fMapHeight);
 	}
 
 	public void vCreatePlane(Vector3 v3_Position, float f_MapWidth, float f_MapHeight)
@@ -69,8 +69,6 @@ public class scpTileMap : MonoBehaviour
 		// Builds the plane only once; an assigned goPlane blocks rebuilding.
 		if (!(goPlane != null))
 		{
-			Vector3 vector = v3_Position + new Vector3(0f, f_MapHeight, 0f);
-			_ = v3_Position + new Vector3(f_MapWidth, 0f, 0f);
 			goPlane = GameObject.CreatePrimitive(PrimitiveType.Plane);
 			// The primitive plane lies in XZ; rotating 90 degrees about X stands it up to face the
 			// XY grid.
@@ -83,18 +81,18 @@ public class scpTileMap : MonoBehaviour
 			// The primitive plane spans 10 units, so a tenth of the map size covers the map, times
 			// gv3PlaneScale. The Y scale is always zero.
 			goPlane.transform.localScale = new Vector3(f_MapWidth / 10f * gv3PlaneScale.x, 0f * gv3PlaneScale.y, f_MapHeight / 10f * gv3PlaneScale.z);
-			Material material = new Material(Shader.Find("Unlit/Texture"));
-			material.name = "mtPlane";
+			Material mtPlane = new Material(Shader.Find("Unlit/Texture"));
+			mtPlane.name = "mtPlane";
 			if (gtxImage != null)
 			{
-				material.mainTexture = gtxImage;
+				mtPlane.mainTexture = gtxImage;
 			}
-			Renderer renderer = goPlane.GetComponent<Renderer>();
-			if (renderer == null)
+			Renderer scRndr = goPlane.GetComponent<Renderer>();
+			if (scRndr == null)
 			{
-				renderer = goPlane.AddComponent<Renderer>();
+				scRndr = goPlane.AddComponent<Renderer>();
 			}
-			renderer.material = material;
+			scRndr.material = mtPlane;
 		}
 	}
 }
