@@ -42,7 +42,7 @@ public class scpTileMap : MonoBehaviour
 	{
 		float fMapWidth = piColumns * pfTileWidth;
 		float fMapHeight = piRows * pfTileHeight;
-		Vector3 v3Pos = base.transform.position;
+		Vector3 v3Pos = transform.position;
 		Gizmos.color = Color.white;
 		Gizmos.DrawLine(v3Pos, v3Pos + new Vector3(fMapWidth, 0f, 0f));
 		Gizmos.DrawLine(v3Pos, v3Pos + new Vector3(0f, fMapHeight, 0f));
@@ -67,7 +67,7 @@ public class scpTileMap : MonoBehaviour
 	public void vCreatePlane(Vector3 v3_Position, float f_MapWidth, float f_MapHeight)
 	{
 		// Builds the plane only once; an assigned goPlane blocks rebuilding.
-		if (!(goPlane != null))
+		if (goPlane == null)
 		{
 			goPlane = GameObject.CreatePrimitive(PrimitiveType.Plane);
 			// The primitive plane lies in XZ; rotating 90 degrees about X stands it up to face the
@@ -75,7 +75,7 @@ public class scpTileMap : MonoBehaviour
 			goPlane.transform.Rotate(90f, 0f, 0f);
 			// Pushes the plane one unit back along the object's forward, so it lies behind the
 			// grid lines.
-			goPlane.transform.position = v3_Position - 1f * base.transform.TransformDirection(Vector3.forward);
+			goPlane.transform.position = v3_Position - 1f * transform.TransformDirection(Vector3.forward);
 			// Moves the plane to the map centre. Example: a 20 x 10 map is centred at +10, +5.
 			goPlane.transform.position += new Vector3(f_MapWidth / 2f, f_MapHeight / 2f, 0f);
 			// The primitive plane spans 10 units, so a tenth of the map size covers the map, times
