@@ -7,9 +7,9 @@ public class scpTileMap : MonoBehaviour
 
 	public GameObject poPrefabSelected;
 
-	public int piRows;
+	public int piRows = 10;
 
-	public int piColumns;
+	public int piColumns = 20;
 
 	public Vector3 pv3Rot = Vector3.zero;
 
@@ -27,12 +27,6 @@ public class scpTileMap : MonoBehaviour
 
 	[SerializeField]
 	private Vector3 gv3PlaneScale = new Vector3(1f, 1f, 1f);
-
-	public scpTileMap()
-	{
-		piColumns = 20;
-		piRows = 10;
-	}
 
 	/// <summary>
 	/// Draws the grid in the XY plane, one line per tile edge. With the defaults, 20 x 10 tiles of
