@@ -25,12 +25,12 @@ public class scpOnSliderChange : MonoBehaviour, IPointerUpHandler, IPointerDownH
 	/// </summary>
 	public void OnPointerUp(PointerEventData e_EvData)
 	{
-		vObjsVisible(b_On: true);
+		vObjsVisible(true);
 	}
 
 	public void OnPointerDown(PointerEventData e_EvData)
 	{
-		vObjsVisible(b_On: false);
+		vObjsVisible(false);
 	}
 
 	public void OnPointerSelect(PointerEventData e_EvData)
@@ -45,15 +45,14 @@ public class scpOnSliderChange : MonoBehaviour, IPointerUpHandler, IPointerDownH
 
 	public void vValueChangeCheck()
 	{
-		vObjsVisible(b_On: false);
+		vObjsVisible(false);
 	}
 
 	private void vObjsVisible(bool b_On)
 	{
-		Transform[] array = gatObjs;
-		foreach (Transform x_Active in array)
+		foreach (Transform tObj in gatObjs)
 		{
-			kVars.vSetActive(x_Active, b_On);
+			kVars.vSetActive(tObj, b_On);
 		}
 	}
 }
