@@ -35,12 +35,12 @@ public class scpOnSliderChange : MonoBehaviour, IPointerUpHandler, IPointerDownH
 
 	public void OnPointerSelect(PointerEventData e_EvData)
 	{
-		Debug.Log(base.name + " Select");
+		Debug.Log(name + " Select");
 	}
 
 	public void OnPointerEnter(PointerEventData e_EvData)
 	{
-		Debug.Log(base.name + " Enter");
+		Debug.Log(name + " Enter");
 	}
 
 	public void vValueChangeCheck()
