@@ -11,6 +11,6 @@ public class scpBtOff : MonoBehaviour
 	/// </summary>
 	public void vOff()
 	{
-		kVars.vSetActive(base.transform, b_State: false);
+		kVars.vSetActive(transform, false);
 	}
 }
