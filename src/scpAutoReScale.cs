@@ -45,11 +45,11 @@ public class scpAutoReScale : MonoBehaviour
 	{
 		if (grtTarget == null)
 		{
-			grtTarget = base.gameObject.GetComponent<RectTransform>();
+			grtTarget = gameObject.GetComponent<RectTransform>();
 		}
 		if (gscImage == null)
 		{
-			gscImage = base.gameObject.GetComponent<Image>();
+			gscImage = gameObject.GetComponent<Image>();
 		}
 		// Captured here so the coroutine can restore the exact starting look.
 		gv3LocalScaleIni = grtTarget.localScale;
@@ -59,7 +59,7 @@ public class scpAutoReScale : MonoBehaviour
 	public void vShake()
 	{
 		// The coroutine is tagged with the instance id and "CrAScale".
-		MovementEffects.Timing.RunCoroutine(ieReScale(gfDelay_s, giNum, gv3LocalScaleIni, gv3LocalScale), base.gameObject.GetInstanceID(), "CrAScale");
+		Timing.RunCoroutine(ieReScale(gfDelay_s, giNum, gv3LocalScaleIni, gv3LocalScale), gameObject.GetInstanceID(), sz_CrAScale);
 	}
 
 	private IEnumerator<float> ieReScale(float f_Delay_s, int i_Num, Vector3 v3_ScaleIni, Vector3 v3_Scale)
@@ -71,7 +71,7 @@ public class scpAutoReScale : MonoBehaviour
 		{
 			grtTarget.localScale = ((!kVars.bIsPar(iCont)) ? v3_ScaleIni : v3_Scale);
 			gscImage.color = ((!kVars.bIsPar(iCont)) ? gcColorOld : gcColorNew);
-			yield return MovementEffects.Timing.WaitForSeconds(f_Delay_s);
+			yield return Timing.WaitForSeconds(f_Delay_s);
 			iCont++;
 		}
 		// Always ends on the starting scale and colour, whatever giNum is.
