@@ -48,11 +48,11 @@ public class scpChangeBlink : MonoBehaviour
 	{
 		if (grtTarget == null)
 		{
-			grtTarget = base.gameObject.GetComponent<RectTransform>();
+			grtTarget = gameObject.GetComponent<RectTransform>();
 		}
 		if (gscImage == null)
 		{
-			gscImage = base.gameObject.GetComponent<Image>();
+			gscImage = gameObject.GetComponent<Image>();
 		}
 		gv3LocalScaleIni = grtTarget.localScale;
 		gcColorOld = gscImage.color;
@@ -61,7 +61,7 @@ public class scpChangeBlink : MonoBehaviour
 	public void vShake()
 	{
 		// Blink coroutine, tagged with the instance id and "CrAScale".
-		MovementEffects.Timing.RunCoroutine(ieReScale(gfDelay_s, giNum, gv3LocalScaleIni, gv3LocalScale), base.gameObject.GetInstanceID(), "CrAScale");
+		Timing.RunCoroutine(ieReScale(gfDelay_s, giNum, gv3LocalScaleIni, gv3LocalScale), gameObject.GetInstanceID(), sz_CrAScale);
 	}
 
 	private IEnumerator<float> ieReScale(float f_Delay_s, int i_Num, Vector3 v3_ScaleIni, Vector3 v3_Scale)
@@ -73,7 +73,7 @@ public class scpChangeBlink : MonoBehaviour
 		{
 			grtTarget.localScale = ((!kVars.bIsPar(iCont)) ? v3_ScaleIni : v3_Scale);
 			gscImage.color = ((!kVars.bIsPar(iCont)) ? gcColorOld : gcColorNew);
-			yield return MovementEffects.Timing.WaitForSeconds(f_Delay_s);
+			yield return Timing.WaitForSeconds(f_Delay_s);
 			iCont++;
 		}
 		grtTarget.localScale = v3_ScaleIni;
