@@ -52,11 +52,11 @@ public class scpChangeBlinkSld : MonoBehaviour
 	{
 		if (grtTarget == null)
 		{
-			grtTarget = base.gameObject.GetComponent<RectTransform>();
+			grtTarget = gameObject.GetComponent<RectTransform>();
 		}
 		if (gscImage == null)
 		{
-			gscImage = base.gameObject.GetComponent<Image>();
+			gscImage = gameObject.GetComponent<Image>();
 		}
 		gv3LocalScaleIni = grtTarget.localScale;
 		gcColorOld = gscImage.color;
@@ -65,7 +65,7 @@ public class scpChangeBlinkSld : MonoBehaviour
 
 	public void vShake()
 	{
-		MovementEffects.Timing.RunCoroutine(ieReScale(gfDelay_s, gv3LocalScaleIni, gv3LocalScale), base.gameObject.GetInstanceID(), "CrAScale");
+		Timing.RunCoroutine(ieReScale(gfDelay_s, gv3LocalScaleIni, gv3LocalScale), gameObject.GetInstanceID(), sz_CrAScale);
 	}
 
 	private IEnumerator<float> ieReScale(float f_Delay_s, Vector3 v3_ScaleIni, Vector3 v3_Scale)
@@ -78,7 +78,7 @@ public class scpChangeBlinkSld : MonoBehaviour
 		{
 			grtTarget.localScale = ((!kVars.bIsPar(iCont)) ? v3_ScaleIni : v3_Scale);
 			gscImage.color = ((!kVars.bIsPar(iCont)) ? gcColorOld : gcColorNew);
-			yield return MovementEffects.Timing.WaitForSeconds(f_Delay_s);
+			yield return Timing.WaitForSeconds(f_Delay_s);
 			iCont++;
 			gbChanged = fSldValue != guislSldr.value;
 		}
