@@ -16,7 +16,7 @@ public class scpGoldController : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other) {
-		if(other.tag == "Player") {
+		if(other.tag == kVars.SZ_Player) {
 			if(kVars.peGameState == kVars.E_GameState.eRaceOn) {
 				Singleton<calraNix.scpSoundManager>.Instance.vPlaySound(Singleton<calraNix.scpSoundManager>.Instance.pkCoin, true, 1f);
 				kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins++;
