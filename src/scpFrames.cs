@@ -127,25 +127,25 @@ public class scpFrames : MonoBehaviour
     {
         try
         {
-            Rect rTL = x_Sprite.rect;
+            Rect rSprite = x_Sprite.rect;
             // A sprite narrower or lower than its texture is cut out of the atlas. A sprite filling
             // its texture returns that texture itself.
-            if (rTL.width != x_Sprite.texture.width || rTL.height != x_Sprite.texture.height)
+            if (rSprite.width != x_Sprite.texture.width || rSprite.height != x_Sprite.texture.height)
             {
                 // Ceil gives whole-pixel bounds for GetPixels.
                 Rect rTRG = new Rect(Mathf.CeilToInt(x_Sprite.textureRect.x), Mathf.CeilToInt(x_Sprite.textureRect.y),
                                     Mathf.CeilToInt(x_Sprite.textureRect.width), Mathf.CeilToInt(x_Sprite.textureRect.height));
-                Texture2D tx_RZN = new Texture2D((int)rTRG.width, (int)rTRG.height, TextureFormat.ARGB32, false);
-                Color[] acPx = tx_RZN.GetPixels();
+                Texture2D txCutOut = new Texture2D((int)rTRG.width, (int)rTRG.height, TextureFormat.ARGB32, false);
+                Color[] acPx = txCutOut.GetPixels();
                 // GetPixels throws on a texture without read/write enabled; the catch then returns
                 // the whole source texture.
                 Color[] acBf = x_Sprite.texture.GetPixels((int)rTRG.x, (int)rTRG.y, (int)rTRG.width, (int)rTRG.height);
 
                 // Both pixel blocks are width x height of the same rect, so they match in size.
                 // Apply uploads the pixels to the GPU.
-                tx_RZN.SetPixels(acBf);
-                tx_RZN.Apply();
-                return tx_RZN;
+                txCutOut.SetPixels(acBf);
+                txCutOut.Apply();
+                return txCutOut;
             }
             return x_Sprite.texture;
         }
