@@ -86,11 +86,11 @@ public class scpAnimateSpriteSheet : MonoBehaviour
             // down, and columns left to right.
             for (int iCont = giRows - 1; iCont >= 0; iCont--)
             {
-                fY = (float)(iCont) / (float)giRows;
+                fY = (float)iCont / giRows;
 
                 for (int jCont = 0; jCont <= (giColumns-1); jCont++)
                 {
-                    fX = (float)jCont / (float)giColumns;
+                    fX = (float)jCont / giColumns;
 
                     v2Offset.Set(fX, fY);
                     gmtCopy.SetTextureOffset(SZ_ShaderTexture, v2Offset);
