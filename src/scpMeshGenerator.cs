@@ -106,8 +106,8 @@ public class scpMeshGenerator : MonoBehaviour
     {
 		var	 oMesh 		= GetComponent<MeshFilter>().mesh	;
 		var	 asvVertices= oMesh.vertices					;
-		var	 asvNormals	= new Vector3[asvVertices.Length]	;
-        for (int i = 0; i < asvNormals.Length; i++)
+		var	 asvNewVertices	= new Vector3[asvVertices.Length]	;
+        for (int i = 0; i < asvNewVertices.Length; i++)
         {
 			var pos = asvVertices[i];
             // Edge vertices stay at height 0; positions are scaled, so the far edge is at
@@ -118,10 +118,10 @@ public class scpMeshGenerator : MonoBehaviour
 				// always about 0.5.
 				asvVertices[i].y = Mathf.PerlinNoise(pos.x + 0.3f, pos.z + 0.1f) * gfTerrainPower;
 			}
-            asvNormals[i]	= asvVertices[i]			;
+            asvNewVertices[i]	= asvVertices[i]			;
 		}
         
-		oMesh.vertices		= asvNormals				;
+		oMesh.vertices		= asvNewVertices				;
 
         oMesh.RecalculateNormals();
 
