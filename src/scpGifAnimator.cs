@@ -35,7 +35,7 @@ public class scpGifAnimator : MonoBehaviour {
         float fUvy = (int)(fIndex / giUvAnimationTileX);
 
 
-        Vector2 offset = new Vector2(fUvx* gv2Size.x, 1.0f - gv2Size.y - fUvy * gv2Size.y);
-        gscRndr.material.SetTextureOffset("_MainTex", offset);        
+        Vector2 v2Offset = new Vector2(fUvx* gv2Size.x, 1.0f - gv2Size.y - fUvy * gv2Size.y);
+        gscRndr.material.SetTextureOffset("_MainTex", v2Offset);        
     }
 }
