@@ -29,8 +29,7 @@ public class scpPerlinWaves : MonoBehaviour {
 	/// the previous frame's y never feeds back.
 	/// </summary>
 	void vCreateWaves() {
-		Mesh xNewMesh;
-		xNewMesh = gscMeshFilter.mesh;
+		Mesh xMesh = gscMeshFilter.mesh;
 
 		Vector3[] av3BaseHeight = gscMeshFilter.mesh.vertices;
 		Vector3[] av3Vertices = new Vector3[av3BaseHeight.Length];
@@ -47,9 +46,9 @@ public class scpPerlinWaves : MonoBehaviour {
 			av3Vertices [i] = v3Vertex;
 		}
 
-		xNewMesh.vertices = av3Vertices;
-		xNewMesh.RecalculateBounds ();
-		xNewMesh.RecalculateNormals ();
-		gscMeshFilter.mesh = xNewMesh;
+		xMesh.vertices = av3Vertices;
+		xMesh.RecalculateBounds ();
+		xMesh.RecalculateNormals ();
+		gscMeshFilter.mesh = xMesh;
 	}
 }
