@@ -99,7 +99,7 @@ public class scpPlayerController : MonoBehaviour {
 
 
 
-        // The plane scales are never assigned in the shown code, so this is zero.
+        // The plane scales are never assigned, so this is zero.
         gfFixDistance = gfPlaneScaleZ / 2 - gfPlaneScaleX + (gfPlaneScaleX / 2);
         // Read after the mesh swap so it measures the new model.
         gfPlayerScaleZ = poPlayerChild.GetComponent<Renderer>().bounds.size.z;
