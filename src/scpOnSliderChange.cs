@@ -25,35 +25,34 @@ public class scpOnSliderChange : MonoBehaviour, IPointerUpHandler, IPointerDownH
 	/// </summary>
 	public void OnPointerUp(PointerEventData e_EvData)
 	{
-		vObjsVisible(b_On: true);
+		vObjsVisible(true);
 	}
 
 	public void OnPointerDown(PointerEventData e_EvData)
 	{
-		vObjsVisible(b_On: false);
+		vObjsVisible(false);
 	}
 
 	public void OnPointerSelect(PointerEventData e_EvData)
 	{
-		Debug.Log(base.name + " Select");
+		Debug.Log(name + " Select");
 	}
 
 	public void OnPointerEnter(PointerEventData e_EvData)
 	{
-		Debug.Log(base.name + " Enter");
+		Debug.Log(name + " Enter");
 	}
 
 	public void vValueChangeCheck()
 	{
-		vObjsVisible(b_On: false);
+		vObjsVisible(false);
 	}
 
 	private void vObjsVisible(bool b_On)
 	{
-		Transform[] array = gatObjs;
-		foreach (Transform x_Active in array)
+		foreach (Transform tObj in gatObjs)
 		{
-			kVars.vSetActive(x_Active, b_On);
+			kVars.vSetActive(tObj, b_On);
 		}
 	}
 }
