@@ -175,7 +175,7 @@ public class scpConsoleGame : Singleton<scpConsoleGame>
     {
         if (gbFPS)
         {
-            vFixedUpdateFPS(gbAutoQlty);
+            vUpdateFPS(gbAutoQlty);
         }
     }
     //---
@@ -358,7 +358,7 @@ public class scpConsoleGame : Singleton<scpConsoleGame>
         }
     }
     //---
-    private void vFixedUpdateFPS(bool b_SetQlty)
+    private void vUpdateFPS(bool b_SetQlty)
     {
         giFPSFrames++;
         gfFPSTime += Time.unscaledDeltaTime;
