@@ -69,7 +69,7 @@ public class scpShowLevel : MonoBehaviour
         gfDeltaAngDrv_Cur = 0;
         // Four levels give three steps: with 15..165, 150 / 3 = 50 degrees, so level 0 is at 15
         // and level 3 at 165.
-        gfDeltaAngDrv_sxg = (gv2AngleRange_sxg.y - gv2AngleRange_sxg.x) / (4 - 1);
+        gfDeltaAngDrv_sxg = (gv2AngleRange_sxg.y - gv2AngleRange_sxg.x) / (kVars.N_EfLevels - 1);
     }
 
     void vMoveNdDrv()
