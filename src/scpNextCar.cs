@@ -17,7 +17,7 @@ public class scpNextCar : MonoBehaviour {
     /// Both branches only log the name of the collider that left the trigger.
     /// </summary>
     void OnTriggerExit(Collider collider) {
-        if (collider.tag== "tgCar")//el coche sale del seguimiento
+        if (collider.tag== kVars.SZ_tgCar)//el coche sale del seguimiento
         {
             Debug.Log(collider.name);
         }
