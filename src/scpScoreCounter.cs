@@ -7,7 +7,7 @@ public class scpScoreCounter : MonoBehaviour {
     /// </summary>
     private void OnTriggerEnter(Collider x_Other) {
         // Only objects tagged Player add to the score, one point per trigger entry.
-        if (x_Other.tag == "Player")
+        if (x_Other.tag == kVars.SZ_Player)
         {
             calraNix.scpScoreManager.Instance.vAddScore(1);
         }
