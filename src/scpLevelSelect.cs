@@ -62,14 +62,14 @@ public class scpLevelSelect : MonoBehaviour
 		// does not reload.
 		if (kGmParamsCtrlr.piLevels < 4)
 		{
-			Debug.Log(base.name + " Reading Gm Params ");
+			Debug.Log(name + " Reading Gm Params ");
 			kGmParamsCtrlr.vLoadItems();
 		}
 	}
 
 	public void vGameParamRead()
 	{
-		Debug.Log(base.name + " : " + guiifGPId.text);
+		Debug.Log(name + " : " + guiifGPId.text);
 		// Throws on non-numeric text. Levels are limited to the loaded ones.
 		kGmParamsCtrlr.piLevelCurr = Mathf.Clamp(int.Parse(guiifGPId.text), 0, kGmParamsCtrlr.plkLevel.Count - 1);
 		vGameParamShow(kGmParamsCtrlr.piLevelCurr);
@@ -101,7 +101,7 @@ public class scpLevelSelect : MonoBehaviour
 		}
 		catch (Exception ex)
 		{
-			Debug.Log(base.name + ": " + ex);
+			Debug.Log(name + ": " + ex);
 		}
 	}
 
