@@ -126,7 +126,7 @@ namespace calraNix {
 			// gets volume 1/3.
 			if (b_AutoScaleVolume && k_Sound.piSimultaneousPlayCount > 0)
 			{
-				fVol /= (float)k_Sound.piSimultaneousPlayCount;
+				fVol /= k_Sound.piSimultaneousPlayCount;
 			}
 
 			gscAudioSource.PlayOneShot(k_Sound.pxClip, fVol);
