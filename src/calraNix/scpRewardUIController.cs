@@ -27,11 +27,10 @@ namespace calraNix {
         /// Muestra los valores del corredor del nivel actual
         /// </summary>
         void vGetValues() {
-            // Indexes the racer list by the current level; the value shown as position is the
-            // racer's coins.
-            int iPosition = kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins;
+            // Indexes the racer list by the current level.
+            int iCoins = kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins;
             int iCircuitTime = kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iTimeLast_s;
-            puitxReward.text = iPosition.ToString() + " <> " + iCircuitTime.ToString();
+            puitxReward.text = iCoins.ToString() + " <> " + iCircuitTime.ToString();
         }
 
         public void vClose() {
