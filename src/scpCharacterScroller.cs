@@ -238,12 +238,12 @@ public class scpCharacterScroller : MonoBehaviour {
 
 	//Move Character
 	//If character too close too center, gets bigger, and move forward
-	void vMoveAndScale(Transform f_Tf, Vector3 v3_MoveVector) {
+	void vMoveAndScale(Transform t_CharTf, Vector3 v3_MoveVector) {
 		//Move The character
-		f_Tf.position += v3_MoveVector;
+		t_CharTf.position += v3_MoveVector;
 
 		//Calculate withing the valid bracket ( the part we can choose character ) or not 
-		float distance = Mathf.Abs (f_Tf.position.x - pv3CenterPoint.x);
+		float distance = Mathf.Abs (t_CharTf.position.x - pv3CenterPoint.x);
 
 		//Character close to center. Approach to selected state
 		if (distance < pfCharacterSpace / 2.0f) {
@@ -253,22 +253,22 @@ public class scpCharacterScroller : MonoBehaviour {
 
 			//Interpolate scale up
 			float scale = Mathf.Lerp (pfMinScale, pfMaxScale, percentage);
-			f_Tf.localScale = scale * pv3OriginalScale;
+			t_CharTf.localScale = scale * pv3OriginalScale;
 
 			//Interpolate z-axis
 			float newZ = Mathf.Lerp (0.0f, pfMoveForwardAmount, percentage);
-			Vector3 tempPos = f_Tf.position;
+			Vector3 tempPos = t_CharTf.position;
 			tempPos.z = pv3CenterPoint.z + newZ;
 
-			f_Tf.position = tempPos;
+			t_CharTf.position = tempPos;
 		} 
 
 		//Away from center. Back to normal state
 		else {
-			f_Tf.localScale = pfMinScale * pv3OriginalScale;
-			Vector3 tempPos = f_Tf.position;
+			t_CharTf.localScale = pfMinScale * pv3OriginalScale;
+			Vector3 tempPos = t_CharTf.position;
 			tempPos.z = pv3CenterPoint.z;
-			f_Tf.position = tempPos;
+			t_CharTf.position = tempPos;
 		}
 	}
 
