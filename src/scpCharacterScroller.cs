@@ -201,9 +201,9 @@ public class scpCharacterScroller : MonoBehaviour {
 			int i_Current = currentCharacter.piCharacterSequenceNumber;
 			// A character stays locked until the racer before it has bSupered set; the first
 			// character is never locked.
-			bool b_Continue = !kPlayerCtrlr.pkPlayer.axRacers[i_Last].bSupered && i_Current != 0;
-			puibtSelectButon.gameObject.SetActive(!b_Continue);
-			puibtLockButon.gameObject.SetActive(b_Continue);
+			bool bIsLocked = !kPlayerCtrlr.pkPlayer.axRacers[i_Last].bSupered && i_Current != 0;
+			puibtSelectButon.gameObject.SetActive(!bIsLocked);
+			puibtLockButon.gameObject.SetActive(bIsLocked);
 
 			puitxFuelText.text = kPlayerCtrlr.pkPlayer.axRacers[i_Last].fFuel_l.ToString("0.0");
 
