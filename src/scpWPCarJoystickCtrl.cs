@@ -53,8 +53,8 @@ public class scpWPCarJoystickCtrl : MonoBehaviour
         // Switched off, the car stands still, so the wheels get no distance either.
         if (!gbActive) { gfDelta = 0; return; }
 
-        // The slider is clamped to 0–120 km/h; 0.2777778 is 1/3.6 to get m/s.
-        pscSFFr.pfSpWanted_ms = Mathf.Clamp (gscSpSlider_Kmh.value, 0, 120) * 0.2777778f;
+        // The slider is clamped to 0–120 km/h and turned into m/s.
+        pscSFFr.pfSpWanted_ms = Mathf.Clamp (gscSpSlider_Kmh.value, 0, kVars.I_SpeedMax_Kmh) * kVars.F_Kmh2ms;
 
         float fAddSpeed = 0;
         if (pscSFFr.pfSpWanted_ms > pscSFFr.pfDeltaSpeed_ms) {
@@ -84,7 +84,7 @@ public class scpWPCarJoystickCtrl : MonoBehaviour
         pscSFFr.pfPkmPar = 0;
         pscSFFr.pv3LookingTo = Vector3.zero;
 
-        pscSFFr.pfSpRecomended_ms = (float)kVars.piSpeedLimit_Kmh * 0.2777778f;
+        pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * kVars.F_Kmh2ms;
         gbActive = true;
     }
     
