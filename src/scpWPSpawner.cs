@@ -34,7 +34,7 @@ public class scpWPSpawner : MonoBehaviour
   {
     giNObjs         = Mathf.Max( 0, i_NCars );
     gfCarOffset     = Mathf.Max( 0, f_CarOffset );
-    gfSprElasticity = Mathf.Clamp( f_SprElasticity, 0.1f, 5f );
+    gfSprElasticity = Mathf.Clamp( f_SprElasticity, kVars.F_SprElasticityMin, kVars.F_SprElasticityMax );
     geMotType       = e_MType;
     // Called by name; the method must keep the name vStartSpawn.
     Invoke( "vStartSpawn", f_Delay_s );
@@ -80,8 +80,8 @@ public class scpWPSpawner : MonoBehaviour
 
     gtTarget.LookAt( v3LookTrgt ); 
 
-    tBack  = kVars.tGetChildTag( gtTarget, "tgPtIni" );
-    tFront = kVars.tGetChildTag( gtTarget, "tgPtEnd" );
+    tBack  = kVars.tGetChildTag( gtTarget, kVars.SZ_tgPtIni );
+    tFront = kVars.tGetChildTag( gtTarget, kVars.SZ_tgPtEnd );
 
     // Other cars
     for( int i=0; i<i_NObjs; i++ )
@@ -124,7 +124,7 @@ public class scpWPSpawner : MonoBehaviour
         Debug.Log( gameObject.name + " : " + tObj.name + " ERROR: No Collisions" );
       }
 
-      tBack = kVars.tGetChildTag( tObj.transform, "tgPtIni" );
+      tBack = kVars.tGetChildTag( tObj.transform, kVars.SZ_tgPtIni );
 
       // spring
       if( goPrefabSpr != null ) 
@@ -143,7 +143,7 @@ public class scpWPSpawner : MonoBehaviour
       }
 
       // This car's front point becomes the target for the next car.
-      tFront = kVars.tGetChildTag( tObj.transform, "tgPtEnd" );
+      tFront = kVars.tGetChildTag( tObj.transform, kVars.SZ_tgPtEnd );
       tLast = tObj.transform;
 
         
