@@ -18,7 +18,7 @@ public class scpWPSpawner : MonoBehaviour
 
   [SerializeField] private float gfCarOffset = 10f;
   [SerializeField, Range( 1, 500 ) ] private int giNObjs = 10;
-  [RangeAttribute( 0.1f, 10f )] private float gfSprElasticity = 4.0f;
+  [Range( 0.1f, 10f )] private float gfSprElasticity = 4.0f;
   [SerializeField] private Vector3 gv3Translate = Vector3.zero;
   [SerializeField] private E_MotionType geMotType = E_MotionType.eDamped;
 
