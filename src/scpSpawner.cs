@@ -74,8 +74,8 @@ public class scpSpawner : MonoBehaviour
     gtTarget.LookAt( v3LookTrgt ); 
     Debug.Log( "Spw Trgt: "+ gtTarget.name +" : "+ scCtrlJ.piWPCurr +","+ scCtrlJ.pfPkmPar );
 
-    tBack = kVars.tGetChildTag( gtTarget, "tgPtIni" );
-    tFront = kVars.tGetChildTag( gtTarget, "tgPtEnd" );
+    tBack = kVars.tGetChildTag( gtTarget, kVars.SZ_tgPtIni );
+    tFront = kVars.tGetChildTag( gtTarget, kVars.SZ_tgPtEnd );
 
     // Other cars
     for( int i=0; i<i_NObjs; i++ )
@@ -114,7 +114,7 @@ public class scpSpawner : MonoBehaviour
         Debug.Log( tObj.name + " ERROR: no RgBody " + f_RBMass );
       }
 
-      tBack = kVars.tGetChildTag( tObj.transform, "tgPtIni" );
+      tBack = kVars.tGetChildTag( tObj.transform, kVars.SZ_tgPtIni );
 
       // spring
       if( goPrefabSpr != null ) 
@@ -133,7 +133,7 @@ public class scpSpawner : MonoBehaviour
       }
 
       // This car's front point becomes the target for the next car.
-      tFront = kVars.tGetChildTag( tObj.transform, "tgPtEnd" );
+      tFront = kVars.tGetChildTag( tObj.transform, kVars.SZ_tgPtEnd );
       tLast = tObj.transform;
 
       // add to minimap
