@@ -13,7 +13,7 @@ public class scpCarColls : MonoBehaviour {
         GameObject go = x_Other.gameObject;
 
         // Matches car bodies but performs no action.
-        if( go.gameObject.tag == "tgBody" ){							// car collision
+        if( go.tag == kVars.SZ_tgBody ){							// car collision
         }
     }
 
@@ -21,7 +21,7 @@ public class scpCarColls : MonoBehaviour {
 
         GameObject go = x_Col.gameObject;
 
-        if( go.tag == "tgBody" ){      // car collision
+        if( go.tag == kVars.SZ_tgBody ){      // car collision
             kVars.vSetCollision(); 
             Debug.Log("Collision: " + name + " : " + x_Col.gameObject.name);
         }
