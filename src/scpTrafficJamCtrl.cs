@@ -38,7 +38,7 @@ public class scpTrafficJamCtrl : MonoBehaviour
         for (int iC=0; iC < axCaveFL.Length; iC++)
         {
             // The player's car is left out of the watched list.
-            if (axCaveFL[iC].tag != "Player")
+            if (axCaveFL[iC].tag != kVars.SZ_Player)
             {
                 kCarValues kCar = axCaveFL[iC].GetComponent<kCarValues>();
                 kVars.plkCarValues.Add(kCar);
