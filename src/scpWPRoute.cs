@@ -99,7 +99,7 @@ public class scpWPRoute : MonoBehaviour
 		List<WP_Editor.kWayPoint> lkWPs = new List<WP_Editor.kWayPoint>();		
 		foreach(Transform 			tWP in transform)
 		{
-			if (tWP.CompareTag("Waypoint"))
+			if (tWP.CompareTag(kVarsWP.SZ_tgWaypoint))
 			{
 				WP_Editor.kWayPoint	kWP	= tWP.GetComponent<WP_Editor.kWayPoint>();
 				if (kWP != null)
@@ -156,7 +156,7 @@ public class scpWPRoute : MonoBehaviour
 		List<WP_Editor.kWayPoint>	pl_WP	= new List<kWayPoint>();
 		// pl_WP is indexed by serial, so it is sorted by serial whatever order
 		// FindGameObjectsWithTag returns.
-		GameObject[]  				list_WP	= GameObject.FindGameObjectsWithTag("Waypoint") ;		
+		GameObject[]  				list_WP	= GameObject.FindGameObjectsWithTag(kVarsWP.SZ_tgWaypoint) ;		
 		foreach (GameObject 		oWP		in list_WP)
 		{
 			WP_Editor.kWayPoint kWP = oWP.GetComponent<WP_Editor.kWayPoint>();
@@ -177,7 +177,7 @@ public class scpWPRoute : MonoBehaviour
 		pfPathLength_m	= 0f;
 		Vector3	v3Prev	= kSelectWP.transform.position;
 		// Select next WayPoint and add it to the my list
-		var f_LenghtNeed_m = Mathf.Clamp(f_Length_m, 300f, 1000f);
+		var f_LenghtNeed_m = Mathf.Clamp(f_Length_m, kVars.I_PathLengthMin, kVars.I_PathLengthMax);
 		while (pfPathLength_m < f_LenghtNeed_m)
 		{
 			i_Next = iSelectNextWaypoint(	kSelectWP, i_SerialPrev);
@@ -215,7 +215,7 @@ public class scpWPRoute : MonoBehaviour
 		int i_Next				= -1	;
 		
 		List<WP_Editor.kWayPoint>	pl_WP	= new List<kWayPoint>();
-		GameObject[]  				list_WP	= GameObject.FindGameObjectsWithTag("Waypoint") ;		
+		GameObject[]  				list_WP	= GameObject.FindGameObjectsWithTag(kVarsWP.SZ_tgWaypoint) ;		
 		foreach (GameObject 		oWP		in list_WP)
 		{
 			WP_Editor.kWayPoint kWP = oWP.GetComponent<WP_Editor.kWayPoint>();
@@ -507,7 +507,7 @@ public class scpWPRoute : MonoBehaviour
 	public static void	vGetPaths()
 	{		
 		List<WP_Editor.kWayPoint>	pl_WP	= new List<kWayPoint>();
-		GameObject[]  				list_WP	= GameObject.FindGameObjectsWithTag("Waypoint") ;		
+		GameObject[]  				list_WP	= GameObject.FindGameObjectsWithTag(kVarsWP.SZ_tgWaypoint) ;		
 		foreach (GameObject 		oWP		in list_WP)
 		{
 			WP_Editor.kWayPoint kWP = oWP.GetComponent<WP_Editor.kWayPoint>();
