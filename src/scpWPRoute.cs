@@ -208,10 +208,10 @@ public class scpWPRoute : MonoBehaviour
 	/// <summary>
 	/// Same as vCreateRouteLength, but it stops after i_NPoints waypoints, counting the start one.
 	/// </summary>
-	private void vCreateRoute(int i_NPoints, WP_Editor.kWayPoint pkWPStart)
+	private void vCreateRoute(int i_NPoints, WP_Editor.kWayPoint k_WPStart)
 	{
 		int i_SerialPrev		= -1	;
-		int i_SerialNode		= pkWPStart.piSerial	;
+		int i_SerialNode		= k_WPStart.piSerial	;
 		int i_Next				= -1	;
 		
 		List<WP_Editor.kWayPoint>	pl_WP	= new List<kWayPoint>();
@@ -230,7 +230,7 @@ public class scpWPRoute : MonoBehaviour
 		gkLRdata.plv3Points.Clear();
 		plv2WPDsts.Clear();
 		pliMyRoute.Add(i_SerialNode);
-		WP_Editor.kWayPoint		kSelectWP = pkWPStart;
+		WP_Editor.kWayPoint		kSelectWP = k_WPStart;
 		vAddWP(kSelectWP.transform.position, kSelectWP.piSerial);
 		pfPathLength_m	= 0f;
 		Vector3	v3Prev	= kSelectWP.transform.position;
