@@ -124,7 +124,7 @@ public class scpMiniMap : MonoBehaviour {
 
     public void vAddCar(Transform t_Obj) {
         GameObject goInst;
-        goInst = Instantiate(goIcon2dObject) as GameObject;
+        goInst = Instantiate(goIcon2dObject);
         goInst.transform.SetParent(this.transform);
         // The Y of 0 is replaced by the icon plane height in the next LateUpdate.
         goInst.transform.position = new Vector3(t_Obj.position.x,0f,t_Obj.position.z);
@@ -140,7 +140,7 @@ public class scpMiniMap : MonoBehaviour {
 
     public void vAddBlock(Transform t_Obj) {
         GameObject goInst;
-        goInst = Instantiate(goIcon2dObject) as GameObject;
+        goInst = Instantiate(goIcon2dObject);
         goInst.transform.SetParent(this.transform);
         goInst.transform.position = new Vector3(t_Obj.position.x,0f,t_Obj.position.z);
         SpriteRenderer xSpRnd = goInst.GetComponent<SpriteRenderer>();
