@@ -39,10 +39,10 @@ public class scpSplitScreen : MonoBehaviour {
     public bool gbShowSeparator;
 
     AudioListener gscAudioListener;
-    private Vector3 gv2CameraDisplacement2D;
+    private Vector3 gv3CameraDisplacement2D;
     Quaternion gqCameraQuaternion;
-    Vector3 gv2CameraTarget1;
-    Vector3 gv2CameraTarget2;
+    Vector3 gv3CameraTarget1;
+    Vector3 gv3CameraTarget2;
     Vector3 gv3CentralPosition;
     Vector3 gv3DistanceBetweenPlayers;
 
@@ -87,14 +87,14 @@ public class scpSplitScreen : MonoBehaviour {
 
         if (pbIsSplitscreenOn) {
             //camera2D 
-            gv2CameraDisplacement2D = gv3DistanceBetweenPlayers.normalized * pfTriggerDistance;
-            gv2CameraTarget1 = ptPlayer1.position + gv2CameraDisplacement2D;
-            gv2CameraTarget2 = ptPlayer2.position - gv2CameraDisplacement2D;
-            vMoveCamera(pscPrimaryCamera, gv2CameraTarget1);
-            vMoveCamera(gscSecondaryCamera, gv2CameraTarget2);
+            gv3CameraDisplacement2D = gv3DistanceBetweenPlayers.normalized * pfTriggerDistance;
+            gv3CameraTarget1 = ptPlayer1.position + gv3CameraDisplacement2D;
+            gv3CameraTarget2 = ptPlayer2.position - gv3CameraDisplacement2D;
+            vMoveCamera(pscPrimaryCamera, gv3CameraTarget1);
+            vMoveCamera(gscSecondaryCamera, gv3CameraTarget2);
             // The mask is oriented by where player 2 and the point beyond them land on the
             // secondary camera's screen.
-            vPositionSplitScreenMask(gscSecondaryCamera, ptPlayer2.position, (ptPlayer2.position + gv2CameraDisplacement2D));
+            vPositionSplitScreenMask(gscSecondaryCamera, ptPlayer2.position, (ptPlayer2.position + gv3CameraDisplacement2D));
             if (gscSeparatorRenderer) {
                 gscSeparatorRenderer.enabled = gbIsSeparatorUsable && gbShowSeparator;
             }
