@@ -201,11 +201,11 @@ public class scpSplitScreen : MonoBehaviour {
         giMaskLayer = gscSplitScreenMask.gameObject.layer;
         gtMaskTransform = gscSplitScreenMask.transform;
 
-        MeshRenderer[] astrGos;
-        astrGos = gscSplitScreenMask.GetComponentsInChildren(typeof(MeshRenderer), true) as MeshRenderer[];
-        foreach (MeshRenderer gameObject in astrGos) {
-            if (gameObject != gscSplitScreenMask) {
-                gscSeparatorRenderer = gameObject;
+        MeshRenderer[] ascMeshRenderers;
+        ascMeshRenderers = gscSplitScreenMask.GetComponentsInChildren(typeof(MeshRenderer), true) as MeshRenderer[];
+        foreach (MeshRenderer scMeshRenderer in ascMeshRenderers) {
+            if (scMeshRenderer != gscSplitScreenMask) {
+                gscSeparatorRenderer = scMeshRenderer;
                 break;
             }
         }
