@@ -209,7 +209,7 @@ namespace ElroTor{
             pkPositionalSpring.pv3LastPosition = v3SourcePosition + v3SolutionDisplacement;
 
             // apply spring displacement in source local reference frame by transforming it from local to global.
-            Vector3 v3SolutionDisplacementInSourceFrame = pkPositionalSpring.ptSourceObject.transform.InverseTransformDirection( v3SolutionDisplacement );
+            Vector3 v3SolutionDisplacementInSourceFrame = pkPositionalSpring.ptSourceObject.InverseTransformDirection( v3SolutionDisplacement );
 
             // Pay attention to the target object scale. It often messes up physics / collision checks.
             v3SolutionDisplacementInSourceFrame = Vector3.Scale (v3SolutionDisplacementInSourceFrame, pkPositionalSpring.pkScalesAndLimits.v3DisplacementScale);
@@ -219,7 +219,7 @@ namespace ElroTor{
             v3SolutionDisplacementInSourceFrame = Vector3.Max (v3SolutionDisplacementInSourceFrame, pkPositionalSpring.pkScalesAndLimits.v3DisplacementMin);
 
             // transform back into global space                    
-            Vector3 v3AfterScalingSolutionDisplacement = pkPositionalSpring.ptSourceObject.transform.TransformDirection( v3SolutionDisplacementInSourceFrame );                    
+            Vector3 v3AfterScalingSolutionDisplacement = pkPositionalSpring.ptSourceObject.TransformDirection( v3SolutionDisplacementInSourceFrame );                    
 
             // calculate new position (make sure this calculation also takes into account the transformations optionally done during the spring calculation as well) 
             Vector3 v3NewPosition =  v3SourcePosition + v3AfterScalingSolutionDisplacement ;
