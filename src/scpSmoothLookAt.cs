@@ -44,7 +44,7 @@ public class scpSmoothLookAt : MonoBehaviour {
 				// Points the local back axis (-forward) at the target rather than the forward
 				// axis.
 				gtMe.rotation = Quaternion.FromToRotation( -Vector3.forward,
-							( new Vector3(   gtTarget.position.x, gtTarget.position.y, gtTarget.position.z) - gtMe.position).normalized);
+							( gtTarget.position - gtMe.position).normalized);
 			}
 		}
         else if(gscCam != null) {
