@@ -76,14 +76,14 @@ public class scpPath : Singleton<scpPath>
         }
     }
     public Vector3 v3GetWPPos(int i_WP) {
-        Vector3 v3_ = Vector3.zero;
+        Vector3 v3_WPPos = Vector3.zero;
         // An index past the end returns Vector3.zero rather than throwing.
         if (i_WP < gkLRdata.plv3Points.Count)
         {
-            v3_ = gkLRdata.plv3Points[i_WP];
+            v3_WPPos = gkLRdata.plv3Points[i_WP];
         }
 
-        return v3_;
+        return v3_WPPos;
     }
 
     /// <summary>
