@@ -83,12 +83,12 @@ public class scpSpawner : MonoBehaviour
       // position
       Vector3 v3Pos0 = v3PosIni + ( i_NObjs - i ) * gv3Translate;
 
-      GameObject tObj;
-      tObj = Instantiate( goPrefabObj, v3Pos0, Quaternion.identity, gtHolderObjs );
-      tObj.name = "oObj_" + ( i + 1 ).ToString( "000" );
-      tObj.transform.SetParent( gtHolderObjs );
+      GameObject goObj;
+      goObj = Instantiate( goPrefabObj, v3Pos0, Quaternion.identity, gtHolderObjs );
+      goObj.name = "oObj_" + ( i + 1 ).ToString( "000" );
+      goObj.transform.SetParent( gtHolderObjs );
 
-      scnDmpFctFllwr scDmpFA = tObj.GetComponent< scnDmpFctFllwr >();
+      scnDmpFctFllwr scDmpFA = goObj.GetComponent< scnDmpFctFllwr >();
       if( scDmpFA != null ) 
       {
         scDmpFA.piLane = giLane;
@@ -102,29 +102,29 @@ public class scpSpawner : MonoBehaviour
         scDmpFA.piWPCurr = 1;
         // Car i sits i+1 gaps behind the lead car.
         scDmpFA.pfPkmTot = scCtrlJ.pfPkmTot - ( i + 1 ) * fCompDelta;
-        tObj.transform.position = gscPath.v3GetPathPosTot( scDmpFA.pfPkmTot, out scDmpFA.piWPCurr, out scDmpFA.pfPkmPar );
+        goObj.transform.position = gscPath.v3GetPathPosTot( scDmpFA.pfPkmTot, out scDmpFA.piWPCurr, out scDmpFA.pfPkmPar );
         scDmpFA.vFrontView();
       }
 
-      Rigidbody rObjRgB = tObj.GetComponent< Rigidbody >();
+      Rigidbody rObjRgB = goObj.GetComponent< Rigidbody >();
       if( rObjRgB != null ) 
       { 
         rObjRgB.mass = f_RBMass;
       } else {
-        Debug.Log( tObj.name + " ERROR: no RgBody " + f_RBMass );
+        Debug.Log( goObj.name + " ERROR: no RgBody " + f_RBMass );
       }
 
-      tBack = kVars.tGetChildTag( tObj.transform, kVars.SZ_tgPtIni );
+      tBack = kVars.tGetChildTag( goObj.transform, kVars.SZ_tgPtIni );
 
       // spring
       if( goPrefabSpr != null ) 
       {  
         // springs
-        GameObject tSpr = Instantiate( goPrefabSpr, Vector3.zero, Quaternion.identity, gtHolderSpr );
-        tSpr.name = "oSpr_" + i.ToString( "000" );
-        tSpr.transform.SetParent( gtHolderSpr );
+        GameObject goSpr = Instantiate( goPrefabSpr, Vector3.zero, Quaternion.identity, gtHolderSpr );
+        goSpr.name = "oSpr_" + i.ToString( "000" );
+        goSpr.transform.SetParent( gtHolderSpr );
 
-        scpMultiLine scObj1To2 = tSpr.GetComponent< scpMultiLine >();
+        scpMultiLine scObj1To2 = goSpr.GetComponent< scpMultiLine >();
         if( scObj1To2 != null ) 
         {
           // The spring joins the front point of the car ahead to this car's back point.
@@ -133,11 +133,11 @@ public class scpSpawner : MonoBehaviour
       }
 
       // This car's front point becomes the target for the next car.
-      tFront = kVars.tGetChildTag( tObj.transform, kVars.SZ_tgPtEnd );
-      tLast = tObj.transform;
+      tFront = kVars.tGetChildTag( goObj.transform, kVars.SZ_tgPtEnd );
+      tLast = goObj.transform;
 
       // add to minimap
-      gscMiniMap.vAddCar( tObj.transform );
+      gscMiniMap.vAddCar( goObj.transform );
 
       // add to the 2nd cam
       gsc2ndCam.vSetTarget( tLast );
