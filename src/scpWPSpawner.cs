@@ -89,13 +89,13 @@ public class scpWPSpawner : MonoBehaviour
       // position
       Vector3 v3Pos0 = v3PosIni + ( i_NObjs - i ) * gv3Translate;
 
-      GameObject tObj;
-      tObj = Instantiate( goPrefabObj, v3Pos0, Quaternion.identity, gtHolderObjs );
-      tObj.name = "oCar_" + ( i + 1 ).ToString( "000" );
-      tObj.transform.SetParent( gtHolderObjs );
+      GameObject goObj;
+      goObj = Instantiate( goPrefabObj, v3Pos0, Quaternion.identity, gtHolderObjs );
+      goObj.name = "oCar_" + ( i + 1 ).ToString( "000" );
+      goObj.transform.SetParent( gtHolderObjs );
 
       // body
-      scnDmpFctFllwr scDmpFA = tObj.GetComponent< scnDmpFctFllwr >();
+      scnDmpFctFllwr scDmpFA = goObj.GetComponent< scnDmpFctFllwr >();
       if( scDmpFA != null ) 
       {
         scDmpFA.piLane = giLane;
@@ -109,32 +109,32 @@ public class scpWPSpawner : MonoBehaviour
         scDmpFA.piWPCurr = 1;
         // Car i sits i+1 gaps behind the lead car.
         scDmpFA.pfPkmTot = scWPCJCtrl.pscSFFr.pfPkmTot - ( i + 1 ) * fDeltaPart;
-        tObj.transform.position = gscPath.v3GetPathPosTot( scDmpFA.pfPkmTot, out scDmpFA.piWPCurr, out scDmpFA.pfPkmPar );
+        goObj.transform.position = gscPath.v3GetPathPosTot( scDmpFA.pfPkmTot, out scDmpFA.piWPCurr, out scDmpFA.pfPkmPar );
         scDmpFA.vFrontView();
       }
 
       // collisions
-      scpCarCollisions scScCarColls = tObj.GetComponentInChildren< scpCarCollisions >();
+      scpCarCollisions scScCarColls = goObj.GetComponentInChildren< scpCarCollisions >();
       if( scScCarColls != null )
       {
         // Uses scDmpFA; a prefab lacking scnDmpFctFllwr throws here.
         scScCarColls.vSetParams( true, ( scDmpFA.peMotionCopyingType == E_MotionType.eCar ), false, true );
       } else 
       {
-        Debug.Log( gameObject.name + " : " + tObj.name + " ERROR: No Collisions" );
+        Debug.Log( gameObject.name + " : " + goObj.name + " ERROR: No Collisions" );
       }
 
-      tBack = kVars.tGetChildTag( tObj.transform, kVars.SZ_tgPtIni );
+      tBack = kVars.tGetChildTag( goObj.transform, kVars.SZ_tgPtIni );
 
       // spring
       if( goPrefabSpr != null ) 
       {  
         // springs
-        GameObject tSpr = Instantiate( goPrefabSpr, Vector3.zero, Quaternion.identity, gtHolderSpr );
-        tSpr.name = "oSpr_" + i.ToString( "000" );
-        tSpr.transform.SetParent( gtHolderSpr );
+        GameObject goSpr = Instantiate( goPrefabSpr, Vector3.zero, Quaternion.identity, gtHolderSpr );
+        goSpr.name = "oSpr_" + i.ToString( "000" );
+        goSpr.transform.SetParent( gtHolderSpr );
 
-        scpSpringWD scObj1To2 = tSpr.GetComponent< scpSpringWD >();
+        scpSpringWD scObj1To2 = goSpr.GetComponent< scpSpringWD >();
         if( scObj1To2 != null ) 
         {
           // The spring joins the front point of the car ahead to this car's back point.
@@ -143,8 +143,8 @@ public class scpWPSpawner : MonoBehaviour
       }
 
       // This car's front point becomes the target for the next car.
-      tFront = kVars.tGetChildTag( tObj.transform, kVars.SZ_tgPtEnd );
-      tLast = tObj.transform;
+      tFront = kVars.tGetChildTag( goObj.transform, kVars.SZ_tgPtEnd );
+      tLast = goObj.transform;
 
         
       if( gscSpScreen != null )
