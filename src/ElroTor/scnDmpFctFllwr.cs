@@ -440,7 +440,7 @@ namespace ElroTor{
             }
 
             // Exact equality picks the critical branch; a value like 0.9999 uses the under-damped
-            // formulas, where f_Wd tends to zero and vB grows large.
+            // formulas, where f_Wd tends to zero and f_B grows large.
             if (f_Criticality == 1f)
             {
                 float f_WT = f_NaturalFrequency * f_Time;
@@ -455,37 +455,37 @@ namespace ElroTor{
             else if (f_Criticality < 1f)
             {
                 float f_Wd = f_NaturalFrequency * Mathf.Sqrt(1f - f_Criticality * f_Criticality);
-                float vA = f_CurrentX;
+                float f_A = f_CurrentX;
                 float f_Za = f_Criticality * f_NaturalFrequency;
-                float vB = (1f / f_Wd) * (f_Za * f_CurrentX + f_CurrentV);
+                float f_B = (1f / f_Wd) * (f_Za * f_CurrentX + f_CurrentV);
                 float f_E = Mathf.Exp(-f_Za * f_Time);
                 float f_WdT = f_Wd * f_Time;
                 float f_Cos = Mathf.Cos(f_WdT);
                 float f_Sin = Mathf.Sin(f_WdT);
 
-                f_NewX = f_E * (vA * f_Cos + vB * f_Sin);
-                f_NewV = f_E * (f_Cos * (vB * f_Wd - f_Za * vA) - f_Sin * (vA * f_Wd + vB * f_Za));
+                f_NewX = f_E * (f_A * f_Cos + f_B * f_Sin);
+                f_NewV = f_E * (f_Cos * (f_B * f_Wd - f_Za * f_A) - f_Sin * (f_A * f_Wd + f_B * f_Za));
             }
             else
             {
                 float f_Za = f_NaturalFrequency;
                 float f_Zeta = f_Criticality;
 
-                // Over-damped: two real decay rates vS1 > vS2, both negative, so both terms
+                // Over-damped: two real decay rates f_S1 > f_S2, both negative, so both terms
                 // shrink; e.g. zeta 2, w 1 gives about -0.27 and -3.73.
                 float f_Root = Mathf.Sqrt(f_Zeta * f_Zeta - 1f);
-                float vS1 = f_Za * (f_Root - f_Zeta);
-                float vS2 = -f_Za * (f_Root + f_Zeta);
-                float vB = (vS1 * f_CurrentX - f_CurrentV) / (vS1 - vS2);
-                float vA = f_CurrentX - vB;
+                float f_S1 = f_Za * (f_Root - f_Zeta);
+                float f_S2 = -f_Za * (f_Root + f_Zeta);
+                float f_B = (f_S1 * f_CurrentX - f_CurrentV) / (f_S1 - f_S2);
+                float f_A = f_CurrentX - f_B;
 
-                float f_Exp1 = Mathf.Exp(vS1 * f_Time);
-                float f_Exp2 = Mathf.Exp(vS2 * f_Time);
+                float f_Exp1 = Mathf.Exp(f_S1 * f_Time);
+                float f_Exp2 = Mathf.Exp(f_S2 * f_Time);
 
-                float vPower1 = vA * f_Exp1;
-                float vPower2 = vB * f_Exp2;
-                f_NewX = vPower1 + vPower2;
-                f_NewV = vS1 * vPower1 + vS2 * vPower2;
+                float f_Power1 = f_A * f_Exp1;
+                float f_Power2 = f_B * f_Exp2;
+                f_NewX = f_Power1 + f_Power2;
+                f_NewV = f_S1 * f_Power1 + f_S2 * f_Power2;
             }
         }
 
@@ -529,20 +529,20 @@ namespace ElroTor{
                 float f_Zeta = f_Criticality;
 
                 float f_Root = Mathf.Sqrt( f_Zeta*f_Zeta-1f );
-                float vS1 = f_Za * ( f_Root - f_Zeta );
-                float vS2 = -f_Za * ( f_Root + f_Zeta );
-                Vector3 v3_J = v3ToAngularVelocity( q_CurrentX, 1f / vS1  );
-                Vector3 v3_B = ( v3_J - v3_CurrentV ) / ( vS1 - vS2 );
+                float f_S1 = f_Za * ( f_Root - f_Zeta );
+                float f_S2 = -f_Za * ( f_Root + f_Zeta );
+                Vector3 v3_J = v3ToAngularVelocity( q_CurrentX, 1f / f_S1  );
+                Vector3 v3_B = ( v3_J - v3_CurrentV ) / ( f_S1 - f_S2 );
                 Quaternion q_A = q_CurrentX * qConjugate( qToQuaternionFromAngularVelocityAndTime( v3_B, 1f ) );
-                float f_Exp12 = Mathf.Exp( vS1*f_Time );
-                float f_Exp22 = Mathf.Exp( vS2*f_Time );
+                float f_Exp12 = Mathf.Exp( f_S1*f_Time );
+                float f_Exp22 = Mathf.Exp( f_S2*f_Time );
                 Quaternion q_Power1 = qQuaternionScale( q_A, f_Exp12 );                    
                 Vector3 v3_Power12 = v3ToAngularVelocity( q_A, ( 1f / f_Exp12 ) );
                 Vector3 v3_Power22 = v3_B * f_Exp22;
                 Quaternion q_Power2 = qToQuaternionFromAngularVelocityAndTime( v3_B, f_Exp22 );
 
                 q_NewX = q_Power2 * q_Power1;
-                v3_NewV = vS1 * v3_Power12 + vS2 * v3_Power22;
+                v3_NewV = f_S1 * v3_Power12 + f_S2 * v3_Power22;
             }                
         }
     }
