@@ -18,7 +18,7 @@ public class scpWPSpawner : MonoBehaviour
 
   [SerializeField] private float gfCarOffset = 10f;
   [SerializeField, Range( 1, 500 ) ] private int giNObjs = 10;
-  [RangeAttribute( 0.1f, 10f )] private float gfSprElasticity = 4.0f;
+  [Range( 0.1f, 10f )] private float gfSprElasticity = 4.0f;
   [SerializeField] private Vector3 gv3Translate = Vector3.zero;
   [SerializeField] private E_MotionType geMotType = E_MotionType.eDamped;
 
@@ -34,7 +34,7 @@ public class scpWPSpawner : MonoBehaviour
   {
     giNObjs         = Mathf.Max( 0, i_NCars );
     gfCarOffset     = Mathf.Max( 0, f_CarOffset );
-    gfSprElasticity = Mathf.Clamp( f_SprElasticity, 0.1f, 5f );
+    gfSprElasticity = Mathf.Clamp( f_SprElasticity, kVars.F_SprElasticityMin, kVars.F_SprElasticityMax );
     geMotType       = e_MType;
     // Called by name; the method must keep the name vStartSpawn.
     Invoke( "vStartSpawn", f_Delay_s );
@@ -80,8 +80,8 @@ public class scpWPSpawner : MonoBehaviour
 
     gtTarget.LookAt( v3LookTrgt ); 
 
-    tBack  = kVars.tGetChildTag( gtTarget, "tgPtIni" );
-    tFront = kVars.tGetChildTag( gtTarget, "tgPtEnd" );
+    tBack  = kVars.tGetChildTag( gtTarget, kVars.SZ_tgPtIni );
+    tFront = kVars.tGetChildTag( gtTarget, kVars.SZ_tgPtEnd );
 
     // Other cars
     for( int i=0; i<i_NObjs; i++ )
@@ -89,13 +89,13 @@ public class scpWPSpawner : MonoBehaviour
       // position
       Vector3 v3Pos0 = v3PosIni + ( i_NObjs - i ) * gv3Translate;
 
-      GameObject tObj;
-      tObj = Instantiate( goPrefabObj, v3Pos0, Quaternion.identity, gtHolderObjs );
-      tObj.name = "oCar_" + ( i + 1 ).ToString( "000" );
-      tObj.transform.SetParent( gtHolderObjs );
+      GameObject goObj;
+      goObj = Instantiate( goPrefabObj, v3Pos0, Quaternion.identity, gtHolderObjs );
+      goObj.name = "oCar_" + ( i + 1 ).ToString( "000" );
+      goObj.transform.SetParent( gtHolderObjs );
 
       // body
-      scnDmpFctFllwr scDmpFA = tObj.GetComponent< scnDmpFctFllwr >();
+      scnDmpFctFllwr scDmpFA = goObj.GetComponent< scnDmpFctFllwr >();
       if( scDmpFA != null ) 
       {
         scDmpFA.piLane = giLane;
@@ -109,32 +109,32 @@ public class scpWPSpawner : MonoBehaviour
         scDmpFA.piWPCurr = 1;
         // Car i sits i+1 gaps behind the lead car.
         scDmpFA.pfPkmTot = scWPCJCtrl.pscSFFr.pfPkmTot - ( i + 1 ) * fDeltaPart;
-        tObj.transform.position = gscPath.v3GetPathPosTot( scDmpFA.pfPkmTot, out scDmpFA.piWPCurr, out scDmpFA.pfPkmPar );
+        goObj.transform.position = gscPath.v3GetPathPosTot( scDmpFA.pfPkmTot, out scDmpFA.piWPCurr, out scDmpFA.pfPkmPar );
         scDmpFA.vFrontView();
       }
 
       // collisions
-      scpCarCollisions scScCarColls = tObj.GetComponentInChildren< scpCarCollisions >();
+      scpCarCollisions scScCarColls = goObj.GetComponentInChildren< scpCarCollisions >();
       if( scScCarColls != null )
       {
         // Uses scDmpFA; a prefab lacking scnDmpFctFllwr throws here.
         scScCarColls.vSetParams( true, ( scDmpFA.peMotionCopyingType == E_MotionType.eCar ), false, true );
       } else 
       {
-        Debug.Log( gameObject.name + " : " + tObj.name + " ERROR: No Collisions" );
+        Debug.Log( gameObject.name + " : " + goObj.name + " ERROR: No Collisions" );
       }
 
-      tBack = kVars.tGetChildTag( tObj.transform, "tgPtIni" );
+      tBack = kVars.tGetChildTag( goObj.transform, kVars.SZ_tgPtIni );
 
       // spring
       if( goPrefabSpr != null ) 
       {  
         // springs
-        GameObject tSpr = Instantiate( goPrefabSpr, Vector3.zero, Quaternion.identity, gtHolderSpr );
-        tSpr.name = "oSpr_" + i.ToString( "000" );
-        tSpr.transform.SetParent( gtHolderSpr );
+        GameObject goSpr = Instantiate( goPrefabSpr, Vector3.zero, Quaternion.identity, gtHolderSpr );
+        goSpr.name = "oSpr_" + i.ToString( "000" );
+        goSpr.transform.SetParent( gtHolderSpr );
 
-        scpSpringWD scObj1To2 = tSpr.GetComponent< scpSpringWD >();
+        scpSpringWD scObj1To2 = goSpr.GetComponent< scpSpringWD >();
         if( scObj1To2 != null ) 
         {
           // The spring joins the front point of the car ahead to this car's back point.
@@ -143,8 +143,8 @@ public class scpWPSpawner : MonoBehaviour
       }
 
       // This car's front point becomes the target for the next car.
-      tFront = kVars.tGetChildTag( tObj.transform, "tgPtEnd" );
-      tLast = tObj.transform;
+      tFront = kVars.tGetChildTag( goObj.transform, kVars.SZ_tgPtEnd );
+      tLast = goObj.transform;
 
         
       if( gscSpScreen != null )
