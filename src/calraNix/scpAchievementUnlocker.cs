@@ -21,12 +21,12 @@ namespace calraNix
 		/// <summary>
 		/// This component holds settings only and has no methods of its own.
 		/// </summary>
-		[Header("Check to pbDisable automatic achievement unlocking")]
+		[Header("Check to disable automatic achievement unlocking")]
 		public bool pbDisable;
 		/// <summary>
 		/// Each entry pairs an achievement name with the score that unlocks it.
 		/// </summary>
-		[Header("List of paxAchievements to unlock")]
+		[Header("List of achievements to unlock")]
 		public X_ScoreAchievement[] paxAchievements;
 	}
 }

@@ -19,14 +19,14 @@ namespace calraNix
 		// Singleton
 		public static scpDailyRewardController Instance { get; private set; }
 
-		[Header("Check to pbDisable Daily Reward Feature")]
+		[Header("Check to disable Daily Reward Feature")]
 		public bool pbDisable;
 		[Header("Daily Reward Config")]
 		[Tooltip("Number of hours between 2 rewards")]
 		public int piRewardIntervalHours = 6;
 		[Tooltip("Number of minues between 2 rewards")]
 		public int piRewardIntervalMinutes;
-		[Tooltip("Number of i_Seconds between 2 rewards")]
+		[Tooltip("Number of seconds between 2 rewards")]
 		public int piRewardIntervalSeconds;
 		public float pfMinRewardValue = 20; // Rewarded coin randomly from this value
 		public float pfMaxRewardValue = 50; // up to this value

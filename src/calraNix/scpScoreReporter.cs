@@ -10,7 +10,7 @@ namespace calraNix
 		/// <summary>
 		/// Settings only. The component itself reports nothing and has no methods.
 		/// </summary>
-		[Header("Check to pbDisable automatic score reporting")]
+		[Header("Check to disable automatic score reporting")]
 		public bool pbDisable;
 		[Header("Name of the leaderboard to report score as declared with EasyMobile")]
 		public string pszLeaderboardName = "Score";
