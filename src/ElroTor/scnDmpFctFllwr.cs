@@ -26,7 +26,7 @@ namespace ElroTor{
             public Transform ptSourceObject;
             public bool pbDstConfort;
 
-            [Tooltip("Damping pfDampingCriticality: 0..1-under damped, 1-critically damped, >1-over-damped. See http://en.wikipedia.org/wiki/Damping")]
+            [Tooltip("Damping criticality: 0..1-under damped, 1-critically damped, >1-over-damped. See http://en.wikipedia.org/wiki/Damping")]
             public float pfDampingCriticality = 1f;
 
             [Tooltip("The higher the value the faster motion copying will be. In units of 1/second, roughly.")]
