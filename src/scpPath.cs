@@ -165,7 +165,7 @@ public class scpPath : Singleton<scpPath>
         return v3_PosCoche;
     }
     /// <summary>
-    /// 218 - Mostrar u Ocultar todas las líneas del Path (efecto de luz)
+    /// Mostrar u Ocultar todas las líneas del Path (efecto de luz)
     /// </summary>
     /// <param name="b_Val"></param>
     public void vShowPath(bool b_Val) {
