@@ -3,7 +3,7 @@ using UnityEngine;
 public class scpScoreCounter : MonoBehaviour {
 
     /// <summary>
-    /// 234 - Vemos si el player pasa por la línea y hacemos incremento de la puntuación
+    /// Vemos si el player pasa por la línea y hacemos incremento de la puntuación
     /// </summary>
     private void OnTriggerEnter(Collider x_Other) {
         // Only objects tagged Player add to the score, one point per trigger entry.
