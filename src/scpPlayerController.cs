@@ -84,7 +84,7 @@ public class scpPlayerController : MonoBehaviour {
     #region Private functions
 
     /// <summary>
-    /// 185 - Asigna el modelo del personaje seleccionado y calcula las medidas del jugador
+    /// Asigna el modelo del personaje seleccionado y calcula las medidas del jugador
     /// </summary>
     private void vSetup()
     {
