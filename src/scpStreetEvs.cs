@@ -61,7 +61,7 @@ public class scpStreetEvs : MonoBehaviour
 	private void Start()
 	{
 		Singleton<scpSetStEvIcon>.Instance.vSetIcon(kVars.E_StEvType.eNone);
-		vOSASetTarget(base.transform);
+		vOSASetTarget(transform);
 	}
 
 	private void Update()
@@ -70,24 +70,21 @@ public class scpStreetEvs : MonoBehaviour
 
 	public void vStartStreetEv(int i_Id, float f_Pk_m)
 	{
-		int num = gatScenary.Length;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < gatScenary.Length; i++)
 		{
-			gatScenary[i].gameObject.SetActive(value: true);
+			gatScenary[i].gameObject.SetActive(true);
 		}
-		int num2 = gascStreetEvs.Length;
 		// Id 0 always selects element 0; -1 picks a random element from 1 up, so element 0 is
 		// never chosen at random; any other id is clamped to 1..Length-1.
 		giSEvsId = i_Id switch
 		{
 			0 => 0, 
-			-1 => Random.Range(1, num2), 
-			_ => Mathf.Clamp(i_Id, 1, num2 - 1), 
+			-1 => Random.Range(1, gascStreetEvs.Length), 
+			_ => Mathf.Clamp(i_Id, 1, gascStreetEvs.Length - 1), 
 		};
 		// The default limit is 50 km/h; events listed in gaiSLimitsIds lower it to 25.
-		kVars.piSpeedLimit_Kmh = 50;
-		int num3 = gaiSLimitsIds.Length;
-		for (int j = 0; j < num3; j++)
+		kVars.piSpeedLimit_Kmh = kVars.I_SpLIMIT_Kmh;
+		for (int j = 0; j < gaiSLimitsIds.Length; j++)
 		{
 			if (gaiSLimitsIds[j] == giSEvsId)
 			{
@@ -97,17 +94,17 @@ public class scpStreetEvs : MonoBehaviour
 		}
 		// Only the chosen event is active and set up with the path distance; the tachometer is
 		// given the same distance.
-		for (int k = 0; k < num2; k++)
+		for (int k = 0; k < gascStreetEvs.Length; k++)
 		{
 			if (k == giSEvsId)
 			{
-				kVars.vSetActive(gascStreetEvs[k].transform, b_State: true);
+				kVars.vSetActive(gascStreetEvs[k].transform, true);
 				gascStreetEvs[k].vSetup(f_Pk_m);
 				gscTacho.vSetStEv(f_Pk_m);
 			}
 			else
 			{
-				kVars.vSetActive(gascStreetEvs[k].transform, b_State: false);
+				kVars.vSetActive(gascStreetEvs[k].transform, false);
 			}
 		}
 	}
@@ -124,7 +121,7 @@ public class scpStreetEvs : MonoBehaviour
 
 	private void vOSASetTarget(Transform t_Target)
 	{
-		if ((bool)t_Target)
+		if (t_Target)
 		{
 			gscOffScreenArrow.AddIndicator(t_Target, giIndicator);
 		}
@@ -132,7 +129,7 @@ public class scpStreetEvs : MonoBehaviour
 
 	private void vOSARemoveTarget(Transform t_Target)
 	{
-		if ((bool)t_Target)
+		if (t_Target)
 		{
 			gscOffScreenArrow.RemoveIndicator(t_Target);
 		}
