@@ -35,23 +35,20 @@ public class scpTFController : MonoBehaviour
 			return;
 		}
 		geTLMode = e_NewTL;
-		int num = gascRndrGreens.Length;
 		// The mode's integer value indexes gamtMats directly; index 3 is the material for unlit
 		// lamps. The enum order must match the array.
-		int num2 = (int)geTLMode;
-		for (int i = 0; i < num; i++)
+		int iMatId = (int)geTLMode;
+		for (int i = 0; i < gascRndrGreens.Length; i++)
 		{
-			gascRndrGreens[i].material = ((geTLMode != kVars.E_ModeTL.eGreen) ? gamtMats[3] : gamtMats[num2]);
+			gascRndrGreens[i].material = ((geTLMode != kVars.E_ModeTL.eGreen) ? gamtMats[3] : gamtMats[iMatId]);
 		}
-		num = gascRndrYellows.Length;
-		for (int j = 0; j < num; j++)
+		for (int j = 0; j < gascRndrYellows.Length; j++)
 		{
-			gascRndrYellows[j].material = ((geTLMode != kVars.E_ModeTL.eYellow) ? gamtMats[3] : gamtMats[num2]);
+			gascRndrYellows[j].material = ((geTLMode != kVars.E_ModeTL.eYellow) ? gamtMats[3] : gamtMats[iMatId]);
 		}
-		num = gascRndrReds.Length;
-		for (int k = 0; k < num; k++)
+		for (int k = 0; k < gascRndrReds.Length; k++)
 		{
-			gascRndrReds[k].material = ((geTLMode != kVars.E_ModeTL.eRed) ? gamtMats[3] : gamtMats[num2]);
+			gascRndrReds[k].material = ((geTLMode != kVars.E_ModeTL.eRed) ? gamtMats[3] : gamtMats[iMatId]);
 		}
 	}
 }
