@@ -52,7 +52,7 @@ public class scpStEvTrigger : MonoBehaviour
 		{
 			return;
 		}
-		if (x_Collider.tag == "tgBody" && x_Collider.transform.parent.tag == "Player")
+		if (x_Collider.tag == kVars.SZ_tgBody && x_Collider.transform.parent.tag == kVars.SZ_Player)
 		{
 			vSetNewPosTr();
 		}
@@ -67,12 +67,12 @@ public class scpStEvTrigger : MonoBehaviour
 		giStEvNext = ((giNStEvs != kGmParamsCtrlr.kCurr().iNStEvents) ? (-1) : 0);
 		// Distance along the path: first event offset plus spacing per event, stretched by up to
 		// fDstVarPerc percent. Example: 100 + 3 * 50 * (1 + 10/100) = 265 m.
-		gfPkTot_m = kGmParamsCtrlr.pfPk1erStEv + (float)giNStEvs * kGmParamsCtrlr.pfStEvsSpace * (1f + Random.Range(0f, kGmParamsCtrlr.kCurr().fDstVarPerc) / 100f);
+		gfPkTot_m = kGmParamsCtrlr.pfPk1erStEv + giNStEvs * kGmParamsCtrlr.pfStEvsSpace * (1f + Random.Range(0f, kGmParamsCtrlr.kCurr().fDstVarPerc) / 100f);
 		int i_WP;
 		float r_Dist_m;
 		Vector3 v3_WPos = gscPath.v3GetPathPosTot(gfPkTot_m, out i_WP, out r_Dist_m);
-		base.transform.position = v3_WPos;
-		vLookFront(base.transform, i_WP);
+		transform.position = v3_WPos;
+		vLookFront(transform, i_WP);
 		float f_Pk_m = 0f;
 		// The street event sits fDstTriggerStEvs metres before the trigger, so the car meets the
 		// event before it reaches the next trigger.
@@ -81,9 +81,9 @@ public class scpStEvTrigger : MonoBehaviour
 		gtStEvs.position = v3_WPos + gv3OffSet;
 		vLookFront(gtStEvs, i_WP);
 		// Keeps only the yaw, so the event stays upright on sloped path segments.
-		Vector3 euler = Vector3.zero;
-		euler.y = gtStEvs.rotation.eulerAngles.y;
-		gtStEvs.rotation = Quaternion.Euler(euler);
+		Vector3 v3Euler = Vector3.zero;
+		v3Euler.y = gtStEvs.rotation.eulerAngles.y;
+		gtStEvs.rotation = Quaternion.Euler(v3Euler);
 		gtStEvs.Rotate(gv3Rotate);
 		// The event stays hidden for fStEvDelay_s seconds, then vNextStEvs shows and starts it.
 		kVars.vSetActive(gtStEvs, false);
@@ -105,8 +105,8 @@ public class scpStEvTrigger : MonoBehaviour
 		int i_WP;
 		float r_Dist_m;
 		Vector3 v3_WPos = gscPath.v3GetPathPosTot(gfPkTot_m, out i_WP, out r_Dist_m);
-		base.transform.position = v3_WPos;
-		vLookFront(base.transform, i_WP);
+		transform.position = v3_WPos;
+		vLookFront(transform, i_WP);
 	}
 
 	private void vLookFront(Transform t_Obj, int i_WP)
