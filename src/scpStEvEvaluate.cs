@@ -24,8 +24,8 @@ public class scpStEvEvaluate : MonoBehaviour {
 	/// carries kCarValues, enters the trigger.
 	/// </summary>
 	void OnTriggerEnter(Collider x_Collider){
-		if (x_Collider.tag == "tgBody") {
-			if(x_Collider.transform.parent.tag == "Player"){
+		if (x_Collider.tag == kVars.SZ_tgBody) {
+			if(x_Collider.transform.parent.tag == kVars.SZ_Player){
 				bool bFinishRace = false;
 				kVars.E_Multas eFineType = kVars.E_Multas.eNone;
 				kCarValues sc_PCarVals = x_Collider.transform.parent.GetComponent<kCarValues> ();
@@ -51,24 +51,24 @@ public class scpStEvEvaluate : MonoBehaviour {
 						kVars.vSetIncident (kVars.E_TrfIncident.eOutTime, true, gscStEvs.name);
 					}
 					
-					float fSpKmh = gscPlayerVals.pfDeltaSpeed_ms*3.6f;
+					float fSpKmh = gscPlayerVals.pfDeltaSpeed_ms*kVars.F_ms2Kmh;
 					// 3.6 converts m/s to km/h, and 1 km/h is tolerated. At a 50 km/h limit, 51
 					// passes and 51.1 costs 200 coins.
 					if(fSpKmh > kVars.piSpeedLimit_Kmh + 1){
-						kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins -= 200;
+						kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins -= (int)kVars.E_Multas.eSL;
 						kVars.vSetIncident (kVars.E_TrfIncident.eAgent, true, "Player");
 						eFineType = kVars.E_Multas.eSL;
 					}
 					// Fines add up, up to 900 coins in total. eFineType keeps the last one
 					// matched, so risk outranks red light, which outranks speeding.
 					if(gscStEvs.peTLMode == kVars.E_ModeTL.eRed){
-						kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins -= 400;
+						kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins -= (int)kVars.E_Multas.eTL;
 						kVars.vSetIncident (kVars.E_TrfIncident.eAgent, true, "Player");
 						eFineType = kVars.E_Multas.eTL;
 					}
 
 					if(gscStEvs.peStatus == kVars.E_StEvsStatus.eFirst || gscStEvs.peStatus == kVars.E_StEvsStatus.eLast){
-						kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins -= 300;
+						kPlayerCtrlr.pkPlayer.axRacers[kGmParamsCtrlr.piLevelCurr].iCoins -= (int)kVars.E_Multas.eRisk;
 						kVars.vSetIncident (kVars.E_TrfIncident.eAgent, true, "Player");
 						eFineType = kVars.E_Multas.eRisk;
 					}
@@ -103,8 +103,8 @@ public class scpStEvEvaluate : MonoBehaviour {
 	}
 
 	void OnTriggerExit(Collider x_Collider){
-		if (x_Collider.tag == "tgBody") {
-			if(x_Collider.transform.parent.tag == "Player"){
+		if (x_Collider.tag == kVars.SZ_tgBody) {
+			if(x_Collider.transform.parent.tag == kVars.SZ_Player){
 				kVars.vSetIncident (kVars.E_TrfIncident.eWarning, false, string.Empty);
 			}
 		}
