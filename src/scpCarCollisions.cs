@@ -27,7 +27,7 @@ public class scpCarCollisions : MonoBehaviour {
         GameObject go = x_Collider.gameObject;
         bool b_Ev = false;
 
-        if( go.gameObject.tag == "tgBody" ){							// car collision
+        if( go.gameObject.tag == kVars.SZ_tgBody ){							// car collision
             
             b_Ev = true;
 
@@ -53,7 +53,7 @@ public class scpCarCollisions : MonoBehaviour {
                 csd.enabled = false;
             }
         }
-        else if( go.gameObject.tag == "tgObject" ){							// object collision
+        else if( go.gameObject.tag == kVars.SZ_tgObject ){							// object collision
             b_Ev = true;
             Debug.Log("Collision Trigger: " + name + " : " + go.gameObject.name);
             Singleton<scpSetSound>.Instance.vSpeak( scpSetSound.E_Sounds.eCarChrash, transform.position );
@@ -90,7 +90,7 @@ public class scpCarCollisions : MonoBehaviour {
 
         GameObject go = x_Col.gameObject;
 
-        if( go.tag == "tgBody" ){      // car collision
+        if( go.tag == kVars.SZ_tgBody ){      // car collision
             kVars.vSetCollision(); 
             Debug.Log("Collision: " + transform.parent.name + " : " + x_Col.transform.parent.name);
             vCarCrash( x_Col );
