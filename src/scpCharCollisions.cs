@@ -21,12 +21,12 @@ public class scpCharCollisions : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter( Collider x_Collider ) 
     {
-        GameObject vOther = x_Collider.gameObject;
+        GameObject oOther = x_Collider.gameObject;
         bool bCollCar = false;
-        if( vOther.gameObject.tag == "tgBody" ) 
+        if( oOther.gameObject.tag == kVars.SZ_tgBody ) 
         { // collision
             bCollCar = true;
-            Debug.Log("Collision Trigger: " + name + " : " + vOther.gameObject.name );
+            Debug.Log("Collision Trigger: " + name + " : " + oOther.gameObject.name );
             Singleton<scpSetSound>.Instance.vSpeak( scpSetSound.E_Sounds.eCarChrash, transform.position );
 
             kVars.vSetCollision();
@@ -35,7 +35,7 @@ public class scpCharCollisions : MonoBehaviour
             vSetParams( false, true, true, false );
 
             // car collision
-            scpCarCollisions scCarColls = vOther.GetComponentInChildren<scpCarCollisions>();
+            scpCarCollisions scCarColls = oOther.GetComponentInChildren<scpCarCollisions>();
             if( scCarColls != null )
             {
                 scCarColls.vSetParams( false, true, true, false );
@@ -48,7 +48,7 @@ public class scpCharCollisions : MonoBehaviour
                 ptScnDmpFctFllwr.enabled = false;
             }
 
-            ptScnDmpFctFllwr = vOther.GetComponentInParent<scnDmpFctFllwr>();
+            ptScnDmpFctFllwr = oOther.GetComponentInParent<scnDmpFctFllwr>();
             if( ptScnDmpFctFllwr != null )
             {
                 ptScnDmpFctFllwr.enabled = false;
@@ -79,8 +79,8 @@ public class scpCharCollisions : MonoBehaviour
     /// </summary>
     private void OnCollisionEnter( Collision x_Col ) 
     {
-        GameObject vOther = x_Col.gameObject;
-        if( vOther.tag == "tgBody" ) 
+        GameObject oOther = x_Col.gameObject;
+        if( oOther.tag == kVars.SZ_tgBody ) 
         { // collision
             kVars.vSetCollision();
 
@@ -123,17 +123,17 @@ public class scpCharCollisions : MonoBehaviour
         Vector3 v3PtCol = transform.InverseTransformPoint( x_Col.contacts[ 0 ].point );
 
         // Magnitude of force determines how much to multiply change by.
-        float iMagic = 100;
+        float fDeformability = 100;
 
         // Direction of force.  This has to be inverted because transformation matrices are collision geometry relative, not force relative.
         Vector3 v3Dir = transform.InverseTransformDirection( -x_Col.contacts[ 0 ].normal );
         for( int i=0; i<v3Verts.Length; i++ ) 
         {
             Vector3 v3Rel = v3Verts[i] - v3PtCol;
-            if( v3Rel.magnitude < iMagic ) 
+            if( v3Rel.magnitude < fDeformability ) 
             {
             // The bigger the distance from collision, the less the movement.
-            float fDist = 1 - ( v3Rel.magnitude / iMagic );
+            float fDist = 1 - ( v3Rel.magnitude / fDeformability );
             Vector3 v3Move = v3Dir  *fDist;
             v3Verts[ i ] += v3Move;
             }
