@@ -22,7 +22,7 @@ public class scpFuelCons : MonoBehaviour {
     /// </summary>
     public Vector2 v2EvaluateCons_ms(float f_Speed_ms, float f_SpWanted_ms, float f_Time_s)
     {
-        return v2EvaluateCons_Kmh(f_Speed_ms*3.6f, f_SpWanted_ms * 3.6f, f_Time_s);
+        return v2EvaluateCons_Kmh(f_Speed_ms*kVars.F_ms2Kmh, f_SpWanted_ms * kVars.F_ms2Kmh, f_Time_s);
     }
 
     public Vector2 v2EvaluateCons_Kmh(float f_Speed_Kmh, float f_SpWanted_Kmh, float f_Time_s)
