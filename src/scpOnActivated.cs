@@ -162,7 +162,7 @@ public class scpOnActivated : MonoBehaviour {
 		geStatus      = kVars.E_StEvsStatus.eEnded;
 
 		// 0.2777778 converts km/h to m/s, so 50 km/h becomes 13.9 m/s.
-		gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * 0.2777778f;
+		gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * kVars.F_Kmh2ms;
 
 		Singleton<scpSetStEvIcon>.Instance.vSetIcon(geEsEvType);
 
@@ -209,13 +209,13 @@ public class scpOnActivated : MonoBehaviour {
 	void vSpMedia(float f_EvTime_s){
 		float fDstObj = Vector3.Distance (transform.position, gscPlayer.pscSFFr.transform.position);
 		gscPlayer.pscSFFr.pfSpRecomended_ms = f_EvTime_s > 0.0f ? fDstObj / f_EvTime_s : 
-			kVars.piSpeedLimit_Kmh * 0.2777778f;
+			kVars.piSpeedLimit_Kmh * kVars.F_Kmh2ms;
 	}
 
 	void vSetSpRecomended(float f_EvTime_s){
 		float fDstObj = Vector3.Distance (transform.position, gscPlayer.pscSFFr.transform.position);
 		gscPlayer.pscSFFr.pfSpRecomended_ms = f_EvTime_s > 0.0f ? fDstObj / f_EvTime_s : 
-			kVars.piSpeedLimit_Kmh * 0.2777778f;
+			kVars.piSpeedLimit_Kmh * kVars.F_Kmh2ms;
 	}
 
 	void vSetPosMed() {
@@ -296,15 +296,15 @@ public class scpOnActivated : MonoBehaviour {
 			fPend = v3_Zones.y > 0.0f ? (f_Time_s - v3_Zones.x) / v3_Zones.y : 1.0f;
 			gascHBars [1].currentHp = (1.0f - fPend)*I_BH_MAX;
 			e_Status  = kVars.E_StEvsStatus.eMed;
-			gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * 0.2777778f;
+			gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * kVars.F_Kmh2ms;
 		} else if(f_Time_s < v3_Zones.x + v3_Zones.y + v3_Zones.z){
 			fPend = v3_Zones.z > 0.0f ? (f_Time_s - v3_Zones.x - v3_Zones.y) / v3_Zones.z : 1.0f;
 			gascHBars [2].currentHp = (1.0f - fPend)*I_BH_MAX;
 			e_Status  = kVars.E_StEvsStatus.eLast;
-			gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * 0.2777778f;
+			gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * kVars.F_Kmh2ms;
 		} else {
 			e_Status = kVars.E_StEvsStatus.eEnded;
-			gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * 0.2777778f;
+			gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * kVars.F_Kmh2ms;
 		}
 		return e_Status;
 	}
