@@ -130,7 +130,7 @@ public class scpTachometer : MonoBehaviour
         vShowConsSld();
 
         // The tank holds 5 L, so the race ends once 5 L have been consumed.
-        if ((5 - gkCar.pfFuelCons_l) <= 0 )
+        if ((kVars.I_FuelBoxMax_l - gkCar.pfFuelCons_l) <= 0 )
         { kVars.vEndRace(kVars.E_EndGame.eGarage); enabled = false; }
 
 #endregion __________ __________
@@ -164,7 +164,7 @@ public class scpTachometer : MonoBehaviour
     void vSetupSpeed()
     {
         // Degrees per m/s over 0..120 km/h: 180 / 33.333 = 5.4 degrees per m/s.
-        gfDeltaAngSpeed_sxg_ms = (gv2AngleRange_sxg.y - gv2AngleRange_sxg.x) / ((120 / 3.6f) - 0);
+        gfDeltaAngSpeed_sxg_ms = (gv2AngleRange_sxg.y - gv2AngleRange_sxg.x) / ((kVars.I_SpeedMax_Kmh / kVars.F_ms2Kmh) - 0);
         vSetSpRoadLimit_Kmh(giSpRoadLimit_Kmh);
     }
 
@@ -174,13 +174,13 @@ public class scpTachometer : MonoBehaviour
         void vSetupFuelSld()
         {
             // Pixels per litre over a 5 L tank.
-            gfDeltaSlFuel_px = (gv2OffsetMinMax.y - gv2OffsetMinMax.x) / (5 - 0);
+            gfDeltaSlFuel_px = (gv2OffsetMinMax.y - gv2OffsetMinMax.x) / (kVars.I_FuelBoxMax_l - 0);
         }
 
         void vSetupConsSld()
         {
             // Pixels per L/100km, with 20 L/100km at full scale.
-            gfDeltaSlCons_px = (gv2OffsetMinMax.y - gv2OffsetMinMax.x) / (20 - 0);
+            gfDeltaSlCons_px = (gv2OffsetMinMax.y - gv2OffsetMinMax.x) / (kVars.F_FuelConsMax_l100km - 0);
         }
 
         void vShowFuelSld()
@@ -189,7 +189,7 @@ public class scpTachometer : MonoBehaviour
         #region _______ SLIDER ________
 
             // Uses the remaining fuel, e.g. after 1 L is used: x + 4 * step.
-            float fOfset = gv2OffsetMinMax.x + (5 - gkCar.pfFuelCons_l) * gfDeltaSlFuel_px;
+            float fOfset = gv2OffsetMinMax.x + (kVars.I_FuelBoxMax_l - gkCar.pfFuelCons_l) * gfDeltaSlFuel_px;
 
             Vector2 v2Pos = guirtFuelSldNeedle.anchoredPosition;
             v2Pos.y = fOfset;
@@ -203,7 +203,7 @@ public class scpTachometer : MonoBehaviour
             {
                 // The flag latches, so the blink coroutine starts once when less than 0.5 L
                 // remains.
-                gbIconFuelBlinking = 5 - gkCar.pfFuelCons_l < .5f;
+                gbIconFuelBlinking = kVars.I_FuelBoxMax_l - gkCar.pfFuelCons_l < .5f;
                 if(gbIconFuelBlinking)
                 { Timing.RunCoroutine(ieIconFuelBlinking(1), gameObject.GetInstanceID(), SZ_CrFuelIconB); }
             }
@@ -251,8 +251,7 @@ public class scpTachometer : MonoBehaviour
     void vSetSpRoadLimit_Kmh(int i_NewSpLimit_Kmh)
     {
         giSpRoadLimit_Kmh = i_NewSpLimit_Kmh;
-        // 0.2777778 is 1/3.6, the factor from km/h to m/s.
-        gfSpRoadLimit_ms = giSpRoadLimit_Kmh * 0.2777778f;
+        gfSpRoadLimit_ms = giSpRoadLimit_Kmh * kVars.F_Kmh2ms;
     }
 
     void vSetSpWanted(float f_SpWanted_ms)
@@ -262,7 +261,7 @@ public class scpTachometer : MonoBehaviour
         float fAngSpWa = gv2AngleRange_sxg.x + gfDeltaAngSpeed_sxg_ms * gfSpWanted_ms;
         guirtNeedleSpWanted.rotation = Quaternion.Euler(new Vector3(0, 0, -fAngSpWa));
         // Floors to whole km/h, e.g. 13.9 m/s * 3.6 = 50.04 -> "50".
-        guitxSpWanted.text = Mathf.FloorToInt(gfSpWanted_ms * 3.6f).ToString();
+        guitxSpWanted.text = Mathf.FloorToInt(gfSpWanted_ms * kVars.F_ms2Kmh).ToString();
 
         // Shows the wanted-speed text for 3 s from the latest change.
         Timing.KillCoroutines(gameObject.GetInstanceID(), SZ_CrSpWanted);
@@ -287,7 +286,7 @@ public class scpTachometer : MonoBehaviour
         int iSng = (int)Mathf.Sign(i_SpLimit_Kmh - gfNeedleSpLim_Kmh);
         gfNeedleSpLim_Kmh += iSng * giNeedleSpLim_Step;
 
-        float fAngSpLim = gv2AngleRange_sxg.x + gfDeltaAngSpeed_sxg_ms * (gfNeedleSpLim_Kmh * 0.2777778f);
+        float fAngSpLim = gv2AngleRange_sxg.x + gfDeltaAngSpeed_sxg_ms * (gfNeedleSpLim_Kmh * kVars.F_Kmh2ms);
         guirtNeedleSpLim.rotation = Quaternion.Euler(new Vector3(0, 0, -fAngSpLim));
     }
 
