@@ -81,7 +81,6 @@ public class scpCicleDN : MonoBehaviour {
 			gatScenary[i].gameObject.SetActive (true);
 		}
 		
-		int i_Count = gascStreetEvs.Length;
 		// Id 0 selects event 0. Id -1 picks at random from 1 to Count-1, since the int
 		// Random.Range excludes its upper bound. Other ids are clamped, so with 4 events an id of
 		// 9 selects 3.
@@ -90,16 +89,16 @@ public class scpCicleDN : MonoBehaviour {
 			giSEvsId = 0;
 			break;
 		case -1:
-			giSEvsId = Random.Range (1, i_Count);
+			giSEvsId = Random.Range (1, gascStreetEvs.Length);
 			break;
 		default:
-			giSEvsId = Mathf.Clamp (i_Id, 1, i_Count - 1);
+			giSEvsId = Mathf.Clamp (i_Id, 1, gascStreetEvs.Length - 1);
 			break;
 		}
 		
 		// The limit is 50 km/h unless the chosen index is listed in gaiSLimitsIds, which drops it
 		// to 25.
-		kVars.piSpeedLimit_Kmh = 50;
+		kVars.piSpeedLimit_Kmh = kVars.I_SpLIMIT_Kmh;
 		for(int i=0; i < gaiSLimitsIds.Length; i++){
 			if (gaiSLimitsIds [i] == giSEvsId) {
 				kVars.piSpeedLimit_Kmh = 25;
@@ -108,7 +107,7 @@ public class scpCicleDN : MonoBehaviour {
 		}
 		
 		// Only the selected event stays active, and it is activated before vSetup runs on it.
-		for(int i=0; i < i_Count; i++){
+		for(int i=0; i < gascStreetEvs.Length; i++){
 			if (i == giSEvsId) {
 				kVars.vSetActive (gascStreetEvs[i].transform, true);
 				gascStreetEvs[i].vSetup (f_Pk_m);
