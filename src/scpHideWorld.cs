@@ -14,7 +14,7 @@ public class scpHideWorld : MonoBehaviour {
 	[SerializeField] private Vector3 gv3Dir = new Vector3(0f,1f,0f);
 	[SerializeField] private float gfDelay_s = 5f;
 	[SerializeField] [Range(0.1f, 10f)] private float gfSpeed = 1f;
-	[SerializeField] private string gszTgBuilding = "tgBuilding";
+	[SerializeField] private string gszTgBuilding = kVars.SZ_tgBuilding;
 	[SerializeField] private bool gbSameTexture = true;
 	bool gbChanging = true;
 
