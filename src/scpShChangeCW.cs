@@ -53,7 +53,7 @@ public class scpShChangeCW : MonoBehaviour
     // Finds Materials connected to Shader [gxShaderCW] via Scene
     private void vFindMaterialsCW()
     {
-        float temp = float.MaxValue;
+        float fCurveMin = float.MaxValue;
         int i = 0;
 
         Scene scene = SceneManager.GetActiveScene();
@@ -71,7 +71,7 @@ public class scpShChangeCW : MonoBehaviour
                         // we don't want them sorted!
                         glmtMats.Add(renderers[j].materials[k]);
 
-                        temp = Mathf.Min(temp, glmtMats[i].GetFloat("_Curvature"));
+                        fCurveMin = Mathf.Min(fCurveMin, glmtMats[i].GetFloat("_Curvature"));
                         i++;
                     }
                 }
