@@ -372,15 +372,15 @@ public class scpUIManager : MonoBehaviour
 			kCarVal.peMotionCopyingType = kVars.peMotionType;
 			
 			Transform trCar = kCarVal.transform;
-			scpCarCollisions _scpCarCollisions = trCar.GetComponentInChildren<scpCarCollisions>();
-			if(_scpCarCollisions != null)
+			scpCarCollisions scCarColls = trCar.GetComponentInChildren<scpCarCollisions>();
+			if(scCarColls != null)
 			{
 				bool bMissContol = true;
 				bool bCarModel = kCarVal.peMotionCopyingType == E_MotionType.eCar;
 				bool bNPC = false;	//	Player controlled vehicle
 
 				bool bEvS = true;	//	Event System
-				_scpCarCollisions.vSetParams(bMissContol, bCarModel, bNPC, bEvS);
+				scCarColls.vSetParams(bMissContol, bCarModel, bNPC, bEvS);
 			}
 			else
 			{
@@ -657,10 +657,10 @@ public class scpUIManager : MonoBehaviour
 		}
 	}
 	
-	public void vShowRewardUI(int f_Reward)
+	public void vShowRewardUI(int i_Reward)
 	{
 		poRewardUI.SetActive(true);
-		poRewardUI.GetComponent<scpRewardUIController>().vReward(f_Reward);
+		poRewardUI.GetComponent<scpRewardUIController>().vReward(i_Reward);
 	}
 	
 	public void vHideRewardUI()
