@@ -285,12 +285,11 @@ public static class kVars
     private static void vShowWait(bool b_Mode)
     {
         if (goWait == null) goWait = GameObject.FindGameObjectWithTag(SZ_tgWait);
-        GameObject oWait = goWait;
-        if (oWait != null)
+        if (goWait != null)
         {
             // Passing true includes inactive children. The tagged root is in the result too, so it
             // is toggled as well.
-            Transform[] trfAll = oWait.GetComponentsInChildren<Transform>(true);
+            Transform[] trfAll = goWait.GetComponentsInChildren<Transform>(true);
             foreach (Transform trf in trfAll)
             {
                 kVars.vSetActive(trf, b_Mode);
