@@ -40,15 +40,15 @@ public class scpTFController : MonoBehaviour
 		int iMatId = (int)geTLMode;
 		for (int i = 0; i < gascRndrGreens.Length; i++)
 		{
-			gascRndrGreens[i].material = ((geTLMode != kVars.E_ModeTL.eGreen) ? gamtMats[3] : gamtMats[iMatId]);
+			gascRndrGreens[i].material = ((geTLMode != kVars.E_ModeTL.eGreen) ? gamtMats[(int)kVars.E_ModeTL.eNone] : gamtMats[iMatId]);
 		}
 		for (int j = 0; j < gascRndrYellows.Length; j++)
 		{
-			gascRndrYellows[j].material = ((geTLMode != kVars.E_ModeTL.eYellow) ? gamtMats[3] : gamtMats[iMatId]);
+			gascRndrYellows[j].material = ((geTLMode != kVars.E_ModeTL.eYellow) ? gamtMats[(int)kVars.E_ModeTL.eNone] : gamtMats[iMatId]);
 		}
 		for (int k = 0; k < gascRndrReds.Length; k++)
 		{
-			gascRndrReds[k].material = ((geTLMode != kVars.E_ModeTL.eRed) ? gamtMats[3] : gamtMats[iMatId]);
+			gascRndrReds[k].material = ((geTLMode != kVars.E_ModeTL.eRed) ? gamtMats[(int)kVars.E_ModeTL.eNone] : gamtMats[iMatId]);
 		}
 	}
 }
