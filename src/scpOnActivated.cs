@@ -161,7 +161,7 @@ public class scpOnActivated : MonoBehaviour {
 		// to eFirst, which runs vSetPosFirst.
 		geStatus      = kVars.E_StEvsStatus.eEnded;
 
-		// 0.2777778 converts km/h to m/s, so 50 km/h becomes 13.9 m/s.
+		// The limit in m/s: 50 km/h becomes 13.9 m/s.
 		gscPlayer.pscSFFr.pfSpRecomended_ms = kVars.piSpeedLimit_Kmh * kVars.F_Kmh2ms;
 
 		Singleton<scpSetStEvIcon>.Instance.vSetIcon(geEsEvType);
