@@ -183,7 +183,7 @@ public class scpUIManager : MonoBehaviour
 
 	private void vOnScoreUpdated(int i_NewScore)
 	{
-		gscScoreAnimator.Play("NewScore");
+		gscScoreAnimator.Play(kVars.SZ_NewScore);
 	}
 
 	//////////////////////////////////////////////////////////////////////
