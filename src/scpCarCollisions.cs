@@ -27,11 +27,11 @@ public class scpCarCollisions : MonoBehaviour {
         GameObject go = x_Collider.gameObject;
         bool b_Ev = false;
 
-        if( go.gameObject.tag == kVars.SZ_tgBody ){							// car collision
+        if( go.tag == kVars.SZ_tgBody ){							// car collision
             
             b_Ev = true;
 
-            Debug.Log("Collision Trigger: " + name + " : " + go.gameObject.name);
+            Debug.Log("Collision Trigger: " + name + " : " + go.name);
             Singleton<scpSetSound>.Instance.vSpeak( scpSetSound.E_Sounds.eCarChrash, transform.position );
             kVars.vSetCollision(); 
 
@@ -53,9 +53,9 @@ public class scpCarCollisions : MonoBehaviour {
                 csd.enabled = false;
             }
         }
-        else if( go.gameObject.tag == kVars.SZ_tgObject ){							// object collision
+        else if( go.tag == kVars.SZ_tgObject ){							// object collision
             b_Ev = true;
-            Debug.Log("Collision Trigger: " + name + " : " + go.gameObject.name);
+            Debug.Log("Collision Trigger: " + name + " : " + go.name);
             Singleton<scpSetSound>.Instance.vSpeak( scpSetSound.E_Sounds.eCarChrash, transform.position );
             kVars.vSetCollision(); 
 

@@ -23,10 +23,10 @@ public class scpCharCollisions : MonoBehaviour
     {
         GameObject oOther = x_Collider.gameObject;
         bool bCollCar = false;
-        if( oOther.gameObject.tag == kVars.SZ_tgBody ) 
+        if( oOther.tag == kVars.SZ_tgBody ) 
         { // collision
             bCollCar = true;
-            Debug.Log("Collision Trigger: " + name + " : " + oOther.gameObject.name );
+            Debug.Log("Collision Trigger: " + name + " : " + oOther.name );
             Singleton<scpSetSound>.Instance.vSpeak( scpSetSound.E_Sounds.eCarChrash, transform.position );
 
             kVars.vSetCollision();
